@@ -1,0 +1,7 @@
+namespace Oblefen.Tasks
+{
+    /// <summary>
+    /// Callback with no arguments and no result.
+    /// </summary>
+    internal delegate void delegateMethod();
+}
