@@ -120,7 +120,7 @@ public class AwardDetailControll: BaseWnd
 				foreach(TELRELIN.GameData._AWARDDATA_ kvp in al)
 				{
 					// Pass 0 takes awards not yet claimed, pass 1 takes those already claimed.
-					if((i == 0) == !GData.PlayerParams.IsGetAward(kvp.id))
+					if((i == 0) == !GData.PlayerParams.IsGetAward(kvp.id, false))
 					{
 						GameObject award = Instantiate(ObjLoader) as GameObject;
 						AwardSet pAward = award.GetComponent<AwardSet>();

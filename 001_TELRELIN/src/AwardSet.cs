@@ -82,7 +82,7 @@ public class AwardSet : MonoBehaviour
 		}
 		// An unclaimed award loses its collider and shows the mark. A claimed one keeps the
 		// collider in its current state.
-		if (!GData.PlayerParams.IsGetAward(AwardID))
+		if (!GData.PlayerParams.IsGetAward(AwardID, false))
 		{
 			if ((bool)m_BoxCollider)
 			{

@@ -100,7 +100,7 @@ public class BattleWnd : BaseWnd
 
 	public UISprite[] m_HeroCommentBall = new UISprite[4];
 
-	public BuyPointControll m_BuyPoint;
+	public TELRELIN.BuyPointControll m_BuyPoint;
 
 	public UISprite[] m_BoostBG = new UISprite[4];
 
@@ -316,11 +316,11 @@ public class BattleWnd : BaseWnd
 		{
 			NGUITools.PlayMusic(null);
 		}
-		else if (winner == BattleAI.Winner.Attacker)
+		else if (winner == BattleAI.Winner.MONSTER)
 		{
 			NGUITools.PlayMusic(GData.dataLoadManager.LoadAsAudioClip("Data/mus06"));
 		}
-		else if (winner == BattleAI.Winner.Defender)
+		else if (winner == BattleAI.Winner.HERO)
 		{
 			NGUITools.PlayMusic(GData.dataLoadManager.LoadAsAudioClip("Data/mus10"));
 		}
@@ -456,11 +456,11 @@ public class BattleWnd : BaseWnd
 		// starts right away. The Attacker winning plays the loss sequence, and the Defender
 		// winning plays the win sequence.
 		BattleAI.Winner winner = this.m_BattleAI.GetWinner();
-		if (winner == BattleAI.Winner.Attacker)
+		if (winner == BattleAI.Winner.MONSTER)
 		{
 			base.StartCoroutine(this.YouLose());
 		}
-		else if (winner == BattleAI.Winner.Defender)
+		else if (winner == BattleAI.Winner.HERO)
 		{
 			base.StartCoroutine(this.YouWin());
 		}
@@ -1146,30 +1146,30 @@ public class BattleWnd : BaseWnd
 		{
 			switch (effectData.cType)
 			{
-			case _EFFECTDATA_.Type.Attacker_JumpForeword:
+			case _EFFECTDATA_.Type.AttackerJumpAttack:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectJumpAttack>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_Animation:
+			case _EFFECTDATA_.Type.AttackerAnimation:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerAnimation>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_AtkCoordMove:
+			case _EFFECTDATA_.Type.AttackerAtkCoordMove:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerAtkCoordMove>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_DefCoordMove:
+			case _EFFECTDATA_.Type.AttackerDefCoordMove:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerDefCoordMove>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_WorldCoordMove:
+			case _EFFECTDATA_.Type.AttackerWorldCoordMove:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerWorldCoordMove>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_ParabolaMove:
+			case _EFFECTDATA_.Type.AttackerParabolaMove:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerParabolaMove>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_Blur:
+			case _EFFECTDATA_.Type.AttackerBlur:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerBlur>());
 				break;
-			case _EFFECTDATA_.Type.Defender_Scale:
+			case _EFFECTDATA_.Type.DefenderScale:
 			{
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1180,9 +1180,9 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Defender_ScaleEx:
+			case _EFFECTDATA_.Type.DefenderScaleEx:
 			{
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1193,17 +1193,17 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Defender_JumpBackward:
+			case _EFFECTDATA_.Type.Hit:
 				jumpBackwardData = effectData;
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayEffectAttacker:
+			case _EFFECTDATA_.Type.CreateAttackerParticle:
 				createParticleData = effectData;
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerParticle>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayEffectDefender:
+			case _EFFECTDATA_.Type.CreateDefenderParticle:
 			{
 				createParticleData = effectData;
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1214,11 +1214,11 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Attacker_PlayEffectWorld:
+			case _EFFECTDATA_.Type.CreateWorldParticle:
 				createParticleData = effectData;
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectWorldParticle>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_StopEffect:
+			case _EFFECTDATA_.Type.ParticleRemove:
 				// Finds the particle components spawned earlier by this same attack through the
 				// last PlayEffect entry, and attaches a modifier to each. A stop or modify entry
 				// that comes before any PlayEffect entry matches only effects whose data is null.
@@ -1229,7 +1229,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleRemove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_PauseEffect:
+			case _EFFECTDATA_.Type.ParticlePause:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticlePause effectParticlePause = effect.gameObject.AddComponent<EffectParticlePause>();
@@ -1237,7 +1237,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticlePause);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectFade:
+			case _EFFECTDATA_.Type.ParticleFade:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleFade effectParticleFade = effect.gameObject.AddComponent<EffectParticleFade>();
@@ -1245,7 +1245,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleFade);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectScale:
+			case _EFFECTDATA_.Type.ParticleScale:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleScale effectParticleScale = effect.gameObject.AddComponent<EffectParticleScale>();
@@ -1253,7 +1253,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleScale);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectDirMove:
+			case _EFFECTDATA_.Type.ParticleMoveDir:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleMoveDir effectParticleMoveDir = effect.gameObject.AddComponent<EffectParticleMoveDir>();
@@ -1261,7 +1261,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleMoveDir);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectTraceLinear:
+			case _EFFECTDATA_.Type.ParticleTraceLinear:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleTraceLinear effectParticleTraceLinear = effect.gameObject.AddComponent<EffectParticleTraceLinear>();
@@ -1276,7 +1276,7 @@ public class BattleWnd : BaseWnd
 					(this.m_Effects[count + i] as EffectParticleTraceLinear).m_Index = i;
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectParabola:
+			case _EFFECTDATA_.Type.ParticleParabola:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleParabola effectParticleParabola = effect.gameObject.AddComponent<EffectParticleParabola>();
@@ -1284,7 +1284,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleParabola);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ManaDrag:
+			case _EFFECTDATA_.Type.ParticleDrag:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleDrag effectParticleDrag = controllByIndex.gameObject.AddComponent<EffectParticleDrag>();
@@ -1292,7 +1292,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleDrag);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ManaRotate:
+			case _EFFECTDATA_.Type.ParticleRotate:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleRotate effectParticleRotate = effect.gameObject.AddComponent<EffectParticleRotate>();
@@ -1300,7 +1300,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleRotate);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectAttackerCoordsMove:
+			case _EFFECTDATA_.Type.ParticleAtkCoordMove:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleAtkCoordMove effectParticleAtkCoordMove = controllByIndex.gameObject.AddComponent<EffectParticleAtkCoordMove>();
@@ -1308,7 +1308,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleAtkCoordMove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_EffectDefenderCoordsMove:
+			case _EFFECTDATA_.Type.ParticleDefCoordMove:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createParticleData && r.m_Ar == ar))
 				{
 					EffectParticleDefCoordMove effectParticleDefCoordMove = controllByIndex.gameObject.AddComponent<EffectParticleDefCoordMove>();
@@ -1316,14 +1316,14 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectParticleDefCoordMove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayModelAttacker:
+			case _EFFECTDATA_.Type.CreateAttackerModel:
 				createModelData = effectData;
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectAttackerModel>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayModelDefender:
+			case _EFFECTDATA_.Type.CreateDefenderModel:
 			{
 				createModelData = effectData;
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1334,11 +1334,11 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Attacker_PlayModelWorld:
+			case _EFFECTDATA_.Type.CreateWorldModel:
 				createModelData = effectData;
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectWorldModel>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_StopModel:
+			case _EFFECTDATA_.Type.ModelRemove:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelRemove effectModelRemove = effect.gameObject.AddComponent<EffectModelRemove>();
@@ -1346,7 +1346,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelRemove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelFade:
+			case _EFFECTDATA_.Type.ModelFade:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelFade effectModelFade = effect.gameObject.AddComponent<EffectModelFade>();
@@ -1354,7 +1354,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelFade);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelScale:
+			case _EFFECTDATA_.Type.ModelScale:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelScale effectModelScale = effect.gameObject.AddComponent<EffectModelScale>();
@@ -1362,7 +1362,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelScale);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelDirMove:
+			case _EFFECTDATA_.Type.ModelMoveDir:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelMoveDir effectModelMoveDir = effect.gameObject.AddComponent<EffectModelMoveDir>();
@@ -1370,7 +1370,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelMoveDir);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelTraceLinear:
+			case _EFFECTDATA_.Type.ModelTraceLinear:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelTraceLinear effectModelTraceLinear = effect.gameObject.AddComponent<EffectModelTraceLinear>();
@@ -1384,7 +1384,7 @@ public class BattleWnd : BaseWnd
 					(this.m_Effects[count + i] as EffectModelTraceLinear).m_Index = i;
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelParabola:
+			case _EFFECTDATA_.Type.ModelParabola:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelParabola effectModelParabola = effect.gameObject.AddComponent<EffectModelParabola>();
@@ -1392,7 +1392,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelParabola);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelDrag:
+			case _EFFECTDATA_.Type.ModelDrag:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelDrag effectModelDrag = controllByIndex.gameObject.AddComponent<EffectModelDrag>();
@@ -1400,7 +1400,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelDrag);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelRotate:
+			case _EFFECTDATA_.Type.ModelRotate:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelRotate effectModelRotate = effect.gameObject.AddComponent<EffectModelRotate>();
@@ -1408,7 +1408,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelRotate);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelAttackerCoordsMove:
+			case _EFFECTDATA_.Type.ModelAtkCoordMove:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelAtkCoordMove effectModelAtkCoordMove = controllByIndex.gameObject.AddComponent<EffectModelAtkCoordMove>();
@@ -1416,7 +1416,7 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelAtkCoordMove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_ModelDefenderCoordsMove:
+			case _EFFECTDATA_.Type.ModelDefCoordMove:
 				foreach (EffectBase effect in this.m_Effects.FindAll((EffectBase r) => r.m_EffectData == createModelData && r.m_Ar == ar))
 				{
 					EffectModelDefCoordMove effectModelDefCoordMove = controllByIndex.gameObject.AddComponent<EffectModelDefCoordMove>();
@@ -1424,15 +1424,15 @@ public class BattleWnd : BaseWnd
 					this.m_Effects.Add(effectModelDefCoordMove);
 				}
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayCommonSound:
+			case _EFFECTDATA_.Type.PlaySound:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectSound>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_PlayViberation:
+			case _EFFECTDATA_.Type.EarthQuake:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectEarthQuake>());
 				break;
-			case _EFFECTDATA_.Type.Defender_Motion:
+			case _EFFECTDATA_.Type.DefenderMove:
 			{
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1443,9 +1443,9 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Defender_Reborn:
+			case _EFFECTDATA_.Type.DefenderReborn:
 			{
-				int[] defenders = ar.defenders;
+				int[] defenders = ar.defenders.ToArray();
 				for (int i = 0; i < defenders.Length; i++)
 				{
 					int index = defenders[i];
@@ -1456,19 +1456,19 @@ public class BattleWnd : BaseWnd
 				}
 				break;
 			}
-			case _EFFECTDATA_.Type.Attacker_BattleCameraLookAtAttacker:
+			case _EFFECTDATA_.Type.CameraLookAtAttacker:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectCameraLookAtAttacker>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_BattleCameraRotate:
+			case _EFFECTDATA_.Type.CameraRotate:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectCameraRotate>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_BattleCameraDistance:
+			case _EFFECTDATA_.Type.CameraDistance:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectCameraDistance>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_BattleCameraReset:
+			case _EFFECTDATA_.Type.CameraReset:
 				this.m_Effects.Add(controllByIndex.gameObject.AddComponent<EffectCameraReset>());
 				break;
-			case _EFFECTDATA_.Type.Attacker_FadeScene:
+			case _EFFECTDATA_.Type.FadeScene:
 			{
 				// Only one scene fade may exist at a time. A second fade request while one is
 				// already listed is dropped.
@@ -1965,7 +1965,7 @@ public class BattleWnd : BaseWnd
 		this.m_ComboCount = 0;
 		this.SetCombo();
 		BattleAI.Winner winner = this.m_BattleAI.GetWinner();
-		if (winner == BattleAI.Winner.None)
+		if (winner == BattleAI.Winner.DEUCE)
 		{
 			this.InitBuff(this.m_BattleAI.GetCurrentBuffResult());
 			this.SetCooldown();
@@ -1979,12 +1979,12 @@ public class BattleWnd : BaseWnd
 				base.StartCoroutine(this.OnStart());
 			}
 		}
-		else if (winner == BattleAI.Winner.Attacker)
+		else if (winner == BattleAI.Winner.MONSTER)
 		{
 			base.StartCoroutine(this.YouLose());
 			this.OnMusic(false);
 		}
-		else if (winner == BattleAI.Winner.Defender)
+		else if (winner == BattleAI.Winner.HERO)
 		{
 			base.StartCoroutine(this.YouWin());
 			this.OnMusic(false);
@@ -2028,7 +2028,7 @@ public class BattleWnd : BaseWnd
 		// revive prompt is hidden, not destroyed, so that Resume can show it again.
 		if (protocol.ticket == 0)
 		{
-			BuyPointControll buyPointControll = UnityEngine.Object.Instantiate(this.m_BuyPoint) as BuyPointControll;
+			TELRELIN.BuyPointControll buyPointControll = UnityEngine.Object.Instantiate(this.m_BuyPoint) as TELRELIN.BuyPointControll;
 			buyPointControll.gameObject.SetActive(true);
 			NGUITools.SetLayer(buyPointControll.gameObject, GData.m_CameraTalk.gameObject.layer);
 			this.m_MainScreenControll.LoadNextWnd(buyPointControll);

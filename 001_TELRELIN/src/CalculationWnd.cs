@@ -959,3 +959,15 @@ public class CalculationWnd : BaseWnd
         yield break;
     }
 }
+
+public static class DB_Structs
+{
+    /// <summary>
+    /// Player flag bits. derongable (bit 0) is set once the tutorial is finished; only then does
+    /// the result window offer the friend and raid boss pages.
+    /// </summary>
+    public enum PLAYER_FLAGS : uint
+    {
+        derongable = 0x00000001,
+    }
+}

@@ -137,7 +137,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 		// The loading window is shown before connecting, with a 15s timeout matching the connect
 		// timeout.
 		NowLoading.CreateNowLoading(15.0f,GData.gameMainObject);
-		PatcherMain p=GData.m_PatcherMainObject;
+		PatcherMainObject p=GData.m_PatcherMainObject;
 		if (p!=null && p.m_nIsMaintain!=0) {
 			NowLoading.g_Instance.m_TimeoutMsg=_STRINGDATA_.GetData(252).pString;
 		}
@@ -371,7 +371,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 		NowLoading.CreateNowLoading(15.0f,GData.gameMainObject);
 		GData.PostMessage(TaskType.NetworkTask, 20001, 
 			new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP,TitleControll.m_ConnectionData.wPort,15.0f));
-		PatcherMain PatcherObject=GData.m_PatcherMainObject;
+		PatcherMainObject PatcherObject=GData.m_PatcherMainObject;
 		if (PatcherObject!=null && PatcherObject.m_nIsMaintain!=0) {
 			NowLoading.g_Instance.m_TimeoutMsg=_STRINGDATA_.GetData(252).pString;
 		}

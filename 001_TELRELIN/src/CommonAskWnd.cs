@@ -91,7 +91,7 @@ public class CommonAskWnd : MonoBehaviour
         return ask;
     }
 
-    public static CommonAskWnd CreateCommonAskWnd(string title, string content, Func ok, Func cancel)
+    public static CommonAskWnd CreateCommonAskWnd(string title, string content, Func ok = null, Func cancel = null)
     {
         GameObject AskTemp = GData.dataLoadManager.LoadObject("THSGUIEx/Common/CommonAskWnd");//读取框架
         if (AskTemp == null)
@@ -108,7 +108,7 @@ public class CommonAskWnd : MonoBehaviour
         return CreateCommonAskWnd(title, content, ok, cancel, ask); //创建界面
     }
 
-    public static CommonAskWnd CreateCommonYesNoWnd(string content, Func ok, Func cancel)
+    public static CommonAskWnd CreateCommonYesNoWnd(string content, Func ok, Func cancel = null)
     {
         GameObject AskTemp = GData.dataLoadManager.LoadObject("THSGUIEx/Common/CommonYesNoWnd");//读取框架
         if (AskTemp == null)

@@ -199,7 +199,7 @@ public class DrawPageControl : BaseWnd
 	
 	bool GoRecharge()
 	{
-		BuyPointControll next = (GameObject.Instantiate(Resources.Load("THSGUIEx/ShopWnd/BuyPointWnd")) as GameObject).GetComponent<BuyPointControll>();
+		TELRELIN.BuyPointControll next = (GameObject.Instantiate(Resources.Load("THSGUIEx/ShopWnd/BuyPointWnd")) as GameObject).GetComponent<TELRELIN.BuyPointControll>();
 		next.m_Instance = next.gameObject;
 		
 		next.gameObject.SetActive(false);

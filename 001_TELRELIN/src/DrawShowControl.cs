@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Facebook;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using UnityEngine;
 
 public class DrawShowControl : BaseWnd

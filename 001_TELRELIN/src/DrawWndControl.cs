@@ -136,7 +136,7 @@ public class DrawWndControl : BaseWnd
             if (GData.g_bNight == true)
             {
                 CommonAskWnd.CreateCommonYesNoWnd(
-                GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(1023).pString,
+                _GAMEDATA_<uint, _STRINGDATA_>.GetData(1023).pString,
                 delegate()
                 {
                     MarkSwitching.CreateSwitching(
@@ -223,11 +223,11 @@ public class DrawWndControl : BaseWnd
         }
 
         //===========这里做一个校正，重置了以上的事物到最终状态
-        uint wordNum = (uint)Utility.GetRandomInt(920, 929);
+        uint wordNum = (uint)TELRELIN.Utility.GetRandomInt(920, 929);
         // A random string entry in the 920 to 929 range becomes the line of dialogue. The typing
         // runs in its own coroutine, so it keeps going after OpenEffect ends, and only Leave's
         // StopAllCoroutines halts it.
-        StartCoroutine(WordShow(GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(wordNum).pString));
+        StartCoroutine(WordShow(_GAMEDATA_<uint, _STRINGDATA_>.GetData(wordNum).pString));
 
         m_Talk.transform.localScale = m_TalkStartScale;
 

@@ -30,7 +30,7 @@ public class EffectElement : EffectBase
 		Vector3 posOrigin = m_Adventure.m_UITransform.position;
 		for (int i = 0; i < m_Elements.Length; i++)
 		{
-			if ((m_Ar as BattleAI.ElementResult).elements[i] == BattleAI.ELEMENT.NONE)
+			if ((m_Ar as BattleAI.ElementResult).elements[i] == (int)BattleAI.ELEMENT.NONE)
 				continue; //这种情况不会存在
 			
 			m_Elements[i] = Instantiate(m_BattleWnd.m_CachedElement) as UISprite;

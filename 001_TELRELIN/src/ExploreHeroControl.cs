@@ -28,8 +28,8 @@ public class ExploreHeroControl : BaseWnd
     public static  ExploreHeroClickType m_ClickType;
     public HeroSet.Click m_CurrentClick;
 
-    GameData._EXPLOREDATA_.ExploreType m_ExploreType = GameData._EXPLOREDATA_.ExploreType.INVALID;
-    GameData._EXPLOREDATA_.ExploreLevel m_ExploreLevel = GameData._EXPLOREDATA_.ExploreLevel.INVALID;
+    _EXPLOREDATA_.ExploreType m_ExploreType = _EXPLOREDATA_.ExploreType.TYPE_DEFAULT;
+    _EXPLOREDATA_.ExploreLevel m_ExploreLevel = _EXPLOREDATA_.ExploreLevel.DEFAULT;
 
 	public static string m_Path = "THSGUIEx/ExploreWnd/ExploreHeroList";
 	
@@ -56,7 +56,7 @@ public class ExploreHeroControl : BaseWnd
 
     protected override void Init()
     {
-        m_OrderType.text = GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(GData.PlayerParams.GetHeroOrderType()).pString;
+        m_OrderType.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetHeroOrderType()).pString;
     }
 
     public override void Open()
@@ -133,7 +133,7 @@ public class ExploreHeroControl : BaseWnd
 	public override void Refresh()
 	{
         List<DB_HERO_DATA> m_HeroList = GData.PlayerParams.GetHeroList();
-        m_OrderType.text = GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(GData.PlayerParams.GetHeroOrderType()).pString;
+        m_OrderType.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetHeroOrderType()).pString;
 
 		// A count mismatch means heroes were added or removed, which needs a full rebuild.
 		// Otherwise only enabled cards refresh in place.
@@ -311,12 +311,12 @@ public class ExploreHeroControl : BaseWnd
         }
     }
 
-    public void SetExploreType(GameData._EXPLOREDATA_.ExploreType num)
+    public void SetExploreType(_EXPLOREDATA_.ExploreType num)
     {
         m_ExploreType = num;
     }
 
-    public void SetExploreLevel(GameData._EXPLOREDATA_.ExploreLevel exploreLevel)
+    public void SetExploreLevel(_EXPLOREDATA_.ExploreLevel exploreLevel)
     {
         m_ExploreLevel = exploreLevel;
     }
@@ -329,7 +329,7 @@ public class ExploreHeroControl : BaseWnd
     {
         if (Hero.IsOrganize())
         {
-            NowHero.m_MarkMsg.text = GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(137).pString;
+            NowHero.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(137).pString;
 
             return true;
         }
@@ -337,13 +337,13 @@ public class ExploreHeroControl : BaseWnd
         // "_HeroLock". Any nonzero value counts as locked.
         if (PlayerPrefs.GetInt(Hero.uniqID.ToString() + "_HeroLock", 0) != 0)
         {
-            NowHero.m_MarkMsg.text = GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(138).pString;
+            NowHero.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(138).pString;
 
             return true;
         }
         if (Hero.IsExplore() == true)
         {
-            NowHero.m_MarkMsg.text = GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(139).pString;
+            NowHero.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(139).pString;
 
             return true;
         }
@@ -354,8 +354,8 @@ public class ExploreHeroControl : BaseWnd
     void ExploreHero(DB_HERO_DATA hero, HeroSet nowHero)
     {
         // Nothing happens until the caller has set both the expedition type and the level.
-        if (m_ExploreLevel == GameData._EXPLOREDATA_.ExploreLevel.INVALID ||
-            m_ExploreType == GameData._EXPLOREDATA_.ExploreType.INVALID)
+        if (m_ExploreLevel == _EXPLOREDATA_.ExploreLevel.DEFAULT ||
+            m_ExploreType == _EXPLOREDATA_.ExploreType.TYPE_DEFAULT)
         {
             return;
         }
@@ -372,7 +372,7 @@ public class ExploreHeroControl : BaseWnd
         // The lock is held while the question is shown. Cancel releases it, while confirm keeps it
         // held as the request is sent.
         CommonAskWnd.CreateCommonYesNoWnd(
-        string.Format(GData._GAMEDATA_<uint, GData._STRINGDATA_>.GetData(804).pString, hero.HeroData.pName),
+        string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(804).pString, hero.HeroData.pName),
         delegate()
         {
             NetworkTask.PostPacket(new C2M_HeroExplore()
@@ -428,13 +428,13 @@ public class ExploreHeroControl : BaseWnd
     }
 
     //卡牌探险等级
-    public GameData._EXPLOREDATA_.ExploreLevel GetExploreLevel()
+    public _EXPLOREDATA_.ExploreLevel GetExploreLevel()
     {
         return m_ExploreLevel;
     }
 
     //探险种类
-    public GameData._EXPLOREDATA_.ExploreType GetExploreType()
+    public _EXPLOREDATA_.ExploreType GetExploreType()
     {
         return m_ExploreType;
     }

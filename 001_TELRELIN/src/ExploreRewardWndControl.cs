@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System.Collections.Generic;
 

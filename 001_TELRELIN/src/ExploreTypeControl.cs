@@ -137,7 +137,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.E_HERO_EXPLORE);
+        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_HERO);
         // Kept inactive until the mark transition shows it through AddMarkEffect.
         exploreWnd.gameObject.SetActive(false);
 
@@ -157,7 +157,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.E_GEAR_EXPLORE);
+        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_EQUIP);
         exploreWnd.gameObject.SetActive(false);
 
         Leave(exploreWnd);
@@ -176,7 +176,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.E_ITEM_EXPLORE);
+        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_ITEM);
         exploreWnd.gameObject.SetActive(false);
 
         Leave(exploreWnd);
@@ -201,7 +201,7 @@ public class ExploreTypeControl : BaseWnd {
         if (GData.g_bNight)
         {
             CommonAskWnd.CreateCommonYesNoWnd(
-                GameData._GAMEDATA_ < uint, GameData._STRINGDATA_>.GetData(1023).pString,
+                TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1023).pString,
                 new CommonAskWnd.Func(() =>
                 {
                     MarkSwitching.CreateSwitching(new MarkSwitching.Switch(NightTalk2),true);
@@ -262,7 +262,7 @@ public class ExploreTypeControl : BaseWnd {
         }
         // Picks a random greeting line from string ids 940 to 949.
         uint ID = (uint)Utility.GetRandomInt(940,949);
-        StartCoroutine(WordShow(GameData._GAMEDATA_ < uint, GameData._STRINGDATA_>.GetData(ID).pString));
+        StartCoroutine(WordShow(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(ID).pString));
 
         m_Talk.transform.localScale = m_TalkStartScale;
         foreach (GameObject obj in m_Buttons)
@@ -317,4 +317,15 @@ public class ExploreTypeControl : BaseWnd {
     }
 
     #endregion
+}
+
+/// <summary>
+/// Player flag bits read by this window: bit 0 is set once the first tutorial is passed, and bit 8
+/// marks the explore tutorial (8) as shown.
+/// </summary>
+public enum PlayerFlags : uint
+{
+    None = 0,
+    Explore = 0x00000001,
+    TutorialExplore = 0x00000100,
 }

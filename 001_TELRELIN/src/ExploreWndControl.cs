@@ -67,7 +67,7 @@ public class ExploreWndControl : BaseWnd
     Animation m_SDAnime;//SD動畫
     UnityEngine.Object m_Model;//讀款
     uint m_ExploreID;
-    ExploreType m_ExploreType = ExploreType.NULL;
+    ExploreType m_ExploreType = ExploreType.TYPE_DEFAULT;
 
     #region Function
     //創建頁面Create
@@ -112,7 +112,7 @@ public class ExploreWndControl : BaseWnd
         ShowHeroSD();
 
         //============標籤文字==================
-        if (m_ExploreType == ExploreType.SIMPLE)
+        if (m_ExploreType == ExploreType.TYPE_HERO)
         {
             m_ExploreLabel[(int)LabelTyp.EXPLORE_SIMPLE_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(807).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(819).pString;
             m_ExploreLabel[(int)LabelTyp.EXPLORE_COMMON_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(807).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(820).pString;
@@ -126,7 +126,7 @@ public class ExploreWndControl : BaseWnd
             m_ExploreLabel[(int)LabelTyp.EXPLORE_COMMON_AWARD].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(817).pString;
             m_ExploreLabel[(int)LabelTyp.EXPLORE_HARD_AWARD].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(817).pString;
         }
-        if (m_ExploreType == ExploreType.SPECIAL)
+        if (m_ExploreType == ExploreType.TYPE_EQUIP)
         {
             m_ExploreLabel[(int)LabelTyp.EXPLORE_SIMPLE_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(808).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(819).pString;
             m_ExploreLabel[(int)LabelTyp.EXPLORE_COMMON_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(808).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(820).pString;
@@ -138,7 +138,7 @@ public class ExploreWndControl : BaseWnd
             m_ExploreLabel[(int)LabelTyp.EXPLORE_COMMON_AWARD].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(825).pString;
             m_ExploreLabel[(int)LabelTyp.EXPLORE_HARD_AWARD].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(825).pString;
         }
-        if (m_ExploreType == ExploreType.LIMIT)
+        if (m_ExploreType == ExploreType.TYPE_ITEM)
         {
             m_ExploreLabel[(int)LabelTyp.EXPLORE_SIMPLE_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(809).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(819).pString;
             m_ExploreLabel[(int)LabelTyp.EXPLORE_COMMON_MAPNAME].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(809).pString + " : " + _GAMEDATA_<uint, _STRINGDATA_>.GetData(820).pString;

@@ -118,16 +118,16 @@ public class FriendSet : MonoBehaviour
 	{
 		// The value shown follows the saved friend sort order, defaulting to STRENGTH, which falls
 		// to the level display.
-		int nOrder = PlayerPrefs.GetInt("FriendOrder", (int)Order.FRIEND_ORDER.STRENGTH);
+		int nOrder = PlayerPrefs.GetInt("FriendOrder", (int)TELRELIN.Data.PlayerParams.OrderType.GET);
 		switch(nOrder)
 		{
-			case (int)Order.FRIEND_ORDER.HP:
+			case (int)TELRELIN.Data.PlayerParams.OrderType.HP:
 				return Hero.Attr.nMaxHP.ToString();
-			case (int)Order.FRIEND_ORDER.ATTACK:
+			case (int)TELRELIN.Data.PlayerParams.OrderType.ATK:
 				return Hero.Attr.nATK.ToString();
-			case (int)Order.FRIEND_ORDER.PROTECT:
+			case (int)TELRELIN.Data.PlayerParams.OrderType.RESUME:
 				return Hero.Attr.nResume.ToString();
-			case (int)Order.FRIEND_ORDER.DMG:
+			case (int)TELRELIN.Data.PlayerParams.OrderType.DEF:
 				return Hero.Attr.nDEF.ToString();
 			default:
 				return Hero.level >= Hero.GetLevelLimit() ? "LV MAX" : "Lv." + Hero.level.ToString() ;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Tasks.Base;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols.GameClient.GameServer;

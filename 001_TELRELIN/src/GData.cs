@@ -4,12 +4,9 @@ using TELRELIN;
 using TELRELIN.Tasks;
 using TELRELIN.Tasks.Base;
 using TELRELIN.NetworkTasks;
-using TELRELIN.Store;
-using TELRELIN.WWW;
 using TELRELIN.Debug.Loggers;
 using Oblefen;
 using Oblefen.Tasks;
-using Oblefen.UI;
 
 public static class GData
 {
@@ -228,5 +225,17 @@ public static class GData
     {
 		TW = 0,
 		JP = 1,
+	}
+	public static TELRELIN.GameData._STRINGDATA_ GetData(uint id)
+	{
+		return TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(id);
+	}
+	public static TELRELIN.GameData._WORLDBOSSDATA_ GetWorldBoss(uint id)
+	{
+		return TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORLDBOSSDATA_>.GetData(id);
+	}
+	public static TELRELIN.GameData._WORLDBOSSDATA_ GetWorldBossRank(int index)
+	{
+		return TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._WORLDBOSSDATA_>.GetByIndex(index);
 	}
 }

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System;
 using System.Xml;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Utils;
 
 public class GameMainObject : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using TELRELIN.GameData;
-using FY.GameDefine;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System.Collections;
 using System.Collections.Generic;

@@ -340,9 +340,9 @@ public class HeroSet : MonoBehaviour
             // The order type comes from PlayerPrefs and defaults to order by born. For the stat
             // orders, LateUpdate alternates between the level text and the stat named by the
             // order.
-            switch (PlayerPrefs.GetInt("HeroOrder", (int)HeroMenuControll.m_OrderType.HeroOrderByBorn))
+            switch (PlayerPrefs.GetInt("HeroOrder", (int)TELRELIN.Data.PlayerParams.OrderType.GET))
             {
-                case (int)HeroMenuControll.m_OrderType.HeroOrderByHP:
+                case (int)TELRELIN.Data.PlayerParams.OrderType.HP:
                     m_IsEffect = true;
                     // A level at or above the limit shows MAX instead of the number.
                     if (m_HeroData.level >= m_HeroData.GetLevelLimit())
@@ -351,7 +351,7 @@ public class HeroSet : MonoBehaviour
                         m_EffectString1 = "LV." + m_HeroData.level;
                     m_EffectString2 = m_HeroData.Attr.nMaxHP + "";
                     break;
-                case (int)HeroMenuControll.m_OrderType.HeroOrderByATK:
+                case (int)TELRELIN.Data.PlayerParams.OrderType.ATK:
                     m_IsEffect = true;
                     if (m_HeroData.level >= m_HeroData.GetLevelLimit())
                         m_EffectString1 = "LV MAX";
@@ -359,7 +359,7 @@ public class HeroSet : MonoBehaviour
                         m_EffectString1 = "LV." + m_HeroData.level;
                     m_EffectString2 = m_HeroData.Attr.nATK + "";
                     break;
-                case (int)HeroMenuControll.m_OrderType.HeroOrderByRec:
+                case (int)TELRELIN.Data.PlayerParams.OrderType.RESUME:
                     m_IsEffect = true;
                     if (m_HeroData.level >= m_HeroData.GetLevelLimit())
                         m_EffectString1 = "LV MAX";
@@ -367,7 +367,7 @@ public class HeroSet : MonoBehaviour
                         m_EffectString1 = "LV." + m_HeroData.level;
                     m_EffectString2 = m_HeroData.Attr.nResume + "";
                     break;
-                case (int)HeroMenuControll.m_OrderType.HeroOrderByDEF:
+                case (int)TELRELIN.Data.PlayerParams.OrderType.DEF:
                     m_IsEffect = true;
                     if (m_HeroData.level >= m_HeroData.GetLevelLimit())
                         m_EffectString1 = "LV MAX";
@@ -375,7 +375,7 @@ public class HeroSet : MonoBehaviour
                         m_EffectString1 = "LV." + m_HeroData.level;
                     m_EffectString2 = m_HeroData.Attr.nDEF + "";
                     break;
-                case (int)HeroMenuControll.m_OrderType.HeroOrderByCost:
+                case (int)TELRELIN.Data.PlayerParams.OrderType.COST:
                     m_IsEffect = true;
                     if (m_HeroData.level >= m_HeroData.GetLevelLimit())
                         m_EffectString1 = "LV MAX";

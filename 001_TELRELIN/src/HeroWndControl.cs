@@ -154,7 +154,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(11);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x2000;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, (int)TELRELIN.Tasks.NetworkTasks.NetworkTask.Client2GameServerMessageID.C2M_ModifyFlag, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
             GData.PlayerParams.m_uFlag |= 0x2000;
         }
         Leave(Wnd);
@@ -177,7 +177,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(12);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x0400;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, (int)TELRELIN.Tasks.NetworkTasks.NetworkTask.Client2GameServerMessageID.C2M_ModifyFlag, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
             GData.PlayerParams.m_uFlag |= 0x0400;
         }
 
@@ -201,7 +201,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(13);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x0200;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, (int)TELRELIN.Tasks.NetworkTasks.NetworkTask.Client2GameServerMessageID.C2M_ModifyFlag, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
             GData.PlayerParams.m_uFlag |= 0x0200;
         }
 
@@ -321,7 +321,7 @@ public class HeroWndControl : BaseWnd
 
         // Without a sign check the lock is released here.
         if (GData.PlayerParams.CheckSign())
-            NetworkTasks.NetworkTask.PostPacket(new C2M_LoginSign(), this);
+            TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_LoginSign(), this);
         else
             MainScreenControll.g_Lock = false;
     }

@@ -38,8 +38,8 @@ public class InheritControl : BaseWnd
     }
     protected override void Init()
     {
-        m_InviteID.text = string.Format(_GAMEDATA_STRINGDATA.GetData(791).pString,GData.PlayerParams.AddStringPoint(GData.PlayerParams.m_pInviteId));
-        m_Password.defaultText = _GAMEDATA_STRINGDATA.GetData(793).pString;
+        m_InviteID.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(791).pString,GData.PlayerParams.AddStringPoint(GData.PlayerParams.m_pInviteId));
+        m_Password.defaultText = _GAMEDATA_<uint, _STRINGDATA_>.GetData(793).pString;
     }
 
     void Clear()
@@ -51,12 +51,12 @@ public class InheritControl : BaseWnd
     {
         if (m_Password.text == string.Empty)
         {
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_STRINGDATA.GetData(794).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(794).pString);
             return;
         }
         if (Regex.Matches(m_Password.text, "[a-zA-Z0-9]").Count != m_Password.text.Length)
         {
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_STRINGDATA.GetData(795).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(795).pString);
             return;
         }
         if (MainScreenControll.g_Lock)
@@ -81,7 +81,7 @@ public class InheritControl : BaseWnd
         string Inherit = GData.PlayerParams.AddStringPoint(GData.PlayerParams.m_pInviteId);
         string Password = m_Password.text;
         string Deadline = new System.DateTime(deadline).ToString("yyyy/MM/dd HH:mm:ss");
-        string Result = string.Format(_GAMEDATA_STRINGDATA.GetData(796).pString,Inherit,Password,Deadline);
+        string Result = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(796).pString,Inherit,Password,Deadline);
         CommonAskWnd.CreateCommonAskWnd(string.Empty, Result);
         MainScreenControll.g_Lock = false;
     }

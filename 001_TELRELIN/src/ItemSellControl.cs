@@ -7,10 +7,6 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.MDAccount;
-using BehaviorTree.GameData;
-using BehaviorTree;
-using BehaviorTree.EventScripts;
 using TELRELIN.NetworkTasks;
 
 public class ItemSellControl : BaseWnd
@@ -107,7 +103,7 @@ public class ItemSellControl : BaseWnd
 	{
 		Init ();
 		LoadItem ();
-		m_OrderType.text = GData._GAMEDATA_<uint, _STRINGDATA_>.GetData (GData.PlayerParams.GetItemOrderType ()).pString;
+		m_OrderType.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData (GData.PlayerParams.GetItemOrderType ()).pString;
 
 		MainScreenControll.g_Lock = false;
 	}
@@ -299,12 +295,12 @@ public class ItemSellControl : BaseWnd
 		}
 
 		if (nowItem.m_ItemData.IsLock ()) {
-			nowItem.m_MarkMsg.text = GData._GAMEDATA_<uint, _STRINGDATA_>.GetData (138).pString;
+			nowItem.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData (138).pString;
 			return true;
 		}
 
 		if (GData.PlayerParams.m_HeroItems.TryGetValue (nowItem.m_ItemData.UniqID, out oldID)) {
-			nowItem.m_MarkMsg.text = GData._GAMEDATA_<uint, _STRINGDATA_>.GetData (428).pString;
+			nowItem.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData (428).pString;
 			return true;
 		}
 
@@ -340,7 +336,7 @@ public class ItemSellControl : BaseWnd
 
 	void SetSelectNumber ()
 	{
-		m_SelectNumber.text = string.Format (GData._GAMEDATA_<uint, _STRINGDATA_>.GetData (432).pString, m_SellLists.Count, MAX_SELL_LIMIT);
+		m_SelectNumber.text = string.Format (_GAMEDATA_<uint, _STRINGDATA_>.GetData (432).pString, m_SellLists.Count, MAX_SELL_LIMIT);
 	}
 
 	void ItemSell ()
@@ -401,7 +397,7 @@ public class ItemSellControl : BaseWnd
 
 		m_ForceRefresh = true;
 		RefreshItemList ();
-		m_OrderType.text = GData._GAMEDATA_<uint, _STRINGDATA_>.GetData (GData.PlayerParams.GetItemOrderType ()).pString;
+		m_OrderType.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData (GData.PlayerParams.GetItemOrderType ()).pString;
 	}
 
 	public override void Back ()

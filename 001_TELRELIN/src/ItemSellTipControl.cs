@@ -5,11 +5,6 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.MDServer;
-using TELRELIN.Network.Protocols.GameClient.MDAccount;
-using TELRELIN.Network.Protocols.PayServer;
-using BehaviorTree.GameData;
-using BehaviorTree;
 using TELRELIN.NetworkTasks;
 
 public class ItemSellTipControl : BaseWnd

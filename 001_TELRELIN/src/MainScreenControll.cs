@@ -1,5 +1,4 @@
 using TELRELIN;
-using FY.Battle;
 using TELRELIN.GameData;
 using System.Collections;
 using System.Collections.Generic;

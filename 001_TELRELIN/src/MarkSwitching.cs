@@ -22,8 +22,8 @@ public class MarkSwitching : MonoBehaviour
                 SwitchFunc();
             return;
         }
-        g_Instance = ((GameObject)Instantiate( TELRELIN.GData.dataLoadManager.LoadObject( "THSGUIEx/Common/MarkSwitching" ) )).GetComponent<MarkSwitching>();
-        g_Instance.transform.parent = TELRELIN.GData.m_MainPanel.transform;
+        g_Instance = ((GameObject)Instantiate( GData.dataLoadManager.LoadObject( "THSGUIEx/Common/MarkSwitching" ) )).GetComponent<MarkSwitching>();
+        g_Instance.transform.parent = GData.m_MainPanel.transform;
         g_Instance.m_SwitchFunc = SwitchFunc;
         g_Instance.StartCoroutine( g_Instance.Co( IsBack ) );
     }

@@ -39,7 +39,7 @@ public class MarketControll : BaseWnd {
         // target are ignored even if they are active.
         foreach (DB_ACTIVITY_DATA activity in GData.PlayerParams.m_Activities) {
             // Invalid type
-            if (activity.type != (ushort)_ACTIVITY_TYPE_.ACTIVITY_TYPE_MARKET)
+            if (activity.type != (ushort)TELRELIN._ActivityType._MARKET)
                 continue;
 
             // Repated invalid target id

@@ -29,7 +29,7 @@ public class NewsBtnSet : MonoBehaviour
         {
             DateTime s_DateTime = new DateTime(data.lStartTime);
             DateTime e_DateTime = new DateTime(data.lEndTime);
-            m_Date.text = string.Format(_GAMEDATA_STRINGDATA.GetData(501).pString,
+            m_Date.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(501).pString,
                 s_DateTime.Month.ToString("00"),
                 s_DateTime.Day.ToString("00"),
                 e_DateTime.Month.ToString("00"),

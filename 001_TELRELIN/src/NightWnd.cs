@@ -224,7 +224,7 @@ public class NightWnd : BaseWnd
         // branch actually taken.
         C2M_Night info = new C2M_Night();
         info.night = m_NightDatas[m_NightDatas.Count - 1].id;
-        GData.PostMessage(TaskType.NetworkTask, MessageID.NET_NIGHT, info);
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, info);
     }
 
     /// <summary>

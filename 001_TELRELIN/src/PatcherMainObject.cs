@@ -12,7 +12,6 @@ using System;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Utils;
 
 public class PatcherMainObject : MonoBehaviour
 {
@@ -42,7 +41,7 @@ public class PatcherMainObject : MonoBehaviour
 		m_ErrorText.m_nStringID = 0;
 
 		m_UpdateSucess = false;
-		m_ProtocolVersion = ProtocolID.RESPONSE_PROTOCOL_VERSION.ToString("x");
+		m_ProtocolVersion = ProtocolID.Version.ToString("x");
 		m_uTotalCRC = 0;
 
 		StartCoroutine(Co(RequestVersion()));

@@ -300,7 +300,7 @@ public class ReceiveMailControll : BaseWnd
 		m_MailDelect.SetActive(!Mail.IsLock());
 		m_MailLock.transform.localPosition = new Vector3(Mail.IsLock()? 0f: 0f, 32f, 0f);
 		
-		m_MailLockLabel.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(Mail.IsLock()? 1017: 1015).pString;
+		m_MailLockLabel.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(Mail.IsLock()? 1017u: 1015u).pString;
 		
 		StartCoroutine(ReadOpen());
 	}
@@ -370,7 +370,7 @@ public class ReceiveMailControll : BaseWnd
 		m_MailDelect.SetActive(!Mail.IsLock());
 		m_MailLock.transform.localPosition = new Vector3(Mail.IsLock()? 0f: 0f, 32f, 0f);
 		
-		m_MailLockLabel.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(Mail.IsLock()? 1017: 1015).pString;
+		m_MailLockLabel.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(Mail.IsLock()? 1017u: 1015u).pString;
 		
 		// The list row is updated as well, so the lock state it shows matches the read panel.
 		m_NowMail.SetData(Mail);

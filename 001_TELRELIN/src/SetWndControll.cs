@@ -38,7 +38,7 @@ public class SetWndControll : BaseWnd
             TutorialWnd.CreateTutorialWnd(6);
             C2M_ModifyFlag flag = new C2M_ModifyFlag();
             flag.add = 0x00000020;
-            GData.PostMessage(TaskType.NetworkTask, (int)_Message.NETWORK_REQUEST, flag);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, flag);
             GData.PlayerParams.m_uFlag |= 0x00000020;
         }
     }
@@ -204,7 +204,7 @@ public class SetWndControll : BaseWnd
         MainScreenControll.g_Lock = true;
         if (GData.g_bNight)
         {
-            CommonAskWnd.CreateCommonYesNoWnd(_GAMEDATA_STRINGDATA.GetData(1023).pString,
+            CommonAskWnd.CreateCommonYesNoWnd(_GAMEDATA_<uint, _STRINGDATA_>.GetData(1023).pString,
                 (() => { MarkSwitching.CreateSwitching(NightTalk2, true); return true; }),
                 (() => { MainScreenControll.g_Lock = false; return true; }));
         }
@@ -288,7 +288,7 @@ public class SetWndControll : BaseWnd
         }
         uint ran = (uint)Utility.GetRandomInt(960, 969);
 
-        StartCoroutine(WordShow(_GAMEDATA_STRINGDATA.GetData(ran).pString));
+        StartCoroutine(WordShow(_GAMEDATA_<uint, _STRINGDATA_>.GetData(ran).pString));
 
         m_Talk.transform.localScale = m_TalkStartScale;
         foreach (GameObject obj in m_Buttons)

@@ -299,7 +299,7 @@ public class ShopWndControll : BaseWnd {
         DB_AWARD_RECORD record;
         // The suggestion button stays visible unless a suggestion award exists that was updated 30
         // days ago or less; 31 days after the update, it shows again.
-        if (GData.PlayerParams.m_AwardRecords.TryGetValue((byte)_AWARDID_.AWARD_SUGGESTION, out record)) {
+        if (GData.PlayerParams.m_AwardRecords.TryGetValue((byte)TELRELIN._AwardType.AWARD_SUGGESTION, out record)) {
             // UpdateTime is read as ticks.
             DateTime time = new DateTime(record.UpdateTime);
             m_Buttons[6].SetActive(DateTime.Now.Date - time.Date > new TimeSpan(30, 0, 0, 0));

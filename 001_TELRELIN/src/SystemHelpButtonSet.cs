@@ -55,7 +55,7 @@ public class SystemHelpButtonSet : MonoBehaviour
 	public void SetData(uint number)
 	{
 		m_Number = number;
-		m_Title.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_Number).pString;
+		m_Title.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_Number).pString;
 	}
 
 	public void Refresh()

@@ -56,7 +56,7 @@ public class SystemHelpInfoControl : BaseWnd
 	protected override void Init()
 	{
 		// The page's start number is its own title; its topics begin at the next number.
-		m_Title.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_HelpStartNumber).pString;
+		m_Title.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_HelpStartNumber).pString;
 		base.Init();
 	}
 

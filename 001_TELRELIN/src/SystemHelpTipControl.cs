@@ -51,8 +51,8 @@ public class SystemHelpTipControl : BaseWnd
 
 	protected override void Init()
 	{
-		m_Title.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_Number).pString;
-		m_Info.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_Number + 1).pString;
+		m_Title.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_Number).pString;
+		m_Info.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_Number + 1).pString;
 	}
 
 	public override void Back()

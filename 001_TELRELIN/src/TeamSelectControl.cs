@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.GameData;
-using Widget;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using NGUI;
 using TELRELIN.NetworkTasks;
-using Network;
 
 /// <summary>
 /// Screen for choosing one of six saved squads before a stage. Its input lock g_Lock is set by each
@@ -223,13 +220,13 @@ public class TeamSelectControl : BaseWnd
     /// </summary>
     private void HeroClick(DB_HERO_DATA Hero)
     {
-        if (g_Lock == true)
+        if (MainScreenControll.g_Lock == true)
         {
             return;
         }
         else
         {
-            g_Lock = true;
+            MainScreenControll.g_Lock = true;
         }
         HeroDetail Next = HeroDetail.Create();
         Next.CanCombine = false;
@@ -282,13 +279,13 @@ public class TeamSelectControl : BaseWnd
         _POINTDATA_ pt = _GAMEDATA_<uint, _POINTDATA_>.GetData(m_PointID);
         if (pt != null)
         {
-            if (g_Lock == true)
+            if (MainScreenControll.g_Lock == true)
             {
                 return;
             }
             else
             {
-                g_Lock = true;
+                MainScreenControll.g_Lock = true;
             }
 
             // CheckLimit returns true when the team fails the stage rule.
@@ -534,7 +531,7 @@ public class TeamSelectControl : BaseWnd
                 break;
         }
         // Sally returned early without releasing the lock, so the lock is released here.
-        g_Lock = false;
+        MainScreenControll.g_Lock = false;
     }
 
     private string SetMessage(string msg, _POINTDATA_ point)
@@ -580,13 +577,13 @@ public class TeamSelectControl : BaseWnd
 
     private void AutoEquip()
     {
-        if (g_Lock == true)
+        if (MainScreenControll.g_Lock == true)
         {
             return;
         }
         else
         {
-            g_Lock = true;
+            MainScreenControll.g_Lock = true;
         }
         AutoEquipTipControl AT = AutoEquipTipControl.Create();
         AT.gameObject.SetActive(false);
@@ -595,7 +592,7 @@ public class TeamSelectControl : BaseWnd
 
     private bool IsOK()
     {
-        g_Lock = false;
+        MainScreenControll.g_Lock = false;
         return true;
     }
 
@@ -605,7 +602,7 @@ public class TeamSelectControl : BaseWnd
     private void OnTimeout()
     {
         MarkSwitching.Back();
-        g_Lock = false;
+        MainScreenControll.g_Lock = false;
     }
 
     /// <summary> 菜单出现协程 </summary>
@@ -621,7 +618,7 @@ public class TeamSelectControl : BaseWnd
         }
         m_Menu.transform.localPosition = m_MenuStartPos;
         // Input stays locked until the slide-in has finished.
-        g_Lock = false;
+        MainScreenControll.g_Lock = false;
         yield break;
     }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Tasks.Base;
 using TELRELIN.NetworkTasks;
 using Oblefen.Tasks;
@@ -63,7 +64,7 @@ public class TitleControll : MonoBehaviour
 			if (Data == null)
 				break;
 			
-			if (GData.g_ServerType == GData.SERVERTYPE.FY && Data.cFY == 0)
+			if (GData.g_ServerType == GData.SERVERTYPE.TELRELIN && Data.cFY == 0)
 				continue;
 			if (GData.g_ServerType == GData.SERVERTYPE.TW_TEST && Data.cTW_TEST == 0)
 				continue;
@@ -280,13 +281,13 @@ public class TitleControll : MonoBehaviour
 		    m_CreateName.text.Length < 1 ||
 		    m_CreateName.text == string.Empty)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(607).pString, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(607).pString, null, null);
 			yield break;
 		}
 		
 		if (GameData._STRINGDATA_.IsFilterWord(m_CreateName.text))
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(613).pString, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(613).pString, null, null);
 			yield break;
 		}
 		
@@ -334,7 +335,7 @@ public class TitleControll : MonoBehaviour
 		if (m_ContinueCode.text == string.Empty ||
 		    m_ContinuePasswd.text == string.Empty)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(721).pString, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(721).pString, null, null);
 			yield break;
 		}
 		
@@ -486,7 +487,7 @@ public class TitleControll : MonoBehaviour
 		{
 			FB.Logout();
 			
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(643).pString, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(643).pString, null, null);
 		}
 		
 		NowLoading.DestroyNowLoading();
@@ -746,7 +747,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg, null, null);
 			
 			if (m_Now1758Wnd == CHANGE)
 			{
@@ -778,12 +779,12 @@ public class TitleControll : MonoBehaviour
 			         m_1758RegisterPwd.text == string.Empty ||
 			         m_1758RegisterPwd2.text == string.Empty)
 			{
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(638).pString, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(638).pString, null, null);
 				can_send = false;
 			}
 			else if (m_1758RegisterPwd.text != m_1758RegisterPwd2.text)
 			{
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null, null);
 				can_send = false;
 			}
 			
@@ -868,7 +869,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(635).pString : msg, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(635).pString : msg, null, null);
 		}
 	}
 
@@ -879,7 +880,7 @@ public class TitleControll : MonoBehaviour
 		
 		if (m_1758ChangePwd.text != m_1758ChangePwd2.text)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null, null);
 			yield break;
 		}
 		
@@ -934,7 +935,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(636).pString : msg, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(636).pString : msg, null, null);
 		}
 		
 		Back1758Wnd();
@@ -993,7 +994,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(637).pString : msg, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(637).pString : msg, null, null);
 			Back1758Wnd();
 		}
 	}

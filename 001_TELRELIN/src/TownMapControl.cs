@@ -202,11 +202,11 @@ public class TownMapControl : BaseWnd
 			{
 				(m_MainScreenControll.m_NowWnd as BaseWnd).gameObject.SetActive(false);
 				m_MainScreenControll.m_DelWnd = nowWnd.gameObject;
-				m_MainScreenControll.AddMarkEffect();
+				m_MainScreenControll.AddMarkEffect(null);
 			}
 			else
 			{
-				m_MainScreenControll.LoadNextWnd();
+				m_MainScreenControll.LoadNextWnd(null);
 			}
 		}
 	}

@@ -103,22 +103,22 @@ public class TutorialWnd : MonoBehaviour
         ClearGarbages();
         switch (m_Tutorials[m_Index].cType)
         {
-            case _TUTORIALDATA_.Type.Summary:
+            case _TUTORIALDATA_.Type.SUMMARY:
                 StartCoroutine(UpdateDataSummary(m_Tutorials[m_Index]));
                 break;
-            case _TUTORIALDATA_.Type.Dialog:
+            case _TUTORIALDATA_.Type.DIALOG:
                 StartCoroutine(UpdateDataDialog(m_Tutorials[m_Index]));
                 break;
-            case _TUTORIALDATA_.Type.Delay:
+            case _TUTORIALDATA_.Type.DELAY:
                 StartCoroutine(UpdateDataDelay(m_Tutorials[m_Index]));
                 break;
-            case _TUTORIALDATA_.Type.RandomClick:
+            case _TUTORIALDATA_.Type.RANDOM_CLICK:
                 StartCoroutine(UpdateDataRandomClick(m_Tutorials[m_Index]));
                 break;
-            case _TUTORIALDATA_.Type.AssignClick:
+            case _TUTORIALDATA_.Type.ASSIGN_CLICK:
                 StartCoroutine(UpdateDataAssignClick(m_Tutorials[m_Index]));
                 break;
-            case _TUTORIALDATA_.Type.AssignDrag:
+            case _TUTORIALDATA_.Type.ASSIGN_DRAG:
                 StartCoroutine(UpdateDataAssignDrag(m_Tutorials[m_Index]));
                 break;
         }
@@ -134,7 +134,7 @@ public class TutorialWnd : MonoBehaviour
 
         // Change Sumary
         if (m_Index == 0 ||
-            m_Tutorials[m_Index - 1].cType != _TUTORIALDATA_.Type.Summary ||
+            m_Tutorials[m_Index - 1].cType != _TUTORIALDATA_.Type.SUMMARY ||
             m_Tutorials[m_Index - 1].pParams[0] != tutorialData.pParams[0] ||
             m_Tutorials[m_Index - 1].pParams[1] != tutorialData.pParams[1])
         {
@@ -1281,7 +1281,7 @@ public class TutorialWnd : MonoBehaviour
             SkillOrderSet.ResetLinkRune();
             return;
         }
-        if (SkillOrderSet.GetCurrentRuneOrder(front) != order)
+        if (SkillOrderSet.GetCurrentRuneOrder(front, AdventurerControll.g_Target) != order)
         {
             SkillOrderSet.ResetLinkRune();
             return;
@@ -2598,9 +2598,9 @@ public class TutorialWnd : MonoBehaviour
         input.m_BlackMark.gameObject.layer = gameObject.layer;
         input.m_BlackMark.transform.localPosition = Vector3.zero;
         m_Garbages.Add(input.m_BlackMark.gameObject);
-        // Only the INVITE flag on the player advances this step. The OK and Cancel handlers always
+        // Only the tutorial flag, set by the M2C_FinishTutorial reply, advances this step. The OK and Cancel handlers always
         // return false, so the input window stays open until then.
-        while ((GData.PlayerParams.m_uFlag & (uint)(TELRELIN.Game.FLAG.BITS.INVITE)) == 0)
+        while ((GData.PlayerParams.m_uFlag & (uint)(TELRELIN._FlagDefine.FLAG_TUTORIAL)) == 0)
         {
             yield return null;
         }

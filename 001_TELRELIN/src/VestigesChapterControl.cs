@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TELRELIN.GameData;
-using Widget;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using Network;
-using NGUI;
 
 /// <summary> 存在战痕封印的界面的控制脚本 </summary>
 public class VestigesChapterControl : BaseWnd
@@ -139,13 +136,13 @@ public class VestigesChapterControl : BaseWnd
         // The name is stored even when the click is then rejected.
         m_ChapterName = ChapterName;
         _POINTDATA_ pt = _GAMEDATA_<uint, _POINTDATA_>.GetData(Group);
-        if (g_Lock == true || pt == null || !pt.Valid || ChapterName == string.Empty)
+        if (MainScreenControll.g_Lock == true || pt == null || !pt.Valid || ChapterName == string.Empty)
         {
             return;
         }
         else
         {
-            g_Lock = true;
+            MainScreenControll.g_Lock = true;
         }
         VestigesPointControll VPC = VestigesPointControll.Create();
         VPC.SetData(Group, ChapterName);

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using FYD.TUTORIAL;
-using FY.UI;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System.Collections.Generic;
-using FYTools.PlayerPrefsEncry;
 
 /// <summary>
 /// Island screen controller: slides the title in from the left and the island menu in from the

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using FYD.TUTORIAL;
-using FY.UI;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using System.Collections.Generic;
-using FYTools.PlayerPrefsEncry;
 
 /// <summary>
 /// Map window with two modes: MAP lists the player's open maps on a draggable map, and ACTIVE lists

@@ -203,7 +203,7 @@ public class VestigesPointControll : BaseWnd
 	private bool GoRecharge()
 	{
 		Object Res = Resources.Load("THSGUIEx/ShopWnd/BuyPointWnd");
-		BuyPointControll Details = ((GameObject)Instantiate(Res)).GetComponent<BuyPointControll>();
+		TELRELIN.BuyPointControll Details = ((GameObject)Instantiate(Res)).GetComponent<TELRELIN.BuyPointControll>();
 		Details.m_Instance = Details.gameObject;
 
 		Details.gameObject.SetActive(false);

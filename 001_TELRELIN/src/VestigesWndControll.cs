@@ -5,7 +5,6 @@ using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.NetworkTasks;
-using TELRELIN.Network.Protocols.Activity;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 public class VestigesWndControll : BaseWnd

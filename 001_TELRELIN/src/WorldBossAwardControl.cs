@@ -217,7 +217,7 @@ public class WorldBossAwardControl : MonoBehaviour
         UnityEngine.Object down = Resources.Load("THSGUIEx/VestigesWnd/WorldBossAward");
 
         int index = 0;
-        WORLDBOSSDATA worldboss;
+        TELRELIN.GameData._WORLDBOSSDATA_ worldboss;
         // Rank bands are read by increasing index until the lookup returns null; the list order is
         // the index order, and each row sits 270 units below the previous one.
         while((worldboss = GData.GetWorldBossRank(index)) != null)

@@ -3638,6 +3638,10 @@ public class BattleAI : C
         MONSTER,                // 怪方胜利
         HERO,                   // 英雄方胜利
     }
+    public enum ELEMENT
+    {
+        NONE,                   // 无属性
+    }
     protected delegate List<Battler> RangeFunc(Battler attacker);   // 给定施术者，返回受术者集合
     #endregion
 

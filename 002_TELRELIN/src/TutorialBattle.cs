@@ -126,7 +126,7 @@ public class TutorialBattle : BattleAI
         m_Coroutine.m_Name = "CastMagic";
         TELRELIN.GameData._MAGICDATA_ magic = new TELRELIN.GameData._MAGICDATA_()
         {
-            cRange = new TELRELIN.GameData._MAGICDATA_.c[] { TELRELIN.GameData._MAGICDATA_.c.EnemyAll },
+            cRange = new TELRELIN.GameData._MAGICDATA_.RangeType[] { TELRELIN.GameData._MAGICDATA_.RangeType.EnemyAll },
             cRule = new TELRELIN.GameData._MAGICDATA_.Rule[] { TELRELIN.GameData._MAGICDATA_.Rule.AddHP },
             nParam = new int[1, 3] {{ 0, -100, 0 }}
         };

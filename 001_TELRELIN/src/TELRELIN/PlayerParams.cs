@@ -1077,7 +1077,7 @@ namespace	TELRELIN
                     }
                     else
                     {
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             // A daily award with a prerequisite is skipped unless that
                             // prerequisite was claimed today.
@@ -1117,7 +1117,7 @@ namespace	TELRELIN
                                 continue;
                             }
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             // A one-time award is listed only if it was never claimed, and when it
                             // has a prerequisite, only once that prerequisite has been claimed on
@@ -1200,7 +1200,7 @@ namespace	TELRELIN
 			public int GetAwardCountByFinType(byte FinType)
 			{
 				// Activity awards are counted from their own list, not from m_GetAwards.
-				if(FinType == (int)_AWARDDATA_.AwardFinType.FIN_ACTIVITY_AWARD)
+				if(FinType == (int)_AWARDDATA_.AwardFinType.ACTIVITY_AWARD)
 				{
 					return	m_ActivityAwardList.Count;
 				}
@@ -1221,7 +1221,7 @@ namespace	TELRELIN
                     return false;
 
                 //检查是否领取过
-                if (Award.Type == _AWARDDATA_.AwardType.EveryOne && m_Awards.ContainsKey(AwardID))
+                if (Award.Type == _AWARDDATA_.AwardType.ONCE && m_Awards.ContainsKey(AwardID))
                     return false;
 
                 if (m_Awards.ContainsKey(AwardID))
@@ -1247,7 +1247,7 @@ namespace	TELRELIN
                 // check a count against Finval.
                 switch (Award.FinType)
                 {
-                    case _AWARDDATA_.AwardFinType.FIN_LOGIN_COUNT:
+                    case _AWARDDATA_.AwardFinType.LOGIN_COUNT:
                         nCount = GetAwardCount((byte)_AwardType.AWARD_LOGIN);
                         if (nCount >= Award.Finval)
                             return true;
@@ -1265,7 +1265,7 @@ namespace	TELRELIN
                             return true;
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_INVITE_COUNT:
+                    case _AWARDDATA_.AwardFinType.INVITE:
                         // A zero or negative Finval means the award only needs the invited flag.
                         if (Award.Finval > 0)
                         {
@@ -1278,13 +1278,13 @@ namespace	TELRELIN
                             return m_IsInvite;
                         }
 
-                    case _AWARDDATA_.AwardFinType.FIN_COST_PP_COUNT:
+                    case _AWARDDATA_.AwardFinType.POINT_BUY:
                         if (m_lTotalPoints >= Award.Finval)
                             return true;
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_CONTINUE_SIGN_COUNT:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                    case _AWARDDATA_.AwardFinType.KEEP_LOGIN:
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1298,7 +1298,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_CONTINUE_ACC);
                             if (nCount >= Award.Finval)
@@ -1307,8 +1307,8 @@ namespace	TELRELIN
                         }
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_DRAW_COUNT:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                    case _AWARDDATA_.AwardFinType.REPUTATION_DRAW:
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1320,7 +1320,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_DRAW_TIMES_ACC);
                             if (nCount >= Award.Finval)
@@ -1329,8 +1329,8 @@ namespace	TELRELIN
                         }
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_GOLD_DRAW_COUNT:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                    case _AWARDDATA_.AwardFinType.POINT_DRAW:
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1342,7 +1342,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_GOLD_DRAW_TIMES_ACC);
                             if (nCount >= Award.Finval)
@@ -1351,8 +1351,8 @@ namespace	TELRELIN
                         }
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_GO_BATTLE_COUNT:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                    case _AWARDDATA_.AwardFinType.BATTLE_COUNT:
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1364,7 +1364,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_GO_BATTLE_ACC);
                             if (nCount >= Award.Finval)
@@ -1373,7 +1373,7 @@ namespace	TELRELIN
                         }
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_LEVEL:
+                    case _AWARDDATA_.AwardFinType.PLAYER_LEVEL:
                         if (m_cLevel >= Award.Finval)
                             return true;
                         return false;
@@ -1389,7 +1389,7 @@ namespace	TELRELIN
                         return PointIsOpen(Point);
 
                     case _AWARDDATA_.AwardFinType.FIN_GO_BATTLE_AL_COUNT:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1410,7 +1410,7 @@ namespace	TELRELIN
                             }
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             DB_POINT_RECORD Res = new DB_POINT_RECORD();
                             if (!m_PointRecords.TryGetValue(Award.Finterm, out Res))
@@ -1419,13 +1419,13 @@ namespace	TELRELIN
                         }
                         return false;
 
-                    case _AWARDDATA_.AwardFinType.FIN_FRIENDS:
+                    case _AWARDDATA_.AwardFinType.FRIEND_COUNT:
                         if(m_Friends.Count >= Award.Finval)
                             return true;
                         return false;
 
                     case _AWARDDATA_.AwardFinType.FIN_HERO_BOOK:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1437,7 +1437,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_HERO_BOOK_ACC);
                             if (nCount >= Award.Finval)
@@ -1447,7 +1447,7 @@ namespace	TELRELIN
                         return false;
 
                     case _AWARDDATA_.AwardFinType.FIN_CHANGE_POWER:
-                        if (Award.Type == _AWARDDATA_.AwardType.EveryDay)
+                        if (Award.Type == _AWARDDATA_.AwardType.EVERYDAY)
                         {
                             if (!IsFast && Award.Before != 0)
                             {
@@ -1459,7 +1459,7 @@ namespace	TELRELIN
                                 return true;
                             return false;
                         }
-                        else if (Award.Type == _AWARDDATA_.AwardType.EveryOne)
+                        else if (Award.Type == _AWARDDATA_.AwardType.ONCE)
                         {
                             nCount = GetAwardCount((byte)_AwardType.AWARD_SWITCH_TEAM_ACC);
                             if (nCount >= Award.Finval)
@@ -1468,7 +1468,7 @@ namespace	TELRELIN
                         }
                         return false;
 
-						case _AWARDDATA_.AwardFinType.FIN_HAVE_RANK:
+						case _AWARDDATA_.AwardFinType.HERO_RANK:
 							// Counts heroes whose rank equals Finterm exactly.
 							nCount = m_Heros.Values.ToList().FindAll(x=>x.HeroData.Rank == Award.Finterm).Count;
 							if(nCount >= Award.Finval)
@@ -1478,24 +1478,24 @@ namespace	TELRELIN
 
 
 
-						case _AWARDDATA_.AwardFinType.FIN_HP:
+						case _AWARDDATA_.AwardFinType.HERO_HP:
 							// Counts heroes whose stat is at least Finterm, against the Finval
 							// required count. The three cases below follow the same rule.
 							nCount = m_Heros.Values.ToList().FindAll(x => x.Attr.nMaxHP >= Award.Finterm).Count;
 							if(nCount >= Award.Finval)
 							    return true;
 							return false;
-						case _AWARDDATA_.AwardFinType.FIN_ATK:
+						case _AWARDDATA_.AwardFinType.HERO_ATK:
 							nCount = m_Heros.Values.ToList().FindAll(x=>x.Attr.nATK >= Award.Finterm).Count;
 							if(nCount >= Award.Finval)
 							    return true;
 							return false;
-						case _AWARDDATA_.AwardFinType.FIN_RESUME:
+						case _AWARDDATA_.AwardFinType.HERO_RESUME:
 							nCount = m_Heros.Values.ToList().FindAll(x=>x.Attr.nResume >= Award.Finterm).Count;
 							if(nCount >= Award.Finval)
 							    return true;
 							return false;
-						case _AWARDDATA_.AwardFinType.FIN_DEF:
+						case _AWARDDATA_.AwardFinType.HERO_DEF:
 							nCount = m_Heros.Values.ToList().FindAll(x=>x.Attr.nDEF >= Award.Finterm).Count;
 							if(nCount >= Award.Finval)
 							    return true;
@@ -1517,7 +1517,7 @@ namespace	TELRELIN
 							if(nCount >= Award.Finval)
 								return true;
 							return false;
-						case _AWARDDATA_.AwardFinType.FIN_PVP_COUNT:
+						case _AWARDDATA_.AwardFinType.PVP_BATTLE:
 							nCount = GetAwardCount((byte)_AwardType.AWARD_OUTLANDSALLY_BATTLE);
 							if(nCount >= Award.Finval)
 								return true;
@@ -1533,7 +1533,7 @@ namespace	TELRELIN
 								return true;
 							return false;
 
-						case _AWARDDATA_.AwardFinType.FIN_PVP_RANK:
+						case _AWARDDATA_.AwardFinType.PVP_RANK:
 							return false;
 
 

@@ -173,6 +173,22 @@ namespace TELRELIN.GameData
             /// 活动奖励
             /// </summary>
             ACTIVITY_AWARD = 33,
+            // Conditions that PlayerParams.IsGetAward checks beyond the ones above.
+            FIN_ACH_COUNT = 34,
+            FIN_ONLINE_COUNT = 35,
+            FIN_PASS_PH = 36,
+            FIN_GO_BATTLE_AL_COUNT = 37,
+            FIN_HERO_BOOK = 38,
+            FIN_CHANGE_POWER = 39,
+            FIN_HERO_LIMIT = 40,
+            FIN_RAIDBOSS_COUNT = 41,
+            FIN_WORLDBOSS_COUNT = 42,
+            FIN_PVP_WIN = 43,
+            FIN_PVP_LOSS = 44,
+            FIN_SIGN = 45,
+            FIN_DONATE_COUNT = 46,
+            FIN_CUT_FLAG = 47,
+            FIN_CONTINUE_UNSIGN = 48,
         }
         #endregion
         /// <summary>

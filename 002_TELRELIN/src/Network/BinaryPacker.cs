@@ -188,9 +188,8 @@ namespace TELRELIN.Network
             for (int i = 0; i < values.Length; i++)
             {
                 sbyte value = values[i];
-                // Sends the full 2-byte short for each element. GetArray_sbyte reads only 1 byte
-                // per element, so the two formats do not match.
-                PackData(BitConverter.GetBytes((short)value));
+                // One byte per element, as PackS8 writes and GetArray_sbyte reads.
+                PackData(BitConverter.GetBytes((short)value), 1);
             }
         }
 

@@ -1,3 +1,4 @@
+using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network;
@@ -653,7 +654,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadResources(recvparam.resources);
             GData.PlayerParams.LoadPoints(recvparam.points);
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty,  TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(511).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty,  TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(511).pString, null, null);
 
             MainScreenControll.g_Lock = false;
         }
@@ -679,7 +680,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nHeroLimit = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(514).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(514).pString, null, null);
 
             MainScreenControll.g_Lock = false;
         }
@@ -692,7 +693,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nItemLimit = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(517).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(517).pString, null, null);
 
             MainScreenControll.g_Lock = false;
         }
@@ -705,7 +706,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nFriendLimitEx = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(520).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(520).pString, null, null);
         }
 
         public void M2C_RequestMate(ProtocolBase protocol)
@@ -758,7 +759,7 @@ namespace Oblefen.Tasks
             }
             m_MainScreenControll.UpdatePlayer();
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(535).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(535).pString, null, null);
         }
 
         public void M2C_SellHeros(ProtocolBase protocol)
@@ -1263,7 +1264,7 @@ namespace Oblefen.Tasks
                 }
             }
 
-            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg);
+            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg, null, null);
 
             MainScreenControll.g_Lock = false;
         }
@@ -1307,7 +1308,7 @@ namespace Oblefen.Tasks
                 (m_MainScreenControll.m_NowWnd as RaidBossInvitingControll).Load();
             }
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(246).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(246).pString, null, null);
         }
 
         public void M2C_RequestRaidBossInvited(ProtocolBase protocol)
@@ -1615,12 +1616,12 @@ namespace Oblefen.Tasks
             foreach (DB_HERO_DATA hero in recvparam.heros)
             {
                 GData.PlayerParams.m_Heros.Add(hero.uniqID, hero);
-                int nPos = hero.GetTeamPos((uint)PlayerDeck.TEAM);
+                int nPos = hero.GetTeamPos((int)PlayerDeck.TEAM);
                 if (nPos > 0)
                     GData.PlayerParams.m_Team[nPos - 1] = hero.uniqID;
             }
 
-            GData.PlayerParams.m_uFlag |= (uint)FLAG.TUTORIAL;
+            GData.PlayerParams.m_uFlag |= (uint)_FlagDefine.FLAG_TUTORIAL;
 
             GData.PlayerParams.LoadResources(recvparam.resources);
             GData.PlayerParams.LoadPointRecords(recvparam.point_record);
@@ -1807,7 +1808,7 @@ namespace Oblefen.Tasks
                 }
             }
 
-            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg);
+            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg, null, null);
 
             MainScreenControll.g_Lock = false;
         }
@@ -1898,9 +1899,9 @@ namespace Oblefen.Tasks
 
             // The login-sign record is replaced. Only the first nonzero reward field is applied,
             // in this order: reputation, money, free points, energy, experience, item, hero.
-            if (GData.PlayerParams.m_AwardRecords.ContainsKey((byte)AwardRecordType.LoginSign))
+            if (GData.PlayerParams.m_AwardRecords.ContainsKey((byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN))
             {
-                GData.PlayerParams.m_AwardRecords.Remove((byte)AwardRecordType.LoginSign);
+                GData.PlayerParams.m_AwardRecords.Remove((byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN);
             }
             GData.PlayerParams.m_AwardRecords.Add(recvparam.record.AwardType, recvparam.record);
 
@@ -2083,17 +2084,17 @@ namespace Oblefen.Tasks
 
             // The VIP record is replaced under its fixed key, so a second purchase does not throw
             // on a duplicate.
-            if (GData.PlayerParams.m_AwardRecords.ContainsKey((byte)AwardRecordType.VIPBonus))
+            if (GData.PlayerParams.m_AwardRecords.ContainsKey((byte)DB_AWARD_RECORD.AWARD_TYPE.VIP))
             {
-                GData.PlayerParams.m_AwardRecords.Remove((byte)AwardRecordType.VIPBonus);
+                GData.PlayerParams.m_AwardRecords.Remove((byte)DB_AWARD_RECORD.AWARD_TYPE.VIP);
             }
-            GData.PlayerParams.m_AwardRecords.Add((byte)AwardRecordType.VIPBonus, recvparam.record);
+            GData.PlayerParams.m_AwardRecords.Add((byte)DB_AWARD_RECORD.AWARD_TYPE.VIP, recvparam.record);
 
             GData.PlayerParams.LoadPoints(recvparam.point);
 
             m_MainScreenControll.UpdatePlayer();
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(529).pString);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(529).pString, null, null);
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace Oblefen.Tasks
                                     }
                                     break;
                                 }
-                            case ProtocolID.A2C_RequestCreateCharacter:
+                            case ProtocolID.A2C_NoAccount:
                                 if (this.m_TitleControll != null)
                                 {
                                     this.m_TitleControll.ShowCreateCharacterWnd();
@@ -228,6 +228,7 @@ namespace Oblefen.Tasks
                 gameObject.transform.parent = GData.m_MainPanel.transform;
                 this.m_TitleControll = gameObject.GetComponent<TitleControll>();
                 this.m_TitleControll.m_TitleTask = this;
+                this.m_CreateCharacterControll = this.m_TitleControll.m_CreateCharacterWnd.GetComponent<CreateCharacterControll>();
             }
             // Compares the hex text of the protocol constant, the same value sent as
             // C2A_Login.uVersion, with the patcher's version. A mismatch shows string 208, and

@@ -73,10 +73,10 @@ namespace TELRELIN.NetworkTasks
 
             switch (e.result)
             {
-                case ConnectedResult.SUCCEEDED:
+                case ConnectedResult.Success:
                     ConnectStatus = ConnectStatus.Connected;
                     break;
-                case ConnectedResult.FAILED:
+                case ConnectedResult.Failure:
                 default:
                     ConnectStatus = ConnectStatus.FailedConnect;
                     break;
@@ -88,7 +88,7 @@ namespace TELRELIN.NetworkTasks
         {
             switch (e.result)
             {
-                case ConnectedResult.SUCCEEDED:
+                case ConnectedResult.Success:
                     // 再接続要求パケット送信
                     TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Reconnect packet;
                     packet = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Reconnect();
@@ -107,12 +107,12 @@ namespace TELRELIN.NetworkTasks
                     packet.Pack();
                     this.net.SendProtocol(packet);
                     break;
-                case ConnectedResult.FAILED:
+                case ConnectedResult.Failure:
                 default:
                     ConnectStatus = ConnectStatus.FailedConnect;
                     // A failed reconnect gives up on resuming the session and starts the full
                     // login coroutine again; m_Protocols is left as it is here.
-                    global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login());
+                    global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login(null));
                     break;
             }
         }
@@ -133,7 +133,7 @@ namespace TELRELIN.NetworkTasks
 
             // The switching mark is shown, and the loop waits until it is gone or disabled, so
             // MainTask is released only after the screen has been covered.
-            global::MarkSwitching.CreateSwitching();
+            global::MarkSwitching.CreateSwitching(null, false);
             while (global::MarkSwitching.g_Instance != null &&
                     global::MarkSwitching.g_Instance.m_Mark != null &&
                     global::MarkSwitching.g_Instance.m_Mark.enabled == true)
@@ -159,7 +159,7 @@ namespace TELRELIN.NetworkTasks
                 yield return null;
             }
 
-            global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login());
+            global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login(null));
 
             // The patcher is hidden only once MainScreenControll exists, which means the login
             // started above has reached the main screen.
@@ -190,7 +190,7 @@ namespace TELRELIN.NetworkTasks
             }
             else if (packet.Success == false)
             {
-                global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login());
+                global::GData.gameMainObject.StartCoroutine(TitleTask.C2A_Login(null));
             }
             else
             {
@@ -290,7 +290,7 @@ namespace TELRELIN.NetworkTasks
         {
             // 再接続
             bool reconnection;
-            NetworkError error = NetworkError.SUCCEEDED;
+            NetworkError error = NetworkError.Success;
 
             // With no map server set the packet is neither sent nor queued. It is dropped,
             // although the loading indicator is still shown below.
@@ -311,11 +311,11 @@ namespace TELRELIN.NetworkTasks
             {
                 reconnection = true;
             }
-            else if ((error = this.net.SendProtocol(protocol)) == NetworkError.TIMEOUT)
+            else if ((error = this.net.SendProtocol(protocol)) == NetworkError.SocketError)
             {
                 reconnection = true;
             }
-            else if (error == NetworkError.CLOSED)
+            else if (error == NetworkError.InvalidStatus)
             {
                 reconnection = true;
             }
@@ -341,7 +341,7 @@ namespace TELRELIN.NetworkTasks
             }
 
             // ローディング表示
-            global::NowLoading.CreateNowLoading();
+            global::NowLoading.CreateNowLoading(15f, null);
         }
 
         public override object HandleMessage(Message msg)
@@ -458,7 +458,7 @@ namespace TELRELIN.NetworkTasks
         {
             // Replies to login, reconnect and the packets listed here keep the loading indicator
             // up, because their handlers go on loading. Every other reply removes it.
-            if ((ProtocolID)protocolBase.ID != ProtocolID.M2C_SelfData_Continue &&
+            if ((ProtocolID)protocolBase.ID != ProtocolID.A2C_InputContinueCode &&
                 (ProtocolID)protocolBase.ID != ProtocolID.M2C_SelfData &&
                 (ProtocolID)protocolBase.ID != ProtocolID.M2C_MapLogin &&
                 (ProtocolID)protocolBase.ID != ProtocolID.M2C_Reconnect &&
@@ -710,7 +710,7 @@ namespace TELRELIN.NetworkTasks
                         main.M2C_LoginSign(protocolBase);
                     }
                     break;
-                case ProtocolID.M2C_SelfData_Bonus:
+                case ProtocolID.A2C_Note:
                     // 贈り物からの受け取り
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
@@ -780,7 +780,7 @@ namespace TELRELIN.NetworkTasks
                         main.M2C_RaidBoss(protocolBase);
                     }
                     break;
-                case ProtocolID.M2C_AwardRecord:
+                case ProtocolID.M2C_AwardReocrd:
                     if (main != null)
                     {
                         main.M2C_AwardRecord(protocolBase);
@@ -792,7 +792,7 @@ namespace TELRELIN.NetworkTasks
                         main.M2C_UpdateWorldBoss(protocolBase);
                     }
                     break;
-                case ProtocolID.M2C_WorldBossTurnStart:
+                case ProtocolID.M2C_AddWorldBossTimes:
                     // Received but deliberately ignored; this is not the default branch, so it is
                     // not logged as unknown.
                     break;
@@ -874,18 +874,18 @@ namespace TELRELIN.NetworkTasks
                 case ProtocolID.M2C_Reconnect:
                     M2C_Reconnect(protocolBase, main);
                     break;
-                case ProtocolID.M2C_SelfData_NICEmaStarter:
+                case ProtocolID.A2C_NameRepeat:
                     // VIP購買
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
-                case ProtocolID.M2C_SelfData_Continue:
+                case ProtocolID.A2C_InputContinueCode:
                     // 引き継ぎ
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
-                case ProtocolID.M2C_SelfData_Account:
+                case ProtocolID.A2C_CreateCharacter:
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
-                case ProtocolID.M2C_SelfData_Restore:
+                case ProtocolID.A2C_NoAccount:
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
                 case ProtocolID.M2C_ModifyFlag:
@@ -955,7 +955,7 @@ namespace TELRELIN.NetworkTasks
                         main.M2C_PointBetResult(protocolBase);
                     }
                     break;
-                case ProtocolID.M2C_RequestPlayerMail:
+                case ProtocolID.M2C_PlayerMail:
                     if (main != null)
                     {
                         main.M2C_PlayerMail(protocolBase);

@@ -1,5 +1,4 @@
 using System;
-using TELRELIN.Core.Binary;
 
 namespace TELRELIN.Network.Protocols
 {

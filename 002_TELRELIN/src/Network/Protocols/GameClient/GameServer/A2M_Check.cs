@@ -1,8 +1,4 @@
 using System;
-using TELRELIN.Network.TomatoServer;
-using TELRELIN.GameConfigNet;
-using TELRELIN.GameEntity;
-using TELRELIN.GameConfig;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

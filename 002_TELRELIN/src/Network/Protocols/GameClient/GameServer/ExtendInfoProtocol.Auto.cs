@@ -2,10 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using UnityEngine;
-using TELRELIN.Util;
-using TELRELIN.NetWork;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Protocols;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

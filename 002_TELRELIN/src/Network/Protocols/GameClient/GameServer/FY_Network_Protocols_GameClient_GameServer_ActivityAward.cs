@@ -1,16 +1,8 @@
 using System;
 using TELRELIN.Network;
-using TELRELIN.Network.ClientPool;
 using UnityEngine;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Tools;
-using TELRELIN.Network.Protocols.CrossGame;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
-using TELRELIN.Network.Protocols.GameClient.Login;
-using TELRELIN.Network.Protocols.GameClient.Game;
-using TELRELIN.Network.Protocols.GameClient.Payment;
-using TELRELIN.Network.ClientPool.PoolObject;
-using TELRELIN.Network.Protocols.ServerMedia;
 using System.Net.Sockets;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer

@@ -525,7 +525,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			return new _ATTRIBDATA_(GetRule(itemdata.Attr.nMaxHP, level, itemdata.Rank, itemdata.Rule.nMaxHP, Coeff.nMaxHP),
 								GetRule(itemdata.Attr.nATK, level, itemdata.Rank, itemdata.Rule.nATK, Coeff.nATK),
 								GetRule(itemdata.Attr.nResume, level, itemdata.Rank, itemdata.Rule.nResume, Coeff.nResume),
-								GetRule(itemdata.Attr.nDEF, level, itemdata.Rank, itemdata.Rule.nDEF, Coeff.nDEF));
+								GetRule(itemdata.Attr.nDEF, level, itemdata.Rank, itemdata.Rule.nDEF, Coeff.nDEF),
+								itemdata.Attr.nCritical, itemdata.Attr.nResist);
 		}
 
 		/// <summary>
@@ -900,11 +901,11 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			packer.Pack_int64(lBuyEnergyTimesDate);
 			packer.Pack_uint32(InviteNumber);
 			packer.Pack_boolean(IsInvite);
-			packer.PackArray<ProtocolBase>(FriendList);
-			packer.PackArray<ProtocolBase>(CheckCFriendList);
-			packer.PackArray<ProtocolBase>(ActivityLogData);
-			packer.PackArray<ProtocolBase>(HeroBook);
-			packer.PackArray<ProtocolBase>(MailData);
+			packer.PackArray(FriendList);
+			packer.PackArray(CheckCFriendList);
+			packer.PackArray(ActivityLogData);
+			packer.PackArray(HeroBook);
+			packer.PackArray(MailData);
 			packer.PackProtocolBase(WorldBoss);
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using FYNetworkLib;
 
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer

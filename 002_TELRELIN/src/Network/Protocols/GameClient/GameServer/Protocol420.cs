@@ -1,14 +1,5 @@
 using System;
-using TELRELIN.GameFramework.Network;
-using HeroBattle.Client.Protocol;
-using TELRELIN.Common.Security;
-using TELRELIN.Protocol;
-using TELRELIN.Network.Protocols.GameClient.DBServer;
-using TELRELIN.GameFramework.Attribute;
-using TELRELIN.SysCfg;
 using System.Xml.Serialization;
-using TELRELIN.Protocol.GameServer;
-using TELRELIN.GameFramework.Game;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

@@ -50,7 +50,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             {
                 // This overwrites the ID set by the constructor with whatever the bytes say. A
                 // buffer holding a different message type is not rejected at this point.
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             // UnpackedIndex records how many bytes were used. A caller holding a larger buffer can
@@ -181,7 +181,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -302,7 +302,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -390,7 +390,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -474,7 +474,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -606,7 +606,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -735,7 +735,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -832,7 +832,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -933,7 +933,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -1042,7 +1042,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -1146,7 +1146,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -1242,7 +1242,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;
@@ -1344,7 +1344,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             BinaryUnpacker unpacker = new BinaryUnpacker(UnpackData);
             if (unpackID)
             {
-                this.ID = (TELRELIN.Network.Protocols.GameClient.ProtocolID)unpacker.GetU32();
+                this.ID = (TELRELIN.Network.ProtocolID)unpacker.GetU32();
             }
             UnpackMembers(ref unpacker);
             this.UnpackedIndex = unpacker.Index;

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using UnityEngine;
-using TELRELIN.Util;
-using TELRELIN.NetWork;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
 {

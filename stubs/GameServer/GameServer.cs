@@ -1,0 +1,210 @@
+// Stands in for the game server: one listener on 127.0.0.1 plays both the account server and the
+// map server, keeps one player's record in memory and answers the login requests of the client.
+using System;
+using System.Collections.Generic;
+using TELRELIN.Debug.Loggers;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+
+namespace GameServerStandIn
+{
+    public class GameServer
+    {
+        // A reply that carries only its protocol ID (e.g. A2C_NoAccount).
+        class BareReply : ProtocolBase
+        {
+            public BareReply(ProtocolID id) { ID = id; }
+            public override void DefaultPack(bool packID)
+            {
+                var packer = new BinaryPacker();
+                if (packID) packer.PackU32((uint)ID);
+                Data = packer.GetBuffer();
+            }
+        }
+
+        // The Listener logs through the game's Logger.
+        class LogTarget : ILogTarget
+        {
+            readonly Action<string> log;
+            public LogTarget(Action<string> log) { this.log = log; }
+            public void Notice(string msg) { log(msg); }
+            public void Warning(string msg) { log("warning: " + msg); }
+            public void Error(string msg) { log("error: " + msg); }
+        }
+
+        // The one player this server knows about.
+        class PlayerRecord
+        {
+            public string Account;
+            public string Name;
+            public byte Type = 1, Servant = 1, Level = 5;
+            public long Exp = 120, Money = 3000, Reputation = 150, Ticket = 0, Points = 50, FreePoints = 20;
+            public float Energy = 30f;
+            public long CreateTime = DateTime.Now.Ticks;
+            public List<DB_HERO_DATA> Heroes = new List<DB_HERO_DATA>();
+            public List<DB_ITEM_DATA> Items = new List<DB_ITEM_DATA>();
+            public List<M2C_DB_FRIEND_DATA> Friends = new List<M2C_DB_FRIEND_DATA>();
+        }
+
+        readonly Listener listener = new Listener();
+        PlayerRecord player;
+        string ip = "127.0.0.1";
+        ushort port;
+        long loginId;
+
+        public Action<string> Log = Console.WriteLine;
+
+        public bool Start(ushort port)
+        {
+            this.port = port;
+            Logger.Instance.Initialize(new LogTarget(s => Log(s)));
+            listener.Accepted += (s, e) =>
+            {
+                TcpEndPoint client = e.Endpoint;
+                client.BinaryReceived += (s2, e2) => OnReceived(client, e2.binary);
+            };
+            if (listener.StartListen(ip, port) != NetworkError.Success) return false;
+            Log("game server stand-in listening on " + ip + ":" + port);
+            return true;
+        }
+
+        public void Think()
+        {
+            listener.Think();
+        }
+
+        public void Stop()
+        {
+            foreach (TcpEndPoint ep in listener.GetEndPointList()) ep.CloseConnect();
+            listener.Close();
+        }
+
+        void OnReceived(TcpEndPoint client, byte[] data)
+        {
+            ProtocolID id = ProtocolBase.UnpackProtocolID(data);
+            switch (id)
+            {
+                case ProtocolID.C2A_Login:
+                    {
+                        var req = new C2A_Login();
+                        req.Unpack(data);
+                        Log("C2A_Login account=" + req.pAccount);
+                        if (player == null || req.pAccount != player.Account)
+                            client.SendProtocol(new BareReply(ProtocolID.A2C_NoAccount));
+                        else
+                            client.SendProtocol(EntryWorld());
+                        break;
+                    }
+                case ProtocolID.C2A_NameRepeat:
+                    {
+                        var req = new C2A_NameRepeat();
+                        req.Unpack(data);
+                        Log("C2A_NameRepeat name=" + req.pName);
+                        var reply = new A2C_NameRepeat();
+                        reply.bIsRepeat = player != null && player.Name == req.pName;
+                        client.SendProtocol(reply);
+                        break;
+                    }
+                case ProtocolID.C2A_CreateCharacter:
+                    {
+                        var req = new C2A_CreateCharacter();
+                        req.Unpack(data);
+                        Log("C2A_CreateCharacter name=" + req.pName);
+                        player = NewPlayer(req.pName, req.cType, req.cServant);
+                        var reply = new A2C_CreateCharacter();
+                        reply.pAccount = player.Account;
+                        client.SendProtocol(reply);
+                        client.SendProtocol(EntryWorld());
+                        break;
+                    }
+                case ProtocolID.CMD_Disconnect:
+                    Log("CMD_Disconnect");
+                    break;
+                case ProtocolID.C2M_MapLogin:
+                    {
+                        var req = new C2M_MapLogin();
+                        req.Unpack(data);
+                        Log("C2M_MapLogin login_id=" + req.login_id);
+                        var reply = new M2C_MapLogin();
+                        reply.is_succeeded = player != null && req.login_id == loginId;
+                        client.SendProtocol(reply);
+                        break;
+                    }
+                case ProtocolID.C2M_Government:
+                    {
+                        Log("C2M_Government");
+                        var reply = new M2C_Government();
+                        reply.governmentlist = new M2C_DB_GOVERNMENT_DATA[0];
+                        client.SendProtocol(reply);
+                        break;
+                    }
+                case ProtocolID.C2M_RequestSelfData:
+                    Log("C2M_RequestSelfData");
+                    if (player == null) break;
+                    client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
+                    client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
+                    client.SendProtocol(SelfData());
+                    break;
+                default:
+                    Log("unhandled request " + id + " (" + (uint)id + "), no answer");
+                    break;
+            }
+        }
+
+        A2C_EntryWorld EntryWorld()
+        {
+            loginId = DateTime.Now.Ticks & 0xFFFFFFFF;
+            var reply = new A2C_EntryWorld();
+            reply.login_id = loginId;
+            reply.pIP = ip;
+            reply.wPort = port;
+            reply.server_time = DateTime.Now.Ticks;
+            return reply;
+        }
+
+        M2C_SelfData SelfData()
+        {
+            var p = player;
+            var data = new M2C_SelfData();
+            data.login_id = loginId;
+            data.lPoints = p.Points;
+            data.lFreePoints = p.FreePoints;
+            data.lTotalPoints = p.Points;
+            data.lTotalFreePoints = p.FreePoints;
+            data.pName = p.Name;
+            data.uFlag = 1;
+            data.cType = p.Type;
+            data.cServant = p.Servant;
+            data.ResourcesData = new M2C_Resources { level = p.Level, exp = p.Exp, money = p.Money, reputation = p.Reputation, energy = p.Energy, ticket = p.Ticket };
+            data.pMessage = string.Empty;
+            data.lCreateTime = p.CreateTime;
+            data.pInviteId = p.Account;
+            data.lFriendNumber = p.Friends.Count;
+            data.HeroLimit = 50;
+            data.ItemLimit = 50;
+            data.FriendLimitEx = 0;
+            data.lLeader = p.Heroes[0].uniqID;
+            data.FriendList = p.Friends.ToArray();
+            return data;
+        }
+
+        static PlayerRecord NewPlayer(string name, byte type, byte servant)
+        {
+            var p = new PlayerRecord();
+            p.Account = "acc" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            p.Name = name;
+            p.Type = type == 0 ? (byte)1 : type;
+            p.Servant = servant == 0 ? (byte)1 : servant;
+            uint[] heroIds = { 1001, 1002, servant == 2 ? C2A_CreateCharacter.SERVANT_HERO2 : C2A_CreateCharacter.SERVANT_HERO1 };
+            for (int i = 0; i < heroIds.Length; i++)
+                p.Heroes.Add(new DB_HERO_DATA { uniqID = 100 + i, playerID = p.Account, heroID = heroIds[i], level = (byte)(3 + i), exp = 0 });
+            uint[] itemIds = { 1001, 1002 };
+            for (int i = 0; i < itemIds.Length; i++)
+                p.Items.Add(new DB_ITEM_DATA { UniqID = 200 + i, PlayerID = p.Account, ItemID = itemIds[i], Level = 1 });
+            string[] friends = { "Alice", "Bruno" };
+            for (int i = 0; i < friends.Length; i++)
+                p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks });
+            return p;
+        }
+    }
+}

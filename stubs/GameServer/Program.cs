@@ -1,0 +1,40 @@
+// Stands in for the game server: the console entry. Port from the first argument, else from the
+// _CONNECTION_ row of Resources/setting (the first row whose ip is 127.0.0.1), else 9800.
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            ushort port = args.Length > 0 ? ushort.Parse(args[0]) : PortFromSettings();
+            var server = new GameServer();
+            if (!server.Start(port))
+            {
+                Console.WriteLine("game server stand-in: port " + port + " is in use (already running?)");
+                return 1;
+            }
+            while (true)
+            {
+                server.Think();
+                Thread.Sleep(5);
+            }
+        }
+
+        static ushort PortFromSettings()
+        {
+            for (string dir = Directory.GetCurrentDirectory(); dir != null; dir = Path.GetDirectoryName(dir))
+            {
+                string file = Path.Combine(dir, "Resources", "setting", "connection.xml");
+                if (!File.Exists(file)) continue;
+                Match m = Regex.Match(File.ReadAllText(file), "127\\.0\\.0\\.1[^0-9]+?port[^0-9]*([0-9]+)");
+                if (m.Success) return ushort.Parse(m.Groups[1].Value);
+            }
+            return 9800;
+        }
+    }
+}
