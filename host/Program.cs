@@ -1,6 +1,6 @@
 // The console host: it does Unity's part. It builds the scene that holds GameMainObject, runs frames
 // through the Unity stand-in and passes typed lines to the game as touches:
-//   click NAME        touch the active object of that name
+//   click NAME        touch the active object of that name (or the clickable one showing that text)
 //   type NAME TEXT    type TEXT into the UIInput on (or under) that object and submit it
 //   wait N            run N frames
 //   quit
@@ -166,7 +166,7 @@ public static class Program
                 foreach (UILabel label in go.GetComponents<UILabel>())
                     if (label.enabled && label.alpha > 0f && !string.IsNullOrEmpty(label.text))
                         sb.AppendLine("  " + go.name + ": " + label.text.Replace("\n", " / "));
-                if (Clickable(go)) clickable.Add(go.name);
+                if (Clickable(go)) clickable.Add(go.name + (Caption(go) != null ? " \"" + Caption(go) + "\"" : ""));
             }
             if (clickable.Count > 0) sb.AppendLine("  click: " + string.Join(", ", clickable.Distinct()));
         }
@@ -180,10 +180,19 @@ public static class Program
             c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
     }
 
-    // The active object of that name, a clickable one first, the newest window first.
+    // The text a clickable object shows (its first visible label), if any.
+    static string Caption(GameObject go)
+    {
+        UILabel label = go.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.enabled && l.alpha > 0f && !string.IsNullOrEmpty(l.text));
+        return label != null ? label.text : null;
+    }
+
+    // The active object of that name (a clickable one first, the newest window first), else the
+    // clickable object showing that text.
     public static GameObject FindActive(string name)
     {
-        var found = Windows().Reverse().SelectMany(Subtree).Where(g => g.name == name).ToList();
-        return found.FirstOrDefault(Clickable) ?? found.FirstOrDefault();
+        var all = Windows().Reverse().SelectMany(Subtree).ToList();
+        var found = all.Where(g => g.name == name).ToList();
+        return found.FirstOrDefault(Clickable) ?? found.FirstOrDefault() ?? all.FirstOrDefault(g => Clickable(g) && Caption(g) == name);
     }
 }

@@ -566,7 +566,7 @@ public class CalculationWnd : BaseWnd
 
         // The friend page and the raid boss page only appear when the player flag is set. Without
         // it, the window ends directly.
-        if (m_nStep == 7 && (GData.PlayerParams.m_uFlag & (uint)DB_Structs.PLAYER_FLAGS.derongable) != 0)
+        if (m_nStep == 7 && (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0)
         {
 			if(m_isPVP)
 			{
@@ -600,7 +600,7 @@ public class CalculationWnd : BaseWnd
                 }
             }
         }
-        else if ((GData.PlayerParams.m_uFlag & (uint)DB_Structs.PLAYER_FLAGS.derongable) == 0)
+        else if ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) == 0)
         {
             End();
         }
@@ -957,17 +957,5 @@ public class CalculationWnd : BaseWnd
     IEnumerator GetNewAwardEffect()
     {
         yield break;
-    }
-}
-
-public static class DB_Structs
-{
-    /// <summary>
-    /// Player flag bits. derongable (bit 0) is set once the tutorial is finished; only then does
-    /// the result window offer the friend and raid boss pages.
-    /// </summary>
-    public enum PLAYER_FLAGS : uint
-    {
-        derongable = 0x00000001,
     }
 }

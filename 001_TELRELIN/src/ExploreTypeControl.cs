@@ -52,16 +52,16 @@ public class ExploreTypeControl : BaseWnd {
     {
         // The tutorial is shown once: the flag is set on the server and also locally, so reopening
         // does not show it again.
-        bool IsExpore = (GData.PlayerParams.m_uFlag & (uint)PlayerFlags.Explore) != (uint)PlayerFlags.None;
-        if (GData.g_bTutorial && IsExpore && (GData.PlayerParams.m_uFlag & (uint)PlayerFlags.TutorialExplore) == (uint)PlayerFlags.None)
+        bool IsExpore = (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0;
+        if (GData.g_bTutorial && IsExpore && (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE) == 0)
         {
             TutorialWnd.CreateTutorialWnd(8);
 
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag p = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
-            p.add = (uint)PlayerFlags.TutorialExplore;
+            p.add = (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE;
             GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, p);
 
-            GData.PlayerParams.m_uFlag |= (uint)PlayerFlags.TutorialExplore;
+            GData.PlayerParams.m_uFlag |= (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE;
         }
     }
 
@@ -317,15 +317,4 @@ public class ExploreTypeControl : BaseWnd {
     }
 
     #endregion
-}
-
-/// <summary>
-/// Player flag bits read by this window: bit 0 is set once the first tutorial is passed, and bit 8
-/// marks the explore tutorial (8) as shown.
-/// </summary>
-public enum PlayerFlags : uint
-{
-    None = 0,
-    Explore = 0x00000001,
-    TutorialExplore = 0x00000100,
 }

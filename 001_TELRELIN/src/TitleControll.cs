@@ -281,13 +281,13 @@ public class TitleControll : MonoBehaviour
 		    m_CreateName.text.Length < 1 ||
 		    m_CreateName.text == string.Empty)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(607).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(607).pString, null);
 			yield break;
 		}
 		
 		if (GameData._STRINGDATA_.IsFilterWord(m_CreateName.text))
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(613).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(613).pString, null);
 			yield break;
 		}
 		
@@ -335,7 +335,7 @@ public class TitleControll : MonoBehaviour
 		if (m_ContinueCode.text == string.Empty ||
 		    m_ContinuePasswd.text == string.Empty)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(721).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(721).pString, null);
 			yield break;
 		}
 		
@@ -487,7 +487,7 @@ public class TitleControll : MonoBehaviour
 		{
 			FB.Logout();
 			
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(643).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(643).pString, null);
 		}
 		
 		NowLoading.DestroyNowLoading();
@@ -747,7 +747,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg, null);
 			
 			if (m_Now1758Wnd == CHANGE)
 			{
@@ -779,12 +779,12 @@ public class TitleControll : MonoBehaviour
 			         m_1758RegisterPwd.text == string.Empty ||
 			         m_1758RegisterPwd2.text == string.Empty)
 			{
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(638).pString, null, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(638).pString, null);
 				can_send = false;
 			}
 			else if (m_1758RegisterPwd.text != m_1758RegisterPwd2.text)
 			{
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null);
 				can_send = false;
 			}
 			
@@ -869,7 +869,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(635).pString : msg, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(635).pString : msg, null);
 		}
 	}
 
@@ -880,7 +880,7 @@ public class TitleControll : MonoBehaviour
 		
 		if (m_1758ChangePwd.text != m_1758ChangePwd2.text)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(639).pString, null);
 			yield break;
 		}
 		
@@ -935,7 +935,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(636).pString : msg, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(636).pString : msg, null);
 		}
 		
 		Back1758Wnd();
@@ -994,7 +994,7 @@ public class TitleControll : MonoBehaviour
 		}
 		else
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(637).pString : msg, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, msg == string.Empty ? GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(637).pString : msg, null);
 			Back1758Wnd();
 		}
 	}

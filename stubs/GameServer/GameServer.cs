@@ -38,8 +38,8 @@ namespace GameServerStandIn
             public string Account;
             public string Name;
             public byte Type = 1, Servant = 1, Level = 5;
-            public long Exp = 120, Money = 3000, Reputation = 150, Ticket = 0, Points = 50, FreePoints = 20;
-            public float Energy = 30f;
+            public long Exp = 2000, Money = 3000, Reputation = 150, Ticket = 0, Points = 50, FreePoints = 20;
+            public float Energy = 30 * 600f;   // seconds of refill: 30 points
             public long CreateTime = DateTime.Now.Ticks;
             public List<DB_HERO_DATA> Heroes = new List<DB_HERO_DATA>();
             public List<DB_ITEM_DATA> Items = new List<DB_ITEM_DATA>();
@@ -48,7 +48,7 @@ namespace GameServerStandIn
 
         readonly Listener listener = new Listener();
         PlayerRecord player;
-        string ip = "127.0.0.1";
+        readonly string ip = "127.0.0.1";
         ushort port;
         long loginId;
 
@@ -89,7 +89,9 @@ namespace GameServerStandIn
                         var req = new C2A_Login();
                         req.Unpack(data);
                         Log("C2A_Login account=" + req.pAccount);
-                        if (player == null || req.pAccount != player.Account)
+                        if (req.uVersion != (uint)ProtocolID.Version)
+                            client.SendProtocol(new A2C_Note { uNoteID = 208, Params = new string[0] });
+                        else if (player == null || req.pAccount != player.Account)
                             client.SendProtocol(new BareReply(ProtocolID.A2C_NoAccount));
                         else
                             client.SendProtocol(EntryWorld());
@@ -145,6 +147,19 @@ namespace GameServerStandIn
                     client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
                     client.SendProtocol(SelfData());
                     break;
+                case ProtocolID.C2M_PointRecord:
+                case ProtocolID.C2M_GetActivity:
+                case ProtocolID.C2M_GetAward:
+                case ProtocolID.C2M_GetNotifyData:
+                case ProtocolID.C2M_AwardRecord:
+                    // The main screen asks for these on entry; this player has none of them.
+                    Log(id.ToString());
+                    client.SendProtocol(id == ProtocolID.C2M_PointRecord ? new M2C_PointRecord()
+                        : id == ProtocolID.C2M_GetActivity ? new M2C_GetActivity()
+                        : id == ProtocolID.C2M_GetAward ? new M2C_GetAward()
+                        : id == ProtocolID.C2M_GetNotifyData ? new M2C_GetNotifyData()
+                        : (ProtocolBase)new M2C_AwardReocrd());
+                    break;
                 default:
                     Log("unhandled request " + id + " (" + (uint)id + "), no answer");
                     break;
@@ -195,10 +210,10 @@ namespace GameServerStandIn
             p.Name = name;
             p.Type = type == 0 ? (byte)1 : type;
             p.Servant = servant == 0 ? (byte)1 : servant;
-            uint[] heroIds = { 1001, 1002, servant == 2 ? C2A_CreateCharacter.SERVANT_HERO2 : C2A_CreateCharacter.SERVANT_HERO1 };
+            uint[] heroIds = { 1, 2, 3 };
             for (int i = 0; i < heroIds.Length; i++)
                 p.Heroes.Add(new DB_HERO_DATA { uniqID = 100 + i, playerID = p.Account, heroID = heroIds[i], level = (byte)(3 + i), exp = 0 });
-            uint[] itemIds = { 1001, 1002 };
+            uint[] itemIds = { 1, 2 };
             for (int i = 0; i < itemIds.Length; i++)
                 p.Items.Add(new DB_ITEM_DATA { UniqID = 200 + i, PlayerID = p.Account, ItemID = itemIds[i], Level = 1 });
             string[] friends = { "Alice", "Bruno" };

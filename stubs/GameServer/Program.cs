@@ -2,6 +2,7 @@
 // _CONNECTION_ row of Resources/setting (the first row whose ip is 127.0.0.1), else 9800.
 using System;
 using System.IO;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 
@@ -12,10 +13,20 @@ namespace GameServerStandIn
         public static int Main(string[] args)
         {
             ushort port = args.Length > 0 ? ushort.Parse(args[0]) : PortFromSettings();
+            // The game's Listener shares its port, so a running server is looked for first.
+            using (var probe = new TcpClient())
+            {
+                try { probe.Connect("127.0.0.1", port); } catch (SocketException) { }
+                if (probe.Connected)
+                {
+                    Console.WriteLine("game server stand-in: one is already running on port " + port);
+                    return 1;
+                }
+            }
             var server = new GameServer();
             if (!server.Start(port))
             {
-                Console.WriteLine("game server stand-in: port " + port + " is in use (already running?)");
+                Console.WriteLine("game server stand-in: cannot listen on port " + port);
                 return 1;
             }
             while (true)

@@ -150,9 +150,10 @@ namespace UnityEngine
             if (!done) Stop();
         }
 
+        /// Whether its wait is over; WaitForEndOfFrame waits resume only in the end-of-frame phase.
         internal bool Ready(bool endPhase)
         {
-            if (endFrameOnly(endPhase)) return false;
+            if (endOfFrame != endPhase) return false;
             if (waitUntil >= 0f) { if (Time.time + 1e-4f < waitUntil) return false; waitUntil = -1f; }
             if (waitFor != null) { if (!waitFor.done) return false; waitFor = null; }
             if (waitWww != null) { if (!waitWww.isDone) return false; waitWww = null; }
@@ -160,6 +161,5 @@ namespace UnityEngine
             endOfFrame = false;
             return true;
         }
-        bool endFrameOnly(bool endPhase) { return endOfFrame != endPhase; }
     }
 }

@@ -6,6 +6,7 @@ namespace TELRELIN
     public enum _FlagDefine : uint
     {
         FLAG_TUTORIAL = 0x00000001,     // set once the tutorial is finished
+        FLAG_TUTORIAL_EXPLORE = 0x00000100, // explore tutorial (8) shown (ExploreTypeControl)
     }
 
     /// <summary>Sizes of the player's fixed arrays.</summary>

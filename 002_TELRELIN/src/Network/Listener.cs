@@ -81,7 +81,7 @@ namespace TELRELIN.Network
             finally
             {
                //再びクライアントからの接続の受け入れを開始
-               tcpListener.BeginAcceptTcpClient( DoAcceptTcpClientCallback, this );
+               if( tcpListener.Server.IsBound ) tcpListener.BeginAcceptTcpClient( DoAcceptTcpClientCallback, this );
             }
          }
       }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace TELRELIN.Network
 {
@@ -197,9 +196,10 @@ namespace TELRELIN.Network
         {
             try
             {
-                byte[] body;
-                while ((body = ReadFrame(m_Stream)) != null)
+                byte[] frame;
+                while ((frame = ReadFrame(m_Stream)) != null)
                 {
+                    byte[] body = frame;
                     m_Events.Enqueue(() => BinaryReceived?.Invoke(this, new BinaryReceivedEventArgs(body)));
                 }
             }

@@ -654,7 +654,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadResources(recvparam.resources);
             GData.PlayerParams.LoadPoints(recvparam.points);
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty,  TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(511).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty,  TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(511).pString);
 
             MainScreenControll.g_Lock = false;
         }
@@ -680,7 +680,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nHeroLimit = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(514).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(514).pString);
 
             MainScreenControll.g_Lock = false;
         }
@@ -693,7 +693,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nItemLimit = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(517).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(517).pString);
 
             MainScreenControll.g_Lock = false;
         }
@@ -706,7 +706,7 @@ namespace Oblefen.Tasks
             GData.PlayerParams.LoadPoints(recvparam.point);
             GData.PlayerParams.m_nFriendLimitEx = recvparam.limit;
             m_MainScreenControll.UpdatePlayer();
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(520).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(520).pString);
         }
 
         public void M2C_RequestMate(ProtocolBase protocol)
@@ -759,7 +759,7 @@ namespace Oblefen.Tasks
             }
             m_MainScreenControll.UpdatePlayer();
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(535).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(535).pString);
         }
 
         public void M2C_SellHeros(ProtocolBase protocol)
@@ -1264,7 +1264,7 @@ namespace Oblefen.Tasks
                 }
             }
 
-            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg, null, null);
+            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg);
 
             MainScreenControll.g_Lock = false;
         }
@@ -1308,7 +1308,7 @@ namespace Oblefen.Tasks
                 (m_MainScreenControll.m_NowWnd as RaidBossInvitingControll).Load();
             }
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(246).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(246).pString);
         }
 
         public void M2C_RequestRaidBossInvited(ProtocolBase protocol)
@@ -1808,7 +1808,7 @@ namespace Oblefen.Tasks
                 }
             }
 
-            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg, null, null);
+            CommonAskWnd.CreateCommonAskWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1013).pString, pMsg);
 
             MainScreenControll.g_Lock = false;
         }
@@ -2094,7 +2094,7 @@ namespace Oblefen.Tasks
 
             m_MainScreenControll.UpdatePlayer();
 
-            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(529).pString, null, null);
+            CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(529).pString);
         }
 
         /// <summary>
