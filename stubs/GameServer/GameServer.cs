@@ -8,7 +8,7 @@ using TELRELIN.Network.Protocols.GameClient.GameServer;
 
 namespace GameServerStandIn
 {
-    public class GameServer
+    public partial class GameServer
     {
         // A reply that carries only its protocol ID (e.g. A2C_NoAccount).
         class BareReply : ProtocolBase
@@ -33,7 +33,7 @@ namespace GameServerStandIn
         }
 
         // The one player this server knows about.
-        class PlayerRecord
+        partial class PlayerRecord
         {
             public string Account;
             public string Name;
@@ -44,6 +44,42 @@ namespace GameServerStandIn
             public List<DB_HERO_DATA> Heroes = new List<DB_HERO_DATA>();
             public List<DB_ITEM_DATA> Items = new List<DB_ITEM_DATA>();
             public List<M2C_DB_FRIEND_DATA> Friends = new List<M2C_DB_FRIEND_DATA>();
+        }
+
+        // The requests that the job files (partial class, one per group of screens) answer.
+        readonly Dictionary<ProtocolID, Action<TcpEndPoint, byte[]>> handlers = new Dictionary<ProtocolID, Action<TcpEndPoint, byte[]>>();
+
+        public GameServer()
+        {
+            RegisterHeroes();
+            RegisterItems();
+            RegisterBattle();
+            RegisterSocial();
+            RegisterEvents();
+            RegisterShop();
+            RegisterHub();
+        }
+
+        partial void RegisterHeroes();
+        partial void RegisterItems();
+        partial void RegisterBattle();
+        partial void RegisterSocial();
+        partial void RegisterEvents();
+        partial void RegisterShop();
+        partial void RegisterHub();
+        // Lets a job file fill the record of a new player.
+        partial void SeedPlayer(PlayerRecord p);
+
+        // Answers requests of type T with the handler.
+        void On<T>(ProtocolID id, Action<TcpEndPoint, T> handler) where T : ProtocolBase, new()
+        {
+            handlers[id] = (client, data) =>
+            {
+                var req = new T();
+                req.Unpack(data);
+                Log(id.ToString());
+                handler(client, req);
+            };
         }
 
         readonly Listener listener = new Listener();
@@ -161,6 +197,8 @@ namespace GameServerStandIn
                         : (ProtocolBase)new M2C_AwardReocrd());
                     break;
                 default:
+                    Action<TcpEndPoint, byte[]> handler;
+                    if (handlers.TryGetValue(id, out handler)) { handler(client, data); break; }
                     Log("unhandled request " + id + " (" + (uint)id + "), no answer");
                     break;
             }
@@ -203,7 +241,7 @@ namespace GameServerStandIn
             return data;
         }
 
-        static PlayerRecord NewPlayer(string name, byte type, byte servant)
+        PlayerRecord NewPlayer(string name, byte type, byte servant)
         {
             var p = new PlayerRecord();
             p.Account = "acc" + Guid.NewGuid().ToString("N").Substring(0, 12);
@@ -219,6 +257,7 @@ namespace GameServerStandIn
             string[] friends = { "Alice", "Bruno" };
             for (int i = 0; i < friends.Length; i++)
                 p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks });
+            SeedPlayer(p);
             return p;
         }
     }

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServerStandIn;
+using TELRELIN.GameData;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in and the game's GData are static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The game as a user runs it: the host's scene, frame by frame, against the game-server stand-in
+// hosted in-process on a free loopback port. Typed input goes through the host, as a touch would.
+public sealed class Game : IDisposable
+{
+    public readonly GameServer Server = new GameServer { Log = s => { } };
+    bool running = true;
+    readonly Thread serverThread;
+
+    public Game()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        ushort port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Assert.True(Server.Start(port));
+        serverThread = new Thread(() => { while (Volatile.Read(ref running)) { lock (Server) Server.Think(); Thread.Sleep(2); } });
+        serverThread.Start();
+        EngineLoop.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Program.BuildScene();
+        Frames(30);
+        // The settings' connection row names the stand-in's usual port; this one listens elsewhere.
+        _GAMEDATA_<uint, _CONNECTION_>.GetByIndex(0).wPort = port;
+    }
+
+    // A new account: character creation on the title screen, then login to the main screen.
+    public static Game AtMainScreen(string name = "Tester")
+    {
+        var game = new Game();
+        game.Click("Touch");
+        game.Type("m_CreateName", name);
+        game.Click("NameOK");
+        game.Click("TypeOK");
+        game.Click("ServantOK");
+        game.Click("Yes");
+        Assert.True(game.Until(() => game.Label("m_MainName") == name), game.Screen);
+        return game;
+    }
+
+    public string Screen { get { return Program.ScreenText(); } }
+
+    public void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) { EngineLoop.Step(); Thread.Sleep(2); }
+    }
+
+    // Runs frames (about real time, so replies and timeouts keep their order) until the condition holds.
+    public bool Until(Func<bool> done, int frames = 900)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            if (done()) return true;
+            Frames(1);
+        }
+        return done();
+    }
+
+    // The active object of that name, as the host finds it, once it shows up.
+    public GameObject Find(string name)
+    {
+        GameObject found = null;
+        Assert.True(Until(() => (found = Program.FindActive(name)) != null), "no active " + name + "\n" + Screen);
+        return found;
+    }
+
+    public void Click(string name) { UICamera.Touch(Find(name)); Frames(5); }
+
+    public void Type(string name, string text) { UICamera.Type(Find(name), text); Frames(5); }
+
+    // The text of the active label of that name, or null.
+    public string Label(string name)
+    {
+        GameObject go = Program.FindActive(name);
+        UILabel label = go != null ? go.GetComponent<UILabel>() : null;
+        return label != null ? label.text : null;
+    }
+
+    public void Dispose()
+    {
+        Volatile.Write(ref running, false);
+        serverThread.Join();
+        Server.Stop();
+    }
+}
