@@ -67,8 +67,6 @@ namespace GameServerStandIn
         partial void RegisterEvents();
         partial void RegisterShop();
         partial void RegisterHub();
-        // Lets a job file fill the record of a new player.
-        partial void SeedPlayer(PlayerRecord p);
 
         // Answers requests of type T with the handler.
         void On<T>(ProtocolID id, Action<TcpEndPoint, T> handler) where T : ProtocolBase, new()
@@ -257,7 +255,6 @@ namespace GameServerStandIn
             string[] friends = { "Alice", "Bruno" };
             for (int i = 0; i < friends.Length; i++)
                 p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks });
-            SeedPlayer(p);
             return p;
         }
     }
