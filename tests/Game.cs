@@ -28,8 +28,17 @@ public sealed class Game : IDisposable
         Assert.True(Server.Start(port));
         serverThread = new Thread(() => { while (Volatile.Read(ref running)) { lock (Server) Server.Think(); Thread.Sleep(2); } });
         serverThread.Start();
+        this.port = port;
+        Restart(Path.Combine(Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N")));
+    }
+
+    readonly ushort port;
+
+    // Starts the program anew (the same server; PlayerPrefs kept in that folder).
+    public void Restart(string prefsFolder = null)
+    {
         EngineLoop.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N"));
+        if (prefsFolder != null) Application.persistentDataPath = prefsFolder;
         Directory.CreateDirectory(Application.persistentDataPath);
         Program.BuildScene();
         Frames(30);

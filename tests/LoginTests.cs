@@ -10,6 +10,11 @@ public class LoginTests
         {
             Assert.Equal("Lv 5", game.Label("m_MainLevel"));
             Assert.Equal("3000", game.Label("m_MainCystal"));
+
+            // A restart logs the saved account straight in.
+            game.Restart();
+            game.Click("Touch");
+            Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
         }
     }
 }

@@ -58,6 +58,14 @@ namespace TELRELIN.GameData
         protected static SortedList<uint, SortedList<uint, _MDIALOGDATA_>> WitchDialog = new SortedList<uint, SortedList<uint, _MDIALOGDATA_>>();
         protected static SortedList<uint, uint> WitchVesDialog = new SortedList<uint, uint>();
         protected static SortedList<uint, uint> WitchFeelingDialog = new SortedList<uint, uint>();
+
+        public static new void Load(List<Hashtable> Data_list)
+        {
+            // The indexes are rebuilt, so that a reload starts fresh.
+            MaidDialog.Clear(); MaidVesDialog.Clear(); MaidFeelingDialog.Clear();
+            WitchDialog.Clear(); WitchVesDialog.Clear(); WitchFeelingDialog.Clear();
+            _GAMEDATA_<_MDIALOGDATA_>.Load(Data_list);
+        }
         public _MDIALOGDATA_()
             : base()
         {

@@ -28,6 +28,13 @@ namespace TELRELIN.GameData
             DialogCollection.Add((((ulong)uGroup) << 32) + id, this);
         }
         protected static SortedList<ulong, _SDIALOGDATA_> DialogCollection = new SortedList<ulong, _SDIALOGDATA_>();
+
+        public static new void Load(List<Hashtable> Data_list)
+        {
+            // The collection is rebuilt, so that a reload starts fresh.
+            DialogCollection.Clear();
+            _GAMEDATA_<_SDIALOGDATA_>.Load(Data_list);
+        }
         public static List<_SDIALOGDATA_> GetDialog(uint uDialogID)
         {
             // The upper bound is the last key of the group, (uDialogID+1)<<32 minus 1. For group

@@ -72,6 +72,13 @@ namespace TELRELIN.GameData
         protected static SortedList<uint, _STORYDATA_> WitchMainStory = new SortedList<uint, _STORYDATA_>();
         protected static SortedList<uint, _STORYDATA_> AdventurerStory = new SortedList<uint, _STORYDATA_>();
         protected static SortedList<uint, _STORYDATA_> ConnectStory = new SortedList<uint, _STORYDATA_>();
+
+        public static new void Load(List<Hashtable> Data_list)
+        {
+            // The story lists are rebuilt, so that a reload starts fresh.
+            MaidMainStory.Clear(); WitchMainStory.Clear(); AdventurerStory.Clear(); ConnectStory.Clear();
+            _GAMEDATA_<_STORYDATA_>.Load(Data_list);
+        }
         /// <summary>
         /// cServant 1 selects the witch line, and any other value selects the maid line.
         /// </summary>
