@@ -2,6 +2,7 @@
 // through the Unity stand-in and passes typed lines to the game as touches:
 //   click NAME        touch the active object of that name (or the clickable one showing that text)
 //   type NAME TEXT    type TEXT into the UIInput on (or under) that object and submit it
+//   drag NAME TARGET  drag the active object NAME onto the active object TARGET
 //   wait N            run N frames
 //   quit
 // After each input it runs frames until the game settles, then prints the screen.
@@ -41,14 +42,15 @@ public static class Program
             int n;
             if (words[0] == "quit") break;
             else if (words[0] == "wait" && words.Length == 2 && int.TryParse(words[1], out n)) Run(n);
-            else if ((words[0] == "click" && words.Length == 2) || (words[0] == "type" && words.Length == 3))
+            else if ((words[0] == "click" && words.Length >= 2) || ((words[0] == "type" || words[0] == "drag") && words.Length == 3))
             {
-                GameObject target = FindActive(words[1]);
-                if (target == null) { Console.WriteLine("no active object named " + words[1]); continue; }
-                if (words[0] == "click") UICamera.Touch(target); else UICamera.Type(target, words[2]);
+                if (words[0] == "click") words = new[] { "click", string.Join(" ", words.Skip(1)) };   // a caption may hold spaces
+                GameObject target = FindActive(words[1]), drop = words[0] == "drag" ? FindActive(words[2]) : null;
+                if (target == null || (words[0] == "drag" && drop == null)) { Console.WriteLine("no active object named " + (target == null ? words[1] : words[2])); continue; }
+                if (words[0] == "click") UICamera.Touch(target); else if (words[0] == "drag") UICamera.Drag(target, drop); else UICamera.Type(target, words[2]);
                 Settle();
             }
-            else { Console.WriteLine("commands: click NAME | type NAME TEXT | wait N | quit"); continue; }
+            else { Console.WriteLine("commands: click NAME | type NAME TEXT | drag NAME TARGET | wait N | quit"); continue; }
             Console.Write(ScreenText());
         }
         return 0;
@@ -76,16 +78,20 @@ public static class Program
         main.m_CameraBackground = UICam(uiRoot, "CameraBackground");
         main.m_CameraMain = UICam(uiRoot, "CameraMain");
         main.m_CameraMap = UICam(uiRoot, "CameraMap");
+        main.m_CameraShadow.gameObject.AddComponent<CameraControll>();   // the battle orbits these two around the map
+        main.m_CameraMap.gameObject.AddComponent<CameraControll>();
         main.m_CameraBattle = UICam(uiRoot, "CameraBattle");
         main.m_CameraForeground = UICam(uiRoot, "CameraForeground");
         main.m_CameraTalk = UICam(uiRoot, "CameraTalk");
         main.m_CameraPopup = UICam(uiRoot, "CameraPopup");
         var panel = new GameObject("MainPanel");
-        panel.transform.parent = main.m_CameraMain.transform;
+        panel.transform.parent = uiRoot.transform;   // beside the cameras: the night talk turns CameraMain off and stays shown
         main.m_MainPanel = mainPanel = panel.AddComponent<UIPanel>();
         main.g_ServerType = GData.SERVERTYPE.LOCAL;
         main.g_SettingType = GData.SettingType.LOCAL_TW;
         main.m_bNormalLogin = true;
+        main.m_bNormalPurchase = true;   // the store build: the shop offers points from the app store (Native)
+        main.m_bNight = true;   // the night build: the hubs offer the night talk (nothing in the game sets it)
         sceneRoots.Add(uiRoot);
         sceneRoots.Add(game);
         game.SetActive(true);
@@ -127,7 +133,7 @@ public static class Program
         }
     }
 
-    static bool Busy()
+    public static bool Busy()
     {
         if (NowLoading.g_Instance != null || MarkSwitching.g_Instance != null) return true;
         return UnityEngine.Object.FindObjectsOfType<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once);

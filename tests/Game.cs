@@ -38,6 +38,8 @@ public sealed class Game : IDisposable
     public void Restart(string prefsFolder = null)
     {
         EngineLoop.Reset();
+        // A new process starts unlocked; a game left mid-transition by the last test may not have released it.
+        MainScreenControll.g_Lock = false;
         if (prefsFolder != null) Application.persistentDataPath = prefsFolder;
         Directory.CreateDirectory(Application.persistentDataPath);
         Program.BuildScene();
@@ -57,6 +59,9 @@ public sealed class Game : IDisposable
         game.Click("ServantOK");
         game.Click("Yes");
         Assert.True(game.Until(() => game.Label("m_MainName") == name), game.Screen);
+        // The switching screen still covers the main screen until its Start has run.
+        Assert.True(game.Until(() => MarkSwitching.g_Instance == null && !MainScreenControll.g_Lock), game.Screen);
+        game.Frames(5);
         return game;
     }
 
@@ -86,7 +91,8 @@ public sealed class Game : IDisposable
         return found;
     }
 
-    public void Click(string name) { UICamera.Touch(Find(name)); Frames(5); }
+    // As a user would, touches only once the screen has settled: no switching or loading screen, no transition playing.
+    public void Click(string name) { Until(() => !Program.Busy()); UICamera.Touch(Find(name)); Frames(5); }
 
     public void Type(string name, string text) { UICamera.Type(Find(name), text); Frames(5); }
 

@@ -157,9 +157,9 @@ public class ExploreWndControl : BaseWnd
         //接入背景圖片
         if (m_ExploreID != 0)
         {
-            // Throws if m_ExploreID is not a key of nProbs; both the prefab path and the string ID
-            // come from this map number.
-            int iMapNo = _EXPLOREDATA_.g_MapName.nProbs[m_ExploreID];
+            // m_ExploreID is 1-based, as the reward window's result id (map row = id - 1); both the
+            // prefab path and the string ID come from this map number.
+            int iMapNo = _EXPLOREDATA_.g_MapName.nProbs[m_ExploreID - 1];
             string strSDpath = "Data/bg" + iMapNo.ToString()+"/bg" + iMapNo.ToString();
 
             UnityEngine.Object obj_MapPic = GData.dataLoadManager.LoadObject(strSDpath);
@@ -416,7 +416,7 @@ public class ExploreWndControl : BaseWnd
         {
             // Class values 1 to 3 use one label text and 4 to 9 another; any other value leaves
             // the label unchanged.
-            switch (_EXPLOREDATA_.g_ClassType.nProbs[m_ExploreID])
+            switch (_EXPLOREDATA_.g_ClassType.nProbs[m_ExploreID - 1])
             {
                 case 1:
                 case 2:

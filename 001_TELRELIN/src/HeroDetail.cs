@@ -1055,7 +1055,7 @@ public class HeroDetail : BaseWnd {
     }
 
     /// <summary>
-    /// Takes the lock and leaves it held. It is released by IsCancel, OnTimeout or
+    /// Takes the lock and asks to confirm. It is released by IsCancel, OnTimeout or
     /// FriendDeleteResponse.
     /// </summary>
     private void FriendDelete()
@@ -1065,6 +1065,7 @@ public class HeroDetail : BaseWnd {
             return;
         }
         MainScreenControll.g_Lock = true;
+        CommonAskWnd.CreateCommonYesNoWnd(_GAMEDATA_<uint, _STRINGDATA_>.GetData(314).pString, IsOK, IsCancel);
     }
 
     // 是否删除好友确认

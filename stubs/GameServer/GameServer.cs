@@ -2,6 +2,10 @@
 // map server, keeps one player's record in memory and answers the login requests of the client.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using TELRELIN.GameData;
+using UnityEngine;
 using TELRELIN.Debug.Loggers;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -91,6 +95,7 @@ namespace GameServerStandIn
         public bool Start(ushort port)
         {
             this.port = port;
+            Tables();
             Logger.Instance.Initialize(new LogTarget(s => Log(s)));
             listener.Accepted += (s, e) =>
             {
@@ -116,6 +121,9 @@ namespace GameServerStandIn
         void OnReceived(TcpEndPoint client, byte[] data)
         {
             ProtocolID id = ProtocolBase.UnpackProtocolID(data);
+            // A job file's handler answers first; the login requests and the empty defaults below after it.
+            Action<TcpEndPoint, byte[]> handler;
+            if (handlers.TryGetValue(id, out handler)) { handler(client, data); return; }
             switch (id)
             {
                 case ProtocolID.C2A_Login:
@@ -170,7 +178,7 @@ namespace GameServerStandIn
                     {
                         Log("C2M_Government");
                         var reply = new M2C_Government();
-                        reply.governmentlist = new M2C_DB_GOVERNMENT_DATA[0];
+                        reply.governmentlist = player != null ? player.Government.ToArray() : new M2C_DB_GOVERNMENT_DATA[0];
                         client.SendProtocol(reply);
                         break;
                     }
@@ -179,6 +187,7 @@ namespace GameServerStandIn
                     if (player == null) break;
                     client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
                     client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
+                    client.SendProtocol(new M2C_Team { team = player.Team });
                     client.SendProtocol(SelfData());
                     break;
                 case ProtocolID.C2M_PointRecord:
@@ -188,18 +197,31 @@ namespace GameServerStandIn
                 case ProtocolID.C2M_AwardRecord:
                     // The main screen asks for these on entry; this player has none of them.
                     Log(id.ToString());
-                    client.SendProtocol(id == ProtocolID.C2M_PointRecord ? new M2C_PointRecord()
+                    client.SendProtocol(id == ProtocolID.C2M_PointRecord ? new M2C_PointRecord { point_records = new List<DB_POINT_RECORD>(player.PointRecords.Values).ToArray() }
                         : id == ProtocolID.C2M_GetActivity ? new M2C_GetActivity()
                         : id == ProtocolID.C2M_GetAward ? new M2C_GetAward()
                         : id == ProtocolID.C2M_GetNotifyData ? new M2C_GetNotifyData()
                         : (ProtocolBase)new M2C_AwardReocrd());
                     break;
                 default:
-                    Action<TcpEndPoint, byte[]> handler;
-                    if (handlers.TryGetValue(id, out handler)) { handler(client, data); break; }
                     Log("unhandled request " + id + " (" + (uint)id + "), no answer");
                     break;
             }
+        }
+
+        // The game's tables from Resources/setting, read as the client reads them, once: a game in the
+        // same process has read all but drawcard, which only a server reads.
+        static void Tables()
+        {
+            bool all = _GAMEDATA_<uint, _STRINGDATA_>.GetMaxCount() == 0, draw = _DRAWCARDDATA_.g_Hero == null;
+            Func<string, XmlTextReader> read = name =>
+            {
+                string file = Path.Combine(Resources.RootPath, "setting", name + ".xml");
+                bool want = name == "drawcard" ? draw : all && name != "set";
+                return want && File.Exists(file) ? new XmlTextReader(new StringReader(File.ReadAllText(file))) : null;
+            };
+            _GAMEDATA_.LoadDataFromXML1(read);
+            _GAMEDATA_.LoadDataFromXML2(read);
         }
 
         A2C_EntryWorld EntryWorld()
@@ -223,7 +245,7 @@ namespace GameServerStandIn
             data.lTotalPoints = p.Points;
             data.lTotalFreePoints = p.FreePoints;
             data.pName = p.Name;
-            data.uFlag = 1;
+            data.uFlag = p.Flag | NewPlayerFlag;
             data.cType = p.Type;
             data.cServant = p.Servant;
             data.ResourcesData = new M2C_Resources { level = p.Level, exp = p.Exp, money = p.Money, reputation = p.Reputation, energy = p.Energy, ticket = p.Ticket };
@@ -231,11 +253,16 @@ namespace GameServerStandIn
             data.lCreateTime = p.CreateTime;
             data.pInviteId = p.Account;
             data.lFriendNumber = p.Friends.Count;
-            data.HeroLimit = 50;
-            data.ItemLimit = 50;
-            data.FriendLimitEx = 0;
+            data.HeroLimit = p.HeroLimit;
+            data.ItemLimit = p.ItemLimit;
+            data.FriendLimitEx = p.FriendLimitEx;
+            data.cPointBetTimes = p.PointBetTimes;
             data.lLeader = p.Heroes[0].uniqID;
             data.FriendList = p.Friends.ToArray();
+            data.CheckCFriendList = p.Requests.ToArray();
+            data.MailData = p.Mails.ToArray();
+            data.HeroBook = p.HeroBook.ToArray();
+            data.NightFeeling = p.NightFeeling;
             return data;
         }
 
@@ -254,7 +281,9 @@ namespace GameServerStandIn
                 p.Items.Add(new DB_ITEM_DATA { UniqID = 200 + i, PlayerID = p.Account, ItemID = itemIds[i], Level = 1 });
             string[] friends = { "Alice", "Bruno" };
             for (int i = 0; i < friends.Length; i++)
-                p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks });
+                p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks,
+                    Leader = new DB_HERO_DATA { uniqID = 800 + i, playerID = "friend" + i, heroID = (uint)(1 + i), level = (byte)(4 + i) } });
+            foreach (DB_POINT_RECORD r in p.SeedPoints) p.PointRecords.Add(r.point, r);
             return p;
         }
     }

@@ -1,6 +1,6 @@
 // Stands in for the NGUI UI library: input delivery (UICamera, UIEventListener, UIButtonMessage,
 // UIButtonScale, UIButtonOffset, UIButtonSound, UIInput). No device is read; a host drives input
-// through UICamera.Touch and UICamera.Type.
+// through UICamera.Touch, UICamera.Drag and UICamera.Type.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -50,22 +50,59 @@ public class UICamera : MonoBehaviour
         if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>A tap on the object: OnPress(true), OnPress(false), then OnClick, as a touch would deliver them.</summary>
+    /// <summary>A tap on the object: OnPress(true), OnPress(false), OnRelease, then OnClick, as a touch would deliver them.</summary>
     public static void Touch(GameObject target)
     {
         if (target == null) return;
         UICamera cam = FindCameraForLayer(target.layer);
         currentCamera = cam != null ? cam.GetComponent<Camera>() : Camera.main;
-        Vector2 pos = currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+        Vector2 pos = ScreenPos(target);
         currentTouch = new MouseOrTouch { pos = pos, lastPos = pos, current = target, pressed = target, clickTime = Time.realtimeSinceStartup };
         currentTouchID = -1;
-        lastHit = new RaycastHit();
-        hoveredObject = target;
+        Over(target);
         Notify(target, "OnPress", true);
         selectedObject = target;
         Notify(target, "OnPress", false);
+        Notify(target, "OnRelease", null);   // the game's widgets end a long press on it (HeroSet, ItemSet, PhotoSet)
         Notify(target, "OnClick", null);
         currentTouch = null;
+    }
+
+    /// <summary>A drag from source onto target: OnPress(true) on the source, OnDrag(delta) as the touch
+    /// reaches the target, OnDrop(source) on the target, then OnPress(false) on the source.</summary>
+    public static void Drag(GameObject source, GameObject target)
+    {
+        if (source == null || target == null) return;
+        UICamera cam = FindCameraForLayer(source.layer);
+        currentCamera = cam != null ? cam.GetComponent<Camera>() : Camera.main;
+        Vector2 from = ScreenPos(source), to = ScreenPos(target);
+        currentTouch = new MouseOrTouch { pos = from, lastPos = from, current = source, pressed = source, clickTime = Time.realtimeSinceStartup };
+        currentTouchID = -1;
+        Over(source);
+        Notify(source, "OnPress", true);
+        selectedObject = source;
+        currentTouch.pos = to;
+        currentTouch.delta = currentTouch.totalDelta = to - from;
+        currentTouch.current = target;
+        currentTouch.dragged = source;
+        Over(target);
+        Notify(source, "OnDrag", currentTouch.delta);
+        Notify(target, "OnDrop", source);
+        Notify(source, "OnPress", false);
+        currentTouch = null;
+    }
+
+    static Vector2 ScreenPos(GameObject go)
+    {
+        return currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+    }
+
+    // The touch is over the object: the hit-tests (lastHit, a collider's Raycast) find it.
+    static void Over(GameObject go)
+    {
+        hoveredObject = go;
+        lastHit = new RaycastHit { collider = go.collider, point = go.transform.position };
+        Physics.pointed = go;
     }
 
     /// <summary>Selects the object's UIInput, types the text into it and submits it.</summary>

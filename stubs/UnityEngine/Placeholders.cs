@@ -73,6 +73,7 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
+            if (source == null) return;   // a copy of a blank widget's (art-less) material
             shader = source.shader; name = source.name; renderQueue = source.renderQueue;
             foreach (var kv in source.props) props[kv.Key] = kv.Value;
             foreach (var k in source.keywords) keywords.Add(k);
@@ -261,7 +262,13 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        // Nothing is laid out, so a ray hits only the colliders on the object the pointer is over (Physics.pointed).
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            bool hit = enabled && Physics.pointed != null && gameObject == Physics.pointed;
+            hitInfo = hit ? new RaycastHit { collider = this, point = transform.position } : new RaycastHit();
+            return hit;
+        }
     }
     public class BoxCollider : Collider
     {
@@ -288,6 +295,8 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
+        /// <summary>The object under the pointer, set by the input host (UICamera); collider ray tests answer with it.</summary>
+        public static GameObject pointed;
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }

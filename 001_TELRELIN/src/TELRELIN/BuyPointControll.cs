@@ -54,7 +54,7 @@ namespace TELRELIN
 				if (data == null)
 					break;
 
-				if (data.type != GameData._IABDATA_.Type.pPoint)
+				if (data.type != GameData._IABDATA_.Type.GooglePlay)
 					continue;
 
 				BuyPointBtn btn = Instantiate(m_CachedBuyPoint) as BuyPointBtn;

@@ -60,11 +60,11 @@ namespace TELRELIN
     /// <summary>Kinds of activity (DB_ACTIVITY_DATA.type).</summary>
     public enum _ActivityType : byte
     {
-        _ADDUP = 1,                     // combine bonus: param0..2 in hundredths
         _RAIDBOSS = 2,
-        _WORLDBOSS = 3,
-        _MONTHCARD = 4,
-        _MARKET = 5,                    // MarketControll: target is the market row
+        _ADDUP = 3,                     // combine bonus: param0..2 in hundredths
+        _WORLDBOSS = 4,                 // VestigesMapControll: type 4 opens the world boss (type 1 is a timed event map)
+        _MONTHCARD = 5,
+        _MARKET = 6,                    // MarketControll: target is the market row
     }
 
     /// <summary>Ids of _PRICEDATA_ rows whose param holds a limit.</summary>

@@ -13,7 +13,6 @@ namespace TELRELIN.GameData
             GooglePlay = 1,
             MyCard = 2,
             AppStore = 3,
-            pPoint = 4,         // point packs listed by BuyPointControll
         }
 
         public string pSku  = GetString("sku");

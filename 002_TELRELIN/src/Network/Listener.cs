@@ -81,7 +81,9 @@ namespace TELRELIN.Network
             finally
             {
                //再びクライアントからの接続の受け入れを開始
-               if( tcpListener.Server.IsBound ) tcpListener.BeginAcceptTcpClient( DoAcceptTcpClientCallback, this );
+               // Close may stop the listener while this callback runs; then no accept follows.
+               try { tcpListener.BeginAcceptTcpClient( DoAcceptTcpClientCallback, this ); }
+               catch( Exception ex ) when ( ex is ObjectDisposedException || ex is InvalidOperationException ) { }
             }
          }
       }

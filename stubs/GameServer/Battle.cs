@@ -1,0 +1,124 @@
+// Stands in for the game server: quest and battle requests (helpers, team, sortie, result). The
+// fight is replayed with the game's own BattleAI from the seed it sent and the client's orders.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TELRELIN.GameData;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        partial class PlayerRecord
+        {
+            public long[] Team = new long[] { 100, 101, 102 }.Concat(new long[29]).ToArray();
+            public SortedList<uint, DB_POINT_RECORD> PointRecords = new SortedList<uint, DB_POINT_RECORD>();
+            public List<M2C_DB_FRIEND_DATA> Strangers = new List<M2C_DB_FRIEND_DATA>();   // non-friends offered at the last helper request
+            public M2C_CreateBattle Battle;   // the fight in progress, as sent
+        }
+
+        readonly Random dice = new Random();
+
+        partial void RegisterBattle()
+        {
+            On<C2M_Team>(ProtocolID.C2M_Team, (client, req) =>
+            {
+                player.Team = req.heros;
+                client.SendProtocol(new M2C_Team { team = player.Team });
+            });
+            On<C2M_RequestMate>(ProtocolID.C2M_RequestMate, (client, req) =>
+            {
+                // Friends lend their leader (a friend still without one is given a starter hero).
+                foreach (var f in player.Friends.Where(f => f.Leader == null || f.Leader.HeroData == null))
+                    f.Leader = new DB_HERO_DATA { uniqID = 900 + player.Friends.IndexOf(f), playerID = f.pFriendID, heroID = 2, level = f.cLevel };
+                // Other players who are not friends are offered too, as strangers.
+                player.Strangers = player.Others.Where(o => !player.Friends.Any(f => f.pFriendID == o.pFriendID)).ToList();
+                var s = player.Strangers;
+                client.SendProtocol(new M2C_RequestMate { Friends = player.Friends.ToArray(), HeroData = s.Select(x => x.Leader).ToArray(),
+                    cType = s.Select(x => x.Type).ToArray(), pName = s.Select(x => x.pFriendName).ToArray(), pInviteID = s.Select(x => x.pFriendID).ToArray(),
+                    cLevel = s.Select(x => x.cLevel).ToArray(), lLoginTime = s.Select(x => x.lLoginTime).ToArray() });
+            });
+            On<C2M_CreateBattle>(ProtocolID.C2M_CreateBattle, (client, req) =>
+            {
+                _POINTDATA_ point = _GAMEDATA_<uint, _POINTDATA_>.GetData(req.uPoint);
+                long energy = (long)player.Energy / 600;
+                if (point == null || point.Ap > energy) { client.SendProtocol(new M2C_Note { uNoteID = 205, Params = new[] { _PRICEDATA_.GetEnergyResume().ToString() } }); return; }
+                player.Energy -= point.Ap * 600;
+                var heros = Enumerable.Range(1, 4).Select(pos => player.Team[M2C_Team.IndexOf(req.nTeam, pos)])
+                    .Select(id => player.Heroes.Find(h => h.uniqID == id)).Where(h => h != null).ToList();
+                var mate = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == req.pInvite);
+                if (mate != null) { var leader = Copy(mate.Leader); leader.SetFriendLeader(); heros.Add(leader); }
+                player.Battle = new M2C_CreateBattle { point = req.uPoint, seed = dice.Next(1, int.MaxValue), FriendID = req.pInvite, heros = heros.ToArray(),
+                    rate_exp = 100, rate_money = 100, rate_drop = 100, Items = player.Items.Where(i => heros.Any(h => h.equip1 == i.UniqID || h.equip2 == i.UniqID)).ToArray() };
+                client.SendProtocol(new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket });
+                client.SendProtocol(player.Battle);
+            });
+            On<C2M_BattleResult>(ProtocolID.C2M_BattleResult, (client, req) =>
+            {
+                M2C_CreateBattle battle = player.Battle;
+                player.Battle = null;
+                if (battle == null) return;
+                _POINTDATA_ point = _GAMEDATA_<uint, _POINTDATA_>.GetData(battle.point);
+                BattleAI ai = Replay(point, battle, req.orders);
+                if (ai.GetWinner() != BattleAI.Winner.HERO) { client.SendProtocol(new M2C_BattleFinish()); return; }
+                var result = new M2C_BattleResult { point = battle.point, money = (int)ai.m_GainMoney, exp = (int)ai.m_GainExp, HeroExp = point.HeroExp };
+                player.Money += ai.m_GainMoney;
+                AddExp(ai.m_GainExp);
+                var drops = new List<long>();
+                foreach (BattleAI.DropResult d in ai.m_Drops)
+                    drops.Add(d.herodata != null ? NewHero(d.herodata.id).uniqID : -NewItem(d.itemdata.id).UniqID);
+                result.drop_heros = drops.ToArray();
+                result.UpdateHeros = battle.heros.Where(h => !h.IsFriendLeader()).Select(h => player.Heroes.Find(x => x.uniqID == h.uniqID)).Where(h => h != null).ToArray();
+                foreach (DB_HERO_DATA h in result.UpdateHeros)
+                {
+                    h.exp += point.HeroExp;
+                    h.level = _EXPDATA_.g_HeroExp.FindLevel(h.exp, h.HeroData.Rank);
+                }
+                DB_POINT_RECORD rec;
+                if (!player.PointRecords.TryGetValue(point.id, out rec)) player.PointRecords.Add(point.id, rec = new DB_POINT_RECORD { point = point.id });
+                rec.count++;
+                rec.update_time = DateTime.Now.Ticks;
+                result.point_record = rec;
+                result.Friend = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == battle.FriendID);
+                result.resources = new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket };
+                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
+                client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
+                client.SendProtocol(result);
+            });
+            // A revive is paid at the game's price; its ticket is an order the fight then accepts once.
+            On<C2M_BattleReborn>(ProtocolID.C2M_BattleReborn, (client, req) =>
+            {
+                M2C_CreateBattle battle = player.Battle;
+                var reply = new M2C_BattleReborn();
+                if (battle != null && Pay(null, _PRICEDATA_.GetReborn()))
+                {
+                    reply.ticket = (short)(0x8000 + battle.reborn_ticket.Length / 2 + 1);
+                    battle.reborn_ticket = battle.reborn_ticket.Concat(new[] { req.order_count, reply.ticket }).ToArray();
+                }
+                reply.points = ShopPoints();
+                client.SendProtocol(reply);
+            });
+        }
+
+        // The fight as the client played it: the game's BattleAI on a copy of the sent battle.
+        public static BattleAI Replay(_POINTDATA_ point, M2C_CreateBattle battle, short[] orders)
+        {
+            battle.DefaultPack(true);
+            var copy = new M2C_CreateBattle();
+            copy.Unpack(battle.Data);
+            BattleAI ai = BattleAI.CreateBattle(point, copy);
+            ai.LoadOrder(orders);
+            return ai;
+        }
+
+        static DB_HERO_DATA Copy(DB_HERO_DATA hero)
+        {
+            hero.DefaultPack(true);
+            var copy = new DB_HERO_DATA();
+            copy.Unpack(hero.Data);
+            return copy;
+        }
+    }
+}

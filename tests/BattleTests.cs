@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.Linq;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using Xunit;
+
+// Quest, party, battle and story: choose a stage, a helper and a team, fight it, collect the result.
+public class BattleTests
+{
+    // From the main screen to the battle of a stage of Greenfield, Chapter 1 (Meadow Gate, Windy Hill).
+    static BattleWnd Sortie(Game game, string stage)
+    {
+        foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", stage, "Mate(Clone)", "Sortie" })
+        {
+            game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
+            game.Click(name);
+        }
+        Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
+        return BattleWnd.g_Instance;
+    }
+
+    static bool Idle(BattleWnd wnd)
+    {
+        return !wnd.HasEffect() && !wnd.HasElementEffect() && !SkillOrderSet.g_Eliminating && !SkillOrderSet.g_Changing && !AdventurerControll.Casting;
+    }
+
+    // Plays the fight as a player dragging runes onto heroes: each move is the accepted rune order
+    // that leaves the monsters the least HP, tried on the game's BattleAI replaying the orders so far.
+    static void Win(Game game, BattleWnd wnd)
+    {
+        for (int move = 0; move < 80 && Replay(wnd, new short[0]).GetWinner() == BattleAI.Winner.DEUCE; move++)
+        {
+            Assert.True(game.Until(() => Idle(wnd) && wnd.m_BattleAI.CanEliminate()), game.Screen);
+            game.Frames(5);
+            Assert.True(game.Until(() => Idle(wnd)), game.Screen);
+            short best = 0;
+            long bestHP = long.MaxValue;
+            int[] runes = wnd.m_BattleAI.GetCurrentRuneResult().runes;
+            for (int hero = 0; hero < wnd.m_CreateBattle.heros.Length; hero++)
+                foreach (int type in runes.Distinct())
+                    for (int n = runes.Count(r => r == type); n > 0; n--)
+                    {
+                        int mask = Enumerable.Range(0, runes.Length).Where(i => runes[i] == type).Take(n).Sum(i => 1 << i);
+                        short order = (short)(mask << 5 | hero << 2 | wnd.m_BattleAI.GetAutoTarget(hero));
+                        BattleAI ai = Replay(wnd, new[] { order });
+                        if (ai.Orders.Length <= wnd.m_BattleAI.Orders.Length) continue;
+                        long hp = ai.GetWinner() == BattleAI.Winner.HERO ? long.MinValue : Enumerable.Range(wnd.m_CreateBattle.heros.Length, 3)
+                            .Select(ai.GetCurrentHPResult).Where(r => r != null).Sum(r => r.now) - 1000 * ai.m_Round;
+                        if (hp < bestHP) { bestHP = hp; best = order; }
+                    }
+            Assert.True(best != 0, game.Screen);
+            wnd.m_BattleAI.LoadOrder(best);   // what dropping the linked runes on the hero does (SkillOrderSet.OnPress)
+            wnd.SaveOrder();
+            wnd.StartCoroutine(wnd.OnStart());
+        }
+        Assert.Equal(BattleAI.Winner.HERO, Replay(wnd, new short[0]).GetWinner());
+    }
+
+    static BattleAI Replay(BattleWnd wnd, short[] more)
+    {
+        var copy = new M2C_CreateBattle();
+        wnd.m_CreateBattle.DefaultPack(true);
+        copy.Unpack(wnd.m_CreateBattle.Data);
+        BattleAI ai = BattleAI.CreateBattle(wnd.m_PointData, copy);
+        ai.LoadOrder(wnd.m_BattleAI.Orders.Concat(more).ToArray());
+        return ai;
+    }
+
+    [Fact]
+    public void QuestStageIsFoughtAndTheResultCollected()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            BattleWnd wnd = Sortie(game, "Meadow Gate");
+            Assert.NotNull(DialogWnd.g_Instance);
+            Assert.Equal("1/3", game.Label("m_RoundText"));
+            // The stage's opening dialogue, line by line.
+            Assert.True(game.Until(() => game.Label("m_Content") == "The road ahead is quiet. Too quiet."), game.Screen);
+            Assert.Equal("Aldric", game.Label("m_Talker"));
+            game.Click("Next");
+            Assert.True(game.Until(() => game.Label("m_Content") == "Then let us be the noise. Forward!"), game.Screen);
+            game.Click("Next");
+            Assert.True(game.Until(() => DialogWnd.g_Instance == null), game.Screen);
+            Win(game, wnd);
+            game.Click("m_FinishCollider");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
+            Assert.Equal(wnd.m_BattleAI.m_GainMoney.ToString(), game.Label("m_GetMoney"));
+            Assert.Equal(2, GData.PlayerParams.m_PointRecords[1].count);
+            Assert.Equal(3000 + wnd.m_BattleAI.m_GainMoney, GData.PlayerParams.m_lMoney);
+        }
+    }
+
+    [Fact]
+    public void QuittingTheBattleFromItsMenuGivesNoReward()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            BattleWnd wnd = Sortie(game, "Windy Hill");
+            game.Click("Menu");
+            Assert.Equal("Windy Hill", game.Label("m_PointName"));
+            game.Click("Quit");   // the server replays the orders so far: nobody has won, so nothing is paid
+            Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is BattleWnd) && !MainScreenControll.g_Lock), game.Screen);
+            Assert.Equal(0, GData.PlayerParams.m_PointRecords[2].count);
+            Assert.Equal(3000, GData.PlayerParams.m_lMoney);
+            Assert.Equal(25, GData.PlayerParams.GetEnergy());
+        }
+    }
+
+    [Fact]
+    public void HelpersAreSortedByTheChosenOrder()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "Windy Hill", "Order", "m_LVSprite" })
+            {
+                game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
+                game.Click(name);
+            }
+            Assert.True(game.Until(() => game.Label("m_OrderType") == "By level"), game.Screen);
+            var levels = GData.PlayerParams.GetMate().Select(m => m.Leader.level).ToList();
+            Assert.Equal(levels.OrderByDescending(l => l), levels);
+            Assert.Equal(4, UnityEngine.PlayerPrefs.GetInt("FriendOrder"));
+        }
+    }
+
+    [Fact]
+    public void PartyIsSavedOnTheServerWhenLeavingTheEditor()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (string name in new[] { "Hero", "Organize", "Back" })
+            {
+                game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
+                game.Click(name);
+            }
+            Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is PartyEdit) && !MainScreenControll.g_Lock), game.Screen);
+            Assert.Equal(100, GData.PlayerParams.m_lLeader);
+            Assert.Equal(new long[] { 100, 101, 102, 0 }, GData.PlayerParams.m_Team.Take(4));
+        }
+    }
+
+    [Fact]
+    public void StageBeyondTheEnergyLeftOffersARefillAndCancelFreesTheScreen()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            GData.PlayerParams.AddEnergy(-GData.PlayerParams.GetEnergy() + 2);
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "Windy Hill" })
+            {
+                game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
+                game.Click(name);
+            }
+            Assert.Equal(string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(205).pString, _PRICEDATA_.GetEnergyResume()), game.Label("m_ContentLabel"));
+            game.Click("No");
+            Assert.False(MainScreenControll.g_Lock);
+            Assert.Null(Program.FindActive("Mate(Clone)"));
+        }
+    }
+}

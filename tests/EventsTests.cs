@@ -1,0 +1,194 @@
+using System;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using Xunit;
+
+// Raid boss, world boss, PVP, leaderboards and hero expeditions, as a user runs them from the main screen.
+public class EventsTests
+{
+    // A touch once the screen in between has finished opening (it holds the input lock until then).
+    static void Tap(Game game, string name)
+    {
+        Assert.True(game.Until(() => !MainScreenControll.g_Lock), game.Screen);
+        game.Click(name);
+    }
+
+    // Town > expedition hall > hero expedition, easy: a hero is sent, then recalled early for points.
+    [Fact]
+    public void HeroExpeditionSendsAndRecallsAHero()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Town");
+            Tap(game, "ExploreWnd");
+            Tap(game, "HeroExplore");
+            Assert.True(game.Until(() => game.Label("SimpleTime") == "1H"), game.Screen);
+            Tap(game, "Simple");
+            Tap(game, "Hero(Clone)");
+            game.Click("Yes");
+            Assert.True(game.Until(() => game.Label("CallBackCost") == "Recall now: 10 points"), game.Screen);
+            Tap(game, "CallBack");
+            // The first map's rewards (explore.xml): 100 exp, 300 money, 20 reputation; 10 of 70 points spent.
+            Assert.True(game.Until(() => game.Label("m_Labels1") == "( + 100 )"), game.Screen);
+            Assert.Equal("3300", game.Label("m_MainCystal"));
+            Assert.Equal("60", game.Label("m_MainPoint"));
+        }
+    }
+
+    // Town > ranking > level ranking: this player and the friends, highest level first.
+    [Fact]
+    public void LevelRankingListsPlayersByLevel()
+    {
+        using (var game = Game.AtMainScreen("Ko"))
+        {
+            Tap(game, "Town");
+            Tap(game, "RankWnd");
+            Tap(game, "Level ranking");
+            Assert.True(game.Until(() => game.Label("m_TimeTypeLabel") == "Today"), game.Screen);
+            Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Rank\n  m_Value1: 1", game.Screen.Replace("\r", ""));
+            Assert.Contains("m_PlayerName: Alice\n  m_PlayerLevel: 4\n  m_Value1Title: Rank\n  m_Value1: 3", game.Screen.Replace("\r", ""));
+        }
+    }
+
+    // The early-recall price (price row 510: 5 points per started 30 minutes left), nothing once time is up.
+    [Fact]
+    public void RecallPriceCountsStartedHalfHoursLeft()
+    {
+        using (new Game())
+        {
+            Assert.Equal(10, _PRICEDATA_.GetCallBackHeroPrice(DateTime.Now.AddMinutes(45).Ticks));
+            Assert.Equal(5, _PRICEDATA_.GetCallBackHeroPrice(DateTime.Now.AddMinutes(29).Ticks));
+            Assert.Equal(0, _PRICEDATA_.GetCallBackHeroPrice(DateTime.Now.AddMinutes(-5).Ticks));
+        }
+    }
+
+    // Ruins > raid boss: the boss this player found; friends are asked to help, and Alice's boss is listed.
+    [Fact]
+    public void RaidBossInvitesFriendsAndListsTheirBosses()
+    {
+        using (var game = Game.AtMainScreen("Ko"))
+        {
+            game.Frames(60);   // the events arrive just after login
+            Tap(game, "Vestiges");
+            Tap(game, "m_ButtonRaidBoss");
+            Assert.True(game.Until(() => game.Label("m_DetailOwner") == "Ko"), game.Screen);
+            Assert.Equal("605/605", game.Label("m_DetailHP"));
+            Tap(game, "m_Inviting");
+            Tap(game, "CheckFriend(Clone)");
+            game.Click("Inviting");
+            Assert.True(game.Until(() => Program.FindActive("OK") != null), game.Screen);
+            Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
+            game.Click("OK");
+            Tap(game, "Back");
+            Tap(game, "m_Invited");
+            Assert.True(game.Until(() => game.Label("m_HP") == "HP:410/610"), game.Screen);
+            Assert.Equal("1/2", game.Label("m_FriendNumber"));
+        }
+    }
+
+    // Raid boss > enter for 3 AP > a helper > sortie: a 50-turn raid; after it the raid AP is spent, so entering is refused.
+    [Fact]
+    public void RaidBossSortieSpendsRaidAp()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Frames(60);   // the events arrive just after login
+            Tap(game, "Vestiges");
+            Tap(game, "m_ButtonRaidBoss");
+            Tap(game, "m_EnterBtn");
+            Assert.Equal("1 AP: 20 turns", game.Label("m_Label"));
+            game.Click("Three");
+            Tap(game, "Mate(Clone)");
+            Tap(game, "Sortie");
+            Assert.True(game.Until(() => game.Label("m_RaidBossRoundText") == "1/50"), game.Screen);
+            Quit(game);
+            Tap(game, "m_EnterBtn");
+            game.Click("One");
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough raid AP."), game.Screen);
+        }
+    }
+
+    // Leaves a battle from its menu (the fight is reported as it stands).
+    static void Quit(Game game)
+    {
+        Tap(game, "Menu");
+        game.Click("Quit");
+        Assert.True(game.Until(() => BattleWnd.g_Instance == null && !MainScreenControll.g_Lock), game.Screen);
+    }
+
+    // Ruins > events > world boss: tries left, the ranking of all who fought it, then an attack uses a try.
+    [Fact]
+    public void WorldBossShowsTriesAndRanking()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Vestiges");
+            Tap(game, "Active");
+            Tap(game, "VestigesActive(Clone)");
+            Assert.True(game.Until(() => game.Label("m_Times") == "Tries left today: 20/20"), game.Screen);
+            Tap(game, "GoRank");
+            Assert.True(game.Until(() => game.Label("m_WBName") == "Alice"), game.Screen);
+            Assert.Equal("NO.1", game.Label("m_WBRank"));
+            Tap(game, "Back");
+            Tap(game, "GoAttack");
+            Tap(game, "Mate(Clone)");
+            Tap(game, "Sortie");
+            Quit(game);
+            Tap(game, "Reload");
+            Assert.True(game.Until(() => game.Label("m_Times") == "Tries left today: 19/20"), game.Screen);
+        }
+    }
+
+    // Ruins > arena: attack and defence teams set in the party editor, an attack on an offered
+    // opponent (lost by leaving it), then the ranking by arena score.
+    [Fact]
+    public void ArenaFightIsCountedAndRanked()
+    {
+        using (var game = Game.AtMainScreen("Ko"))
+        {
+            game.Frames(60);
+            Tap(game, "Vestiges");
+            Tap(game, "m_PVPButton");
+            Assert.True(game.Until(() => game.Label("m_BattleCount") == "10/10"), game.Screen);
+            Tap(game, "Edit");
+            foreach (string name in new[] { "Hero(Clone)", "m_HeroBG0", "m_RightPageBtn", "Hero(Clone)", "m_HeroBG0", "Back", "Fight", "PlayerData(Clone)", "Submit" }) Tap(game, name);
+            Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
+            Quit(game);
+            Tap(game, "m_PVPButton");
+            Assert.True(game.Until(() => game.Label("m_BattleCount") == "9/10"), game.Screen);
+            Assert.Equal(1u, GData.PlayerParams.m_PVP.lose);
+            Tap(game, "Rank");
+            Assert.True(game.Until(() => game.Screen.Contains("m_PlayerName: Ko")), game.Screen);
+            Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Score\n  m_Value1: 990", game.Screen.Replace("\r", ""));
+        }
+    }
+
+    // Raid AP: one per 30 minutes up to 3; a spend when full restarts the clock from 2.
+    [Fact]
+    public void RaidApRefillsAndSpends()
+    {
+        DateTime now = DateTime.Now;
+        var boss = new DB_RAID_BOSS_DATA { ap = now.AddSeconds(-4000).Ticks };
+        Assert.Equal(2, boss.GetAP(now));
+        Assert.Equal(1400, boss.GetAPRemain(now));
+        var full = new DB_RAID_BOSS_DATA { ap = now.AddHours(-5).Ticks };
+        full.AddAP(now, -1);
+        Assert.Equal(2, full.GetAP(now));
+        full.AddAP(now, -3);
+        Assert.True(full.GetAP(now) < 1);
+    }
+
+    // The world boss allows the day's tries of price row 400 (20), counted only on the day they were made.
+    [Fact]
+    public void WorldBossTriesAreLimitedPerDay()
+    {
+        using (new Game())
+        {
+            var wb = new DB_WORLDBOSS_DATA { Times = 20, UpdateTime = DateTime.Now.Ticks };
+            Assert.True(wb.IsTimesLimit(DateTime.Now));
+            Assert.False(wb.IsTimesLimit(DateTime.Now.AddDays(1)));
+            wb.Times = 19;
+            Assert.False(wb.IsTimesLimit(DateTime.Now));
+        }
+    }
+}

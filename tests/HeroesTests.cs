@@ -1,0 +1,211 @@
+using TELRELIN.Network.Protocols.GameClient.GameServer;
+using Xunit;
+
+// Hero management, summons, bonds, library, hero book, night talk: from the main screen's tabs, against the server stand-in.
+public class HeroesTests
+{
+    // A touch once the screen has settled (no transition holds the game's input lock), as a user waits.
+    static void Tap(Game game, string name)
+    {
+        Assert.True(game.Until(() => !MainScreenControll.g_Lock), game.Screen);
+        game.Click(name);
+    }
+
+    // Hero tab -> roster -> the first hero's sheet, from the game's tables.
+    [Fact]
+    public void HeroListOpensTheHeroSheet()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "HeroList");
+            Assert.True(game.Until(() => game.Label("m_HeroNumber") == "3/50"), game.Screen);
+            Tap(game, "Hero(Clone)");
+            Assert.True(game.Until(() => game.Label("m_DetailName") == "Aldric"), game.Screen);
+            Assert.Equal("3/20", game.Label("m_DetailLV"));
+        }
+    }
+
+    // Sell a level 5 Corvin (rank 3, price 120): 3 * 50 * 5 * 120 / 1000 = 90 gold, shown before and paid after.
+    [Fact]
+    public void SellingAHeroPaysItsPrice()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "Sell");
+            Tap(game, "LV.5");
+            Assert.Equal("Sale price: 90 gold", game.Label("m_SellPrice"));
+            Tap(game, "SellTip");
+            Tap(game, "Sell");
+            Assert.True(game.Until(() => game.Label("m_HeroNumber") == "2/50"), game.Screen);
+            Assert.Equal("3090", game.Label("m_MainCystal"));
+        }
+    }
+
+    // Feed Brina to Aldric (level 3): 3 * 500 gold per food, the food leaves the roster.
+    [Fact]
+    public void PowerUpFeedsAHeroForGold()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "Combine");
+            Tap(game, "LV.3");
+            Tap(game, "LV.4");
+            Assert.Equal("1500", game.Label("m_NeedMoney"));
+            Tap(game, "m_Enter");
+            Tap(game, "Combine");
+            Assert.True(game.Until(() => game.Label("m_MainCystal") == "1500"), game.Screen);
+            Assert.Equal(2, GData.PlayerParams.m_Heros.Count);
+        }
+    }
+
+    // A bounty summon costs price 1 (100 of 150) and brings a hero; a second one is refused on the client.
+    [Fact]
+    public void BountySummonBringsAHeroUntilTheBountyRunsOut()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Draw");
+            Tap(game, "FreeDraw");
+            Tap(game, "OneDraw");
+            Assert.True(game.Until(() => GData.PlayerParams.m_Heros.Count == 4 && game.Label("m_MainReputation") == "50"), game.Screen);
+            game.Click("m_Next");
+            game.Frames(60);
+            game.Click("m_Next");
+            game.Frames(60);
+            game.Click("m_Next");
+            Tap(game, "Back");
+            Tap(game, "OneDraw");
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough bounty."), game.Screen);
+        }
+    }
+
+    // A crystal summon takes price 2 (5) from the paid crystals first (PlayerParams.DecPoints): 50 + 20 -> 45 + 20.
+    [Fact]
+    public void CrystalSummonSpendsPaidCrystalsFirst()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Draw");
+            Tap(game, "PointDraw");
+            Tap(game, "OneDraw");
+            Assert.True(game.Until(() => GData.PlayerParams.GetPoint() == 45), game.Screen);
+            Assert.Equal(20, GData.PlayerParams.GetFreePoint());
+        }
+    }
+
+    // The feeding rules the power-up preview and the server share (DB_HERO_DATA).
+    [Fact]
+    public void FeedingExpCostAndLimitFollowTheHeroRules()
+    {
+        using (var game = new Game())
+        {
+            var food = new DB_HERO_DATA { heroID = 2, level = 4 };
+            Assert.Equal(food.GetCombineExp(1) * 3 / 2, food.GetCombineExp(2));   // the same element pays half again
+            Assert.Equal(4 * 500 * 3, food.GetNeedMoney(3));
+            Assert.Equal(30, food.GetLevelLimit());
+            food.exceed = 2;
+            Assert.Equal(40, food.GetLevelLimit());
+        }
+    }
+    // Night talk from the Hero hub: Aldric's two lines, then the server takes price 102's AP (3) and
+    // adds the rows' feeling (2 + 1) to group 1.
+    [Fact]
+    public void NightTalkCostsAPAndRaisesFeeling()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "m_TalkBtn");
+            game.Click("Yes");
+            Assert.True(game.Until(() => game.Label("m_Content") == "The stars are bright tonight."), game.Screen);
+            game.Click("NightWnd(Clone)");
+            Assert.Equal("Get some rest.", game.Label("m_Content"));
+            game.Click("NightWnd(Clone)");
+            Assert.True(game.Until(() => GData.PlayerParams.GetNightFeeling(1) == 3), game.Screen);
+            Assert.True(game.Until(() => game.Label("m_MainEnergy") == "27 / 40"), game.Screen);
+        }
+    }
+
+    // Below the night AP the talk is refused with string 1018 and no window opens.
+    [Fact]
+    public void NightTalkNeedsTheNightAP()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            var res = GData.PlayerParams.GetResources();
+            res.energy = 2 * 600f;
+            GData.PlayerParams.LoadResources(res);
+            Tap(game, "Hero");
+            Tap(game, "m_TalkBtn");
+            game.Click("Yes");
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough AP for a night talk."), game.Screen);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<NightWnd>());
+        }
+    }
+
+    // Organize -> Bonds: the team (Aldric, Brina, Corvin) completes "Old Friends", so it is not marked.
+    [Fact]
+    public void BondsListShowsTheTeamsBond()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "Organize");
+            Tap(game, "Binding");
+            BindingSet bond = null;
+            Assert.True(game.Until(() => (bond = UnityEngine.Object.FindObjectOfType<BindingSet>()) != null), game.Screen);
+            Assert.Equal("Old Friends", bond.m_Title.text);
+            Assert.False(bond.m_Mark.gameObject.activeSelf);
+        }
+    }
+
+    // Library -> Preview -> Story lists the cleared first stage and replays its dialog.
+    [Fact]
+    public void LibraryReplaysAClearedStagesStory()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "Library");
+            Tap(game, "Preview");
+            Tap(game, "Story");
+            Assert.True(game.Until(() => game.Label("m_PointName") == "Meadow Gate"), game.Screen);
+            Tap(game, "Meadow Gate");
+            Assert.True(game.Until(() => game.Label("m_Content") == "The road ahead is quiet. Too quiet."), game.Screen);
+        }
+    }
+
+    // Library -> Hero Book: the met heroes' cards; one opens its sheet.
+    [Fact]
+    public void HeroBookOpensAMetHeroesSheet()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Tap(game, "Hero");
+            Tap(game, "Library");
+            Tap(game, "HeroBook");
+            Assert.True(game.Until(() => Program.FindActive("BookData(Clone)") != null), game.Screen);
+            Tap(game, "NO.2");
+            Assert.True(game.Until(() => game.Label("m_DetailName") == "Brina"), game.Screen);
+        }
+    }
+
+    // A summon with more heroes than slots offers expand / power-up / sell; expanding buys the slots.
+    [Fact]
+    public void FullRosterSummonOffersToExpandTheSlots()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            GData.PlayerParams.m_nHeroLimit = 2;
+            Tap(game, "Draw");
+            Tap(game, "FreeDraw");
+            Tap(game, "OneDraw");
+            game.Click("One");
+            game.Click("Yes");
+            Assert.True(game.Until(() => GData.PlayerParams.m_nHeroLimit == 55), game.Screen);
+        }
+    }
+}

@@ -1,0 +1,212 @@
+using TELRELIN;
+using TELRELIN.Network.Protocols;
+using UnityEngine;
+using Xunit;
+
+// The shop, store purchases, the point bet and the first-run tutorial, played through the host's scene.
+public class ShopTests
+{
+    static Game AtShop()
+    {
+        var game = Unlocked(Game.AtMainScreen());
+        game.Click("Shop");
+        game.Find("EnergyResume");
+        return game;
+    }
+
+    // The main screen takes tab touches once its opening screen has let go of the lock.
+    static Game Unlocked(Game game)
+    {
+        Assert.True(game.Until(() => !MainScreenControll.g_Lock), game.Screen);
+        return game;
+    }
+
+    // Answers the open dialog and waits until it is gone.
+    static void Answer(Game game, string button)
+    {
+        game.Click(button);
+        Assert.True(game.Until(() => CommonAskWnd.AskCount == 0 || Program.FindActive(button) == null), game.Screen);
+    }
+
+    static string Dialog(Game game)
+    {
+        game.Find("OK");
+        return game.Label("m_ContentLabel");
+    }
+
+    [Fact]
+    public void EnergyRefillCostsItsPriceAndFillsEnergy()
+    {
+        using (var game = AtShop())
+        {
+            game.Click("EnergyResume");
+            game.Click("Yes");
+            Assert.Equal("Your energy is full again.", Dialog(game));
+            Assert.Equal("69", game.Label("m_MainPoint"));
+            Assert.Equal("40 / 40", game.Label("m_MainEnergy"));
+        }
+    }
+
+    [Fact]
+    public void ExpansionsGrowTheHeroBoxItemBagAndFriendList()
+    {
+        using (var game = AtShop())
+        {
+            foreach (string button in new[] { "FenceExpand", "ItemExpand", "FriendExpand" })
+            {
+                game.Click(button);
+                game.Click("Yes");
+                Dialog(game);
+                Answer(game, "OK");
+            }
+            Assert.Equal(55, GData.PlayerParams.m_nHeroLimit);
+            Assert.Equal(55, GData.PlayerParams.m_nItemLimit);
+            Assert.Equal(5, GData.PlayerParams.m_nFriendLimitEx);
+            Assert.Equal("67", game.Label("m_MainPoint"));
+        }
+    }
+
+    [Fact]
+    public void VipIsBoughtWithPoints()
+    {
+        using (var game = AtShop())
+        {
+            game.Click("BuyVIP");
+            game.Click("Yes");
+            Assert.Equal("Thank you for your purchase.", Dialog(game));
+            Assert.Equal("60", game.Label("m_MainPoint"));
+            Assert.Equal(1, GData.PlayerParams.m_AwardRecords[(byte)TELRELIN.Network.Protocols.GameClient.GameServer.DB_AWARD_RECORD.AWARD_TYPE.VIP].Count);
+        }
+    }
+
+    [Fact]
+    public void MarketBundleAddsItsHeroAndItem()
+    {
+        using (var game = AtShop())
+        {
+            int heroes = GData.PlayerParams.m_Heros.Count, items = GData.PlayerParams.m_Items.Count;
+            game.Click("Market");
+            game.Click("0tickets");
+            game.Click("Yes");
+            Assert.Equal("The bundle is yours.", Dialog(game));
+            Assert.Equal(heroes + 1, GData.PlayerParams.m_Heros.Count);
+            Assert.Equal(items + 1, GData.PlayerParams.m_Items.Count);
+        }
+    }
+
+    // The store answers nothing by itself; here the test plays the store reporting a paid order.
+    [Fact]
+    public void StorePurchaseIsCreditedOnceTheOrderIsPaid()
+    {
+        using (var game = AtShop())
+        {
+            game.Click("BuyPoint");
+            game.Click("$30");
+            Assert.Equal("70", game.Label("m_MainPoint"));
+            game.Server.PaidOrders.Add("t1");
+            game.Find("BuyPointWnd(Clone)").SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_small\",\"purchaseToken\":\"t1\"};sig");
+            Assert.Equal("Thank you for your purchase.", Dialog(game));
+            Assert.Equal("80", game.Label("m_MainPoint"));
+            Assert.NotNull(Program.FindActive("$30"));
+        }
+    }
+
+    [Fact]
+    public void PointBetPaysBetweenItsCostAndItsMostAward()
+    {
+        using (var game = Unlocked(Game.AtMainScreen()))
+        {
+            game.Click("Vestiges");
+            game.Click("m_PointBet");
+            game.Find("m_BetCost");
+            Assert.Equal("Bet 2 crystals", game.Label("m_BetCost"));
+            // The bet takes once the window is ready; the result shows after the digits have spun.
+            Assert.True(game.Until(() => { UICamera.Touch(Program.FindActive("m_BetCost")); return Program.FindActive("m_ConfirmButton") != null; }, 2000), game.Screen);
+            game.Click("m_ConfirmButton");
+            int points = int.Parse(game.Label("m_MainPoint"));
+            Assert.InRange(points, 70 - 2 + 2, 70 - 2 + ALL_DEFINE.PointBetMaxAward4Times(1));
+            Assert.Equal("4", game.Label("m_ReminderBetTimes"));
+            Assert.Equal("Bet 10 crystals", game.Label("m_BetCost"));
+        }
+    }
+
+    // A new player whose first-run flag is clear gets the tutorial; skipping the invite code ends it.
+    [Fact]
+    public void NewPlayerWithoutTheFlagGetsTheFirstRunTutorial()
+    {
+        using (var game = new Game())
+        {
+            game.Server.NewPlayerFlag = 0;
+            game.Click("Touch");
+            game.Type("m_CreateName", "Newbie");
+            game.Click("NameOK");
+            game.Click("TypeOK");
+            game.Click("ServantOK");
+            game.Click("Yes");
+            Assert.True(game.Until(() => game.Screen.Contains("Welcome, traveller!")), game.Screen);
+            game.Click("TutorialWnd(Clone)");
+            Assert.Equal("Enter a friend's invite code", game.Find("InputInviteCode").GetComponent<CommonInputWnd>().m_ContentLabel.text);
+            game.Click("Cancel");
+            game.Click("Yes");
+            Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
+            Assert.False(GData.PlayerParams.IsTuturial());
+            Assert.Equal("Newbie", game.Label("m_MainName"));
+        }
+    }
+
+    // The server credits an order only when it was paid, and only once; an unpaid one stays pending.
+    [Fact]
+    public void StoreOrdersAreCreditedOnlyWhenPaidAndOnlyOnce()
+    {
+        using (var game = AtShop())
+        {
+            game.Click("BuyPoint");
+            GameObject wnd = game.Find("BuyPointWnd(Clone)");
+            wnd.SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_large\",\"purchaseToken\":\"unpaid\"};sig");
+            Assert.True(game.Until(() => Program.FindActive("Pending") != null), game.Screen);
+            Assert.Equal("70", game.Label("m_MainPoint"));
+            game.Server.PaidOrders.Add("t2");
+            for (int i = 0; i < 2; i++)
+                wnd.SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_small\",\"purchaseToken\":\"t2\"};sig");
+            Assert.True(game.Until(() => game.Label("m_MainPoint") != "70"), game.Screen);
+            game.Frames(60);
+            Assert.Equal("80", game.Label("m_MainPoint"));
+        }
+    }
+
+    // Each expansion adds 5 slots up to the limit in the price table (20 friends); then the shop refuses.
+    [Fact]
+    public void FriendListStopsGrowingAtTheTableLimit()
+    {
+        using (var game = AtShop())
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                game.Click("FriendExpand");
+                game.Click("Yes");
+                Dialog(game);
+                Answer(game, "OK");
+            }
+            Assert.Equal(20, GData.PlayerParams.m_nFriendLimitEx);
+            Assert.Equal("66", game.Label("m_MainPoint"));
+        }
+    }
+
+    // VIP has no check in the shop: the server refuses it when the points do not cover the price.
+    [Fact]
+    public void VipBeyondThePointsIsRefusedByTheServer()
+    {
+        using (var game = AtShop())
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                game.Click("BuyVIP");
+                game.Click("Yes");
+                string text = Dialog(game);
+                Answer(game, "OK");
+                Assert.Equal(i < 7 ? "Thank you for your purchase." : "Not enough crystals.", text);
+            }
+            Assert.Equal("0", game.Label("m_MainPoint"));
+        }
+    }
+}
