@@ -24,8 +24,9 @@ public class BattleTests
         return !wnd.HasEffect() && !wnd.HasElementEffect() && !SkillOrderSet.g_Eliminating && !SkillOrderSet.g_Changing && !AdventurerControll.Casting;
     }
 
-    // Plays the fight as a player dragging runes onto heroes: each move is the accepted rune order
-    // that leaves the monsters the least HP, tried on the game's BattleAI replaying the orders so far.
+    // Plays the fight as a player dragging runes onto heroes (UICamera.Drag, as the host's drag does):
+    // each move is the accepted drop of a rune that leaves the monsters the least HP, tried on the
+    // game's BattleAI replaying the orders so far.
     static void Win(Game game, BattleWnd wnd)
     {
         for (int move = 0; move < 80 && Replay(wnd, new short[0]).GetWinner() == BattleAI.Winner.DEUCE; move++)
@@ -34,24 +35,22 @@ public class BattleTests
             game.Frames(5);
             Assert.True(game.Until(() => Idle(wnd)), game.Screen);
             short best = 0;
+            int bestRune = 0, bestHero = 0;
             long bestHP = long.MaxValue;
             int[] runes = wnd.m_BattleAI.GetCurrentRuneResult().runes;
             for (int hero = 0; hero < wnd.m_CreateBattle.heros.Length; hero++)
                 foreach (int type in runes.Distinct())
-                    for (int n = runes.Count(r => r == type); n > 0; n--)
-                    {
-                        int mask = Enumerable.Range(0, runes.Length).Where(i => runes[i] == type).Take(n).Sum(i => 1 << i);
-                        short order = (short)(mask << 5 | hero << 2 | wnd.m_BattleAI.GetAutoTarget(hero));
-                        BattleAI ai = Replay(wnd, new[] { order });
-                        if (ai.Orders.Length <= wnd.m_BattleAI.Orders.Length) continue;
-                        long hp = ai.GetWinner() == BattleAI.Winner.HERO ? long.MinValue : Enumerable.Range(wnd.m_CreateBattle.heros.Length, 3)
-                            .Select(ai.GetCurrentHPResult).Where(r => r != null).Sum(r => r.now) - 1000 * ai.m_Round;
-                        if (hp < bestHP) { bestHP = hp; best = order; }
-                    }
+                {
+                    int rune = System.Array.IndexOf(runes, type);   // a drag carries the one rune it starts on
+                    short order = (short)(1 << rune << 5 | hero << 2 | wnd.m_BattleAI.GetAutoTarget(hero));
+                    BattleAI ai = Replay(wnd, new[] { order });
+                    if (ai.Orders.Length <= wnd.m_BattleAI.Orders.Length) continue;
+                    long hp = ai.GetWinner() == BattleAI.Winner.HERO ? long.MinValue : Enumerable.Range(wnd.m_CreateBattle.heros.Length, 3)
+                        .Select(ai.GetCurrentHPResult).Where(r => r != null).Sum(r => r.now) - 1000 * ai.m_Round;
+                    if (hp < bestHP) { bestHP = hp; best = order; bestRune = rune; bestHero = hero; }
+                }
             Assert.True(best != 0, game.Screen);
-            wnd.m_BattleAI.LoadOrder(best);   // what dropping the linked runes on the hero does (SkillOrderSet.OnPress)
-            wnd.SaveOrder();
-            wnd.StartCoroutine(wnd.OnStart());
+            UICamera.Drag(game.Find("Rune" + bestRune), game.Find("m_HeroHead" + bestHero));
         }
         Assert.Equal(BattleAI.Winner.HERO, Replay(wnd, new short[0]).GetWinner());
     }

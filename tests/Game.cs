@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using GameServerStandIn;
 using TELRELIN.GameData;
@@ -38,14 +40,24 @@ public sealed class Game : IDisposable
     public void Restart(string prefsFolder = null)
     {
         EngineLoop.Reset();
-        // A new process starts unlocked; a game left mid-transition by the last test may not have released it.
-        MainScreenControll.g_Lock = false;
+        FreshStatics();
         if (prefsFolder != null) Application.persistentDataPath = prefsFolder;
         Directory.CreateDirectory(Application.persistentDataPath);
         Program.BuildScene();
         Frames(30);
         // The settings' connection row names the stand-in's usual port; this one listens elsewhere.
         _GAMEDATA_<uint, _CONNECTION_>.GetByIndex(0).wPort = port;
+    }
+
+    // The game's statics outlive its scene; a new process has them as declared. A game the last test
+    // left mid-transition, mid-battle or with a store order pending may not have cleared them.
+    static void FreshStatics()
+    {
+        MainScreenControll.g_Lock = false;
+        SkillOrderSet.g_Changing = SkillOrderSet.g_Eliminating = false;
+        typeof(AdventurerControll).GetField("m_Casting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        ExploreWndControl.m_EndTime = new DateTime(0);
+        ((IList)typeof(TELRELIN.BuyPointControll).GetField("m_Iabs", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
     // A new account: character creation on the title screen, then login to the main screen.

@@ -36,7 +36,6 @@ namespace GameServerStandIn
 
         partial void RegisterEvents()
         {
-            Tables();
 
             // The main screen asks for the running events; the player's raid bosses come with them.
             On<C2M_GetActivity>(ProtocolID.C2M_GetActivity, (client, req) =>
