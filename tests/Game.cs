@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -79,12 +80,23 @@ public sealed class Game : IDisposable
 
     public string Screen { get { return Program.ScreenText(); } }
 
+    readonly Stopwatch waiting = new Stopwatch();
+    float waitFrom;
+
     public void Frames(int n)
     {
-        for (int i = 0; i < n; i++) { EngineLoop.Step(); Thread.Sleep(2); }
+        for (int i = 0; i < n; i++)
+        {
+            EngineLoop.Step();
+            // While a request is out (the loading indicator shows), the game's time keeps within a second
+            // of real time: its network timeouts count frames' time, and a reply takes real time.
+            if (NowLoading.g_Instance == null) waiting.Reset();
+            else if (!waiting.IsRunning) { waiting.Start(); waitFrom = Time.time; }
+            Thread.Sleep(waiting.IsRunning && Time.time - waitFrom > waiting.Elapsed.TotalSeconds + 1 ? 33 : 2);
+        }
     }
 
-    // Runs frames (about real time, so replies and timeouts keep their order) until the condition holds.
+    // Runs frames (at the pace Frames keeps) until the condition holds.
     public bool Until(Func<bool> done, int frames = 900)
     {
         for (int i = 0; i < frames; i++)
