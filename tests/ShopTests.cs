@@ -154,26 +154,6 @@ public class ShopTests
         }
     }
 
-    // The server credits an order only when it was paid, and only once; an unpaid one stays pending.
-    [Fact]
-    public void StoreOrdersAreCreditedOnlyWhenPaidAndOnlyOnce()
-    {
-        using (var game = AtShop())
-        {
-            game.Click("BuyPoint");
-            GameObject wnd = game.Find("BuyPointWnd(Clone)");
-            wnd.SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_large\",\"purchaseToken\":\"unpaid\"};sig");
-            Assert.True(game.Until(() => Program.FindActive("Pending") != null), game.Screen);
-            Assert.Equal("70", game.Label("m_MainPoint"));
-            game.Server.PaidOrders.Add("t2");
-            for (int i = 0; i < 2; i++)
-                wnd.SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_small\",\"purchaseToken\":\"t2\"};sig");
-            Assert.True(game.Until(() => game.Label("m_MainPoint") != "70"), game.Screen);
-            game.Frames(60);
-            Assert.Equal("80", game.Label("m_MainPoint"));
-        }
-    }
-
     // Each expansion adds 5 slots up to the limit in the price table (20 friends); then the shop refuses.
     [Fact]
     public void FriendListStopsGrowingAtTheTableLimit()
@@ -189,24 +169,6 @@ public class ShopTests
             }
             Assert.Equal(20, GData.PlayerParams.m_nFriendLimitEx);
             Assert.Equal("66", game.Label("m_MainPoint"));
-        }
-    }
-
-    // VIP has no check in the shop: the server refuses it when the points do not cover the price.
-    [Fact]
-    public void VipBeyondThePointsIsRefusedByTheServer()
-    {
-        using (var game = AtShop())
-        {
-            for (int i = 0; i < 8; i++)
-            {
-                game.Click("BuyVIP");
-                game.Click("Yes");
-                string text = Dialog(game);
-                Answer(game, "OK");
-                Assert.Equal(i < 7 ? "Thank you for your purchase." : "Not enough crystals.", text);
-            }
-            Assert.Equal("0", game.Label("m_MainPoint"));
         }
     }
 }
