@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.GameData;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -241,7 +242,7 @@ public class BossDetail : BaseWnd
 		if ( m_Unknown.gameObject.activeSelf )
 		{
 			m_EnterBtn.enabled = false;
-			m_EnterText.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(235).pString;
+			m_EnterText.text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(235).pString;
 			m_EnterText.m_nStringID = 235;
 		}
 	}
@@ -357,7 +358,7 @@ public class BossDetail : BaseWnd
 		}
 		
 		// BUILD
-		_MAGICDATA_ m = m_MonsterData.uMagics.Length > 0 ? _GAMEDATA_<uint, _MAGICDATA_>.GetData (m_MonsterData.uMagics [0]) : null;
+		_MAGICDATA_ m = m_MonsterData.uMagics.Length > 0 ? GameData._GAMEDATA_<uint, _MAGICDATA_>.GetData (m_MonsterData.uMagics [0]) : null;
 		
 		// BUILD 技能名
 		if ( m_DetailSkill != null && m != null )
@@ -407,7 +408,7 @@ public class BossDetail : BaseWnd
 		}
 
 		// BUILD
-		m = m_MonsterData.uMagics.Length > 1 ? _GAMEDATA_<uint, _MAGICDATA_>.GetData(m_MonsterData.uMagics[1]) : null;
+		m = m_MonsterData.uMagics.Length > 1 ? GameData._GAMEDATA_<uint, _MAGICDATA_>.GetData(m_MonsterData.uMagics[1]) : null;
 
 		// BUILD 第一普攻名
 		if ( m_DetailNormalAttack1 != null && m != null )
@@ -430,7 +431,7 @@ public class BossDetail : BaseWnd
 		}
 
 		// BUILD
-		m = m_MonsterData.uMagics.Length > 2 ? _GAMEDATA_<uint, _MAGICDATA_>.GetData(m_MonsterData.uMagics[2]) : null;
+		m = m_MonsterData.uMagics.Length > 2 ? GameData._GAMEDATA_<uint, _MAGICDATA_>.GetData(m_MonsterData.uMagics[2]) : null;
 		
 		// BUILD 第二普攻名
 		if ( m_DetailNormalAttack2 != null && m != null )
@@ -698,20 +699,20 @@ public class BossDetail : BaseWnd
 			m_RaidBoss == null ||
 			!m_RaidBoss.IsValid(GData.ServerTime)
 			) {
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(236).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(236).pString, null, null);
 			return;
 		}
 
 		// The first and third buttons are the two paid entry options, costing 1 and 3 AP and
 		// setting m_EnterOption to 0 and 1; the middle button has no handler.
-		CommonAskWnd optionWnd = CommonAskWnd.CreateCommonThreeChoiceWnd (_GAMEDATA_<uint, _STRINGDATA_>.GetData(237).pString, delegate()
+		CommonAskWnd optionWnd = CommonAskWnd.CreateCommonThreeChoiceWnd (GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(237).pString, delegate()
 		{
 		    DB_RAID_BOSS_DATA data;		    
 			// The AP check runs only when the player's own raid boss entry exists; returning false
 			// keeps the option window open and shows string 239.
 			if (GData.PlayerParams.m_RaidBosses.TryGetValue(GData.PlayerParams.m_pInviteId, out data) &&
 			    data.GetAP(GData.ServerTime) < 1) {
-			    CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
+			    CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
     			return false;
 			}
 			
@@ -728,7 +729,7 @@ public class BossDetail : BaseWnd
 		    DB_RAID_BOSS_DATA data;		    
 			if (GData.PlayerParams.m_RaidBosses.TryGetValue(GData.PlayerParams.m_pInviteId, out data) &&
 			    data.GetAP(GData.ServerTime) < 3) {
-			    CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
+			    CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
     			return false;
 			}
 
@@ -741,9 +742,9 @@ public class BossDetail : BaseWnd
 		
 		// Strings 238 are formatted with an AP cost and a second number; the 1 and 3 here must
 		// match the AP thresholds checked above and in Sally.
-		optionWnd.m_ButtonLabel [0].text = string.Format (_GAMEDATA_<uint, _STRINGDATA_>.GetData(238).pString, 1, 20);
-		optionWnd.m_ButtonLabel [1].text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(1011).pString;
-		optionWnd.m_ButtonLabel [2].text = string.Format (_GAMEDATA_<uint, _STRINGDATA_>.GetData(238).pString, 3, 50);
+		optionWnd.m_ButtonLabel [0].text = string.Format (GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(238).pString, 1, 20);
+		optionWnd.m_ButtonLabel [1].text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(1011).pString;
+		optionWnd.m_ButtonLabel [2].text = string.Format (GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(238).pString, 3, 50);
 	}
 	
 	public void RequestMateResponse ()
@@ -774,12 +775,12 @@ public class BossDetail : BaseWnd
 		// chosen.
 		if (GData.PlayerParams.m_RaidBosses.TryGetValue(GData.PlayerParams.m_pInviteId, out data)) {
 			if (m_EnterOption == 0 && data.GetAP(GData.ServerTime) < 1) {
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
 				return;
 			}
 			
 			if (m_EnterOption == 1 && data.GetAP(GData.ServerTime) < 3) {
-				CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
+				CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(239).pString, null, null);
 				return;
 			}
 		}
@@ -825,7 +826,7 @@ public class BossDetail : BaseWnd
 			TimeSpan span = m_ExpireTime - GData.ServerTime;
 			// Hours are taken from TotalHours so they can go past 24; for 1 day, 2 h, 3 min, 4 s
 			// the text reads 26:03:04.
-			m_ExpireText.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(812).pString + String.Format("{0:00}:{1:00}:{2:00}", (int) span.TotalHours, (int)span.TotalMinutes % 60, (int)span.TotalSeconds % 60);
+			m_ExpireText.text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(812).pString + String.Format("{0:00}:{1:00}:{2:00}", (int) span.TotalHours, (int)span.TotalMinutes % 60, (int)span.TotalSeconds % 60);
 			m_ExpireText.gameObject.SetActive(true);
 		}
 		else {

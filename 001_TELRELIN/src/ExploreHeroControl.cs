@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.GameData;
+using GameData = TELRELIN.GameData;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 
@@ -28,8 +29,8 @@ public class ExploreHeroControl : BaseWnd
     public static  ExploreHeroClickType m_ClickType;
     public HeroSet.Click m_CurrentClick;
 
-    _EXPLOREDATA_.ExploreType m_ExploreType = _EXPLOREDATA_.ExploreType.TYPE_DEFAULT;
-    _EXPLOREDATA_.ExploreLevel m_ExploreLevel = _EXPLOREDATA_.ExploreLevel.DEFAULT;
+    GameData._EXPLOREDATA_.ExploreType m_ExploreType = GameData._EXPLOREDATA_.ExploreType.TYPE_DEFAULT;
+    GameData._EXPLOREDATA_.ExploreLevel m_ExploreLevel = GameData._EXPLOREDATA_.ExploreLevel.DEFAULT;
 
 	public static string m_Path = "THSGUIEx/ExploreWnd/ExploreHeroList";
 	
@@ -311,12 +312,12 @@ public class ExploreHeroControl : BaseWnd
         }
     }
 
-    public void SetExploreType(_EXPLOREDATA_.ExploreType num)
+    public void SetExploreType(GameData._EXPLOREDATA_.ExploreType num)
     {
         m_ExploreType = num;
     }
 
-    public void SetExploreLevel(_EXPLOREDATA_.ExploreLevel exploreLevel)
+    public void SetExploreLevel(GameData._EXPLOREDATA_.ExploreLevel exploreLevel)
     {
         m_ExploreLevel = exploreLevel;
     }
@@ -354,8 +355,8 @@ public class ExploreHeroControl : BaseWnd
     void ExploreHero(DB_HERO_DATA hero, HeroSet nowHero)
     {
         // Nothing happens until the caller has set both the expedition type and the level.
-        if (m_ExploreLevel == _EXPLOREDATA_.ExploreLevel.DEFAULT ||
-            m_ExploreType == _EXPLOREDATA_.ExploreType.TYPE_DEFAULT)
+        if (m_ExploreLevel == GameData._EXPLOREDATA_.ExploreLevel.DEFAULT ||
+            m_ExploreType == GameData._EXPLOREDATA_.ExploreType.TYPE_DEFAULT)
         {
             return;
         }
@@ -428,13 +429,13 @@ public class ExploreHeroControl : BaseWnd
     }
 
     //卡牌探险等级
-    public _EXPLOREDATA_.ExploreLevel GetExploreLevel()
+    public GameData._EXPLOREDATA_.ExploreLevel GetExploreLevel()
     {
         return m_ExploreLevel;
     }
 
     //探险种类
-    public _EXPLOREDATA_.ExploreType GetExploreType()
+    public GameData._EXPLOREDATA_.ExploreType GetExploreType()
     {
         return m_ExploreType;
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using UnityEngine;
 
 /// <summary>
@@ -137,7 +138,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_HERO);
+        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.TYPE_HERO);
         // Kept inactive until the mark transition shows it through AddMarkEffect.
         exploreWnd.gameObject.SetActive(false);
 
@@ -157,7 +158,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_EQUIP);
+        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.TYPE_EQUIP);
         exploreWnd.gameObject.SetActive(false);
 
         Leave(exploreWnd);
@@ -176,7 +177,7 @@ public class ExploreTypeControl : BaseWnd {
 		MainScreenControll.g_Lock = true;
 		
         ExploreWndControl exploreWnd = ExploreWndControl.Create();
-        exploreWnd.SetExploreType(TELRELIN.GameData._EXPLOREDATA_.ExploreType.TYPE_ITEM);
+        exploreWnd.SetExploreType(GameData._EXPLOREDATA_.ExploreType.TYPE_ITEM);
         exploreWnd.gameObject.SetActive(false);
 
         Leave(exploreWnd);
@@ -201,7 +202,7 @@ public class ExploreTypeControl : BaseWnd {
         if (GData.g_bNight)
         {
             CommonAskWnd.CreateCommonYesNoWnd(
-                TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1023).pString,
+                GameData._GAMEDATA_ < uint, GameData._STRINGDATA_>.GetData(1023).pString,
                 new CommonAskWnd.Func(() =>
                 {
                     MarkSwitching.CreateSwitching(new MarkSwitching.Switch(NightTalk2),true);
@@ -262,7 +263,7 @@ public class ExploreTypeControl : BaseWnd {
         }
         // Picks a random greeting line from string ids 940 to 949.
         uint ID = (uint)Utility.GetRandomInt(940,949);
-        StartCoroutine(WordShow(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(ID).pString));
+        StartCoroutine(WordShow(GameData._GAMEDATA_ < uint, GameData._STRINGDATA_>.GetData(ID).pString));
 
         m_Talk.transform.localScale = m_TalkStartScale;
         foreach (GameObject obj in m_Buttons)

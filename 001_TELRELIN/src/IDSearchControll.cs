@@ -3,6 +3,7 @@ using System.Collections;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Tasks.Base;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -58,11 +59,11 @@ public class IDSearchControll : BaseWnd
 		
 		// Shows the player's own invite ID so it can be given to others.
 		m_PlayerID.text = "ID:" + GData.PlayerParams.m_pInviteId;
-		m_IDInput.defaultText = TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+		m_IDInput.defaultText = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 			316u).pString;
 		// The input starts out holding the placeholder text; Search treats that text as "nothing
 		// entered".
-		m_IDInput.text = TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+		m_IDInput.text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 			316u).pString;
 		StartCoroutine(MenuOpen());
 	}
@@ -108,7 +109,7 @@ public class IDSearchControll : BaseWnd
 		{
 			CommonAskWnd.CreateCommonAskWnd(
 				string.Empty,
-				TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(315u).pString, 
+				GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(315u).pString, 
 				delegate{return IsCancel();}, 
 				delegate{return IsCancel();});
 		}
@@ -116,7 +117,7 @@ public class IDSearchControll : BaseWnd
 		{
 			CommonAskWnd.CreateCommonAskWnd(
 				string.Empty,
-				TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(319u).pString, 
+				GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(319u).pString, 
 				delegate{return IsCancel();}, 
 				delegate{return IsCancel();});
 		}
@@ -124,7 +125,7 @@ public class IDSearchControll : BaseWnd
 		{
 			CommonAskWnd.CreateCommonAskWnd(
 				string.Empty,
-				TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(320u).pString, 
+				GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(320u).pString, 
 				delegate{return IsCancel();}, 
 				delegate{return IsCancel();});
 		}
@@ -150,7 +151,7 @@ public class IDSearchControll : BaseWnd
 		{
 			CommonAskWnd.CreateCommonAskWnd(
 				string.Empty,
-				TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(337u).pString, 
+				GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(337u).pString, 
 				delegate{return IsCancel();}, 
 				delegate{return IsCancel();});
 		}
@@ -182,7 +183,7 @@ public class IDSearchControll : BaseWnd
 	public void AddFriendResponse(bool IsSuccess, string Msg)
 	{
 		CommonAskWnd.CreateCommonAskWnd(
-			IsSuccess ? TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(1035u).pString : string.Empty, 
+			IsSuccess ? GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(1035u).pString : string.Empty, 
 			Msg, 
 			delegate{return IsOK();},
 			delegate{return IsOK();});

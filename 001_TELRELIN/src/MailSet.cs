@@ -2,6 +2,7 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 
@@ -88,31 +89,31 @@ public class MailSet : MonoBehaviour
 	{
 		if(time > 24 * 3600)
 		{
-			return string.Format(TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+			return string.Format(GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 				14u).pString, 
 				((int)(time / (24 * 3600))).ToString());
 		}
 		else if(time > 3600)
 		{
-			return string.Format(TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+			return string.Format(GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 				15u).pString, 
 				((int)(time / 3600)).ToString());
 		}
 		else if(time > 60)
 		{
-			return string.Format(TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+			return string.Format(GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 				16u).pString, 
 				((int)(time / 60)).ToString());
 		}
 		else if(time > 0)
 		{
-			return string.Format(TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+			return string.Format(GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 				17u).pString, 
 				((int)(time)).ToString());
 		}
 		else
 		{
-			return TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
+			return GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(
 				12u).pString;
 		}
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using TELRELIN.GameData;
 
@@ -56,7 +57,7 @@ public class RaidBossInvitedControll : BaseWnd
 
 	public override void Open()
 	{
-		m_OrderType.text = TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetFriendOrderType()).pString;
+		m_OrderType.text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetFriendOrderType()).pString;
 		Load();
 		base.Open();
 	}
@@ -138,7 +139,7 @@ public class RaidBossInvitedControll : BaseWnd
 		List<M2C_DB_FRIEND_DATA> List = GData.PlayerParams.GetFriendList();
 		if(List.Count == m_Friends.Count)
 		{
-			m_OrderType.text = TELRELIN.GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetFriendOrderType()).pString;
+			m_OrderType.text = GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetFriendOrderType()).pString;
 			for(int i = 0; i < List.Count; ++i)
 			{
 				// Rows are refilled in the new order only when the counts match; afterwards row i

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 
 /// <summary>
 /// Shows one help topic: title at m_Number and text at m_Number + 1.
@@ -51,8 +52,8 @@ public class SystemHelpTipControl : BaseWnd
 
 	protected override void Init()
 	{
-		m_Title.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_Number).pString;
-		m_Info.text = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(m_Number + 1).pString;
+		m_Title.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_Number).pString;
+		m_Info.text = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(m_Number + 1).pString;
 	}
 
 	public override void Back()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.NetworkTasks;
 
 /// <summary>
@@ -40,7 +41,7 @@ public class VItemControl : BaseWnd
 
 	protected override void Init()
 	{
-		m_Serial.defaultText = TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(713).pString;
+		m_Serial.defaultText = GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(713).pString;
 	}
 
 	void Clear()
@@ -53,7 +54,7 @@ public class VItemControl : BaseWnd
 		// An empty code shows a message and returns before taking the lock, so it is never sent.
 		if (m_Serial.text == string.Empty)
 		{
-			CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(726).pString, null, null);
+			CommonAskWnd.CreateCommonAskWnd(string.Empty, GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(726).pString, null, null);
 			return;
 		}
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 
 /// <summary>
 /// Lists up to MAX reward lines from a coupon response.
@@ -100,26 +101,26 @@ public class VItemTipControl : BaseWnd
 			switch((itype)type)
 			{
 				case itype.REPUTAION:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(714).pString, m_Data.Reputation);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(714).pString, m_Data.Reputation);
 					break;
 				case itype.MONEY:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(715).pString, m_Data.Money);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(715).pString, m_Data.Money);
 					break;
 				case itype.GEMSTONE:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(716).pString, m_Data.Point);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(716).pString, m_Data.Point);
 					break;
 				case itype.ACTIONPOINT:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(717).pString, m_Data.AP);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(717).pString, m_Data.AP);
 					break;
 				case itype.EXP:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(718).pString, m_Data.EXP);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(718).pString, m_Data.EXP);
 					break;
 				case itype.ITEM:
 					// Item and hero share string 708, which formats just the name.
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(708).pString, m_Data.Item.ItemData.Name);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(708).pString, m_Data.Item.ItemData.Name);
 					break;
 				case itype.HERO:
-					m_Get[m_Count].text = string.Format(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(708).pString, m_Data.Hero.HeroData.pName);
+					m_Get[m_Count].text = string.Format(GameData._GAMEDATA_<uint, GameData._STRINGDATA_>.GetData(708).pString, m_Data.Hero.HeroData.pName);
 					break;
 			}
 			// The counter only increases after a label is filled, which keeps the labels in order

@@ -24,7 +24,7 @@ namespace TELRELIN.GameData
 
         public _SDIALOGDATA_()
         {
-            // A repeated group and id pair throws, and the collection is never cleared.
+            // A repeated group and id pair throws; Load clears the collection first.
             DialogCollection.Add((((ulong)uGroup) << 32) + id, this);
         }
         protected static SortedList<ulong, _SDIALOGDATA_> DialogCollection = new SortedList<ulong, _SDIALOGDATA_>();

@@ -65,8 +65,8 @@ namespace TELRELIN.GameData
             }
         }
         /// <summary>
-        /// These lists are never cleared here, so loading the table a second time adds the same ids
-        /// again.
+        /// Load clears these lists first, so loading the table a second time does not add the same
+        /// ids again.
         /// </summary>
         protected static SortedList<uint, _STORYDATA_> MaidMainStory = new SortedList<uint, _STORYDATA_>();
         protected static SortedList<uint, _STORYDATA_> WitchMainStory = new SortedList<uint, _STORYDATA_>();
