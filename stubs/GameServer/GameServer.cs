@@ -261,6 +261,7 @@ namespace GameServerStandIn
             data.FriendList = p.Friends.ToArray();
             data.CheckCFriendList = p.Requests.ToArray();
             data.MailData = p.Mails.ToArray();
+            data.WorldBoss = p.WorldBoss;
             data.HeroBook = p.HeroBook.ToArray();
             data.NightFeeling = p.NightFeeling;
             return data;
