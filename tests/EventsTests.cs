@@ -6,28 +6,21 @@ using Xunit;
 // Raid boss, world boss, PVP, leaderboards and hero expeditions, as a user runs them from the main screen.
 public class EventsTests
 {
-    // A touch once the screen in between has finished opening (it holds the input lock until then).
-    static void Tap(Game game, string name)
-    {
-        Assert.True(game.Until(() => !MainScreenControll.g_Lock), game.Screen);
-        game.Click(name);
-    }
-
     // Town > expedition hall > hero expedition, easy: a hero is sent, then recalled early for points.
     [Fact]
     public void HeroExpeditionSendsAndRecallsAHero()
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Town");
-            Tap(game, "ExploreWnd");
-            Tap(game, "HeroExplore");
+            game.Tap("Town");
+            game.Tap("ExploreWnd");
+            game.Tap("HeroExplore");
             Assert.True(game.Until(() => game.Label("SimpleTime") == "1H"), game.Screen);
-            Tap(game, "Simple");
-            Tap(game, "Hero(Clone)");
+            game.Tap("Simple");
+            game.Tap("Hero(Clone)");
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("CallBackCost") == "Recall now: 10 points"), game.Screen);
-            Tap(game, "CallBack");
+            game.Tap("CallBack");
             // The first map's rewards (explore.xml): 100 exp, 300 money, 20 reputation; 10 of 70 points spent.
             Assert.True(game.Until(() => game.Label("m_Labels1") == "( + 100 )"), game.Screen);
             Assert.Equal("3300", game.Label("m_MainCystal"));
@@ -41,9 +34,9 @@ public class EventsTests
     {
         using (var game = Game.AtMainScreen("Ko"))
         {
-            Tap(game, "Town");
-            Tap(game, "RankWnd");
-            Tap(game, "Level ranking");
+            game.Tap("Town");
+            game.Tap("RankWnd");
+            game.Tap("Level ranking");
             Assert.True(game.Until(() => game.Label("m_TimeTypeLabel") == "Today"), game.Screen);
             Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Rank\n  m_Value1: 1", game.Screen.Replace("\r", ""));
             Assert.Contains("m_PlayerName: Alice\n  m_PlayerLevel: 4\n  m_Value1Title: Rank\n  m_Value1: 3", game.Screen.Replace("\r", ""));
@@ -69,18 +62,18 @@ public class EventsTests
         using (var game = Game.AtMainScreen("Ko"))
         {
             game.Frames(60);   // the events arrive just after login
-            Tap(game, "Vestiges");
-            Tap(game, "m_ButtonRaidBoss");
+            game.Tap("Vestiges");
+            game.Tap("m_ButtonRaidBoss");
             Assert.True(game.Until(() => game.Label("m_DetailOwner") == "Ko"), game.Screen);
             Assert.Equal("605/605", game.Label("m_DetailHP"));
-            Tap(game, "m_Inviting");
-            Tap(game, "CheckFriend(Clone)");
+            game.Tap("m_Inviting");
+            game.Tap("CheckFriend(Clone)");
             game.Click("Inviting");
             Assert.True(game.Until(() => Program.FindActive("OK") != null), game.Screen);
             Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
             game.Click("OK");
-            Tap(game, "Back");
-            Tap(game, "m_Invited");
+            game.Tap("Back");
+            game.Tap("m_Invited");
             Assert.True(game.Until(() => game.Label("m_HP") == "HP:410/610"), game.Screen);
             Assert.Equal("1/2", game.Label("m_FriendNumber"));
         }
@@ -93,16 +86,16 @@ public class EventsTests
         using (var game = Game.AtMainScreen())
         {
             game.Frames(60);   // the events arrive just after login
-            Tap(game, "Vestiges");
-            Tap(game, "m_ButtonRaidBoss");
-            Tap(game, "m_EnterBtn");
+            game.Tap("Vestiges");
+            game.Tap("m_ButtonRaidBoss");
+            game.Tap("m_EnterBtn");
             Assert.Equal("1 AP: 20 turns", game.Label("m_Label"));
             game.Click("Three");
-            Tap(game, "Mate(Clone)");
-            Tap(game, "Sortie");
+            game.Tap("Mate(Clone)");
+            game.Tap("Sortie");
             Assert.True(game.Until(() => game.Label("m_RaidBossRoundText") == "1/50"), game.Screen);
             Quit(game);
-            Tap(game, "m_EnterBtn");
+            game.Tap("m_EnterBtn");
             game.Click("One");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough raid AP."), game.Screen);
         }
@@ -111,7 +104,7 @@ public class EventsTests
     // Leaves a battle from its menu (the fight is reported as it stands).
     static void Quit(Game game)
     {
-        Tap(game, "Menu");
+        game.Tap("Menu");
         game.Click("Quit");
         Assert.True(game.Until(() => BattleWnd.g_Instance == null && !MainScreenControll.g_Lock), game.Screen);
     }
@@ -122,19 +115,19 @@ public class EventsTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Vestiges");
-            Tap(game, "Active");
-            Tap(game, "VestigesActive(Clone)");
+            game.Tap("Vestiges");
+            game.Tap("Active");
+            game.Tap("VestigesActive(Clone)");
             Assert.True(game.Until(() => game.Label("m_Times") == "Tries left today: 20/20"), game.Screen);
-            Tap(game, "GoRank");
+            game.Tap("GoRank");
             Assert.True(game.Until(() => game.Label("m_WBName") == "Alice"), game.Screen);
             Assert.Equal("NO.1", game.Label("m_WBRank"));
-            Tap(game, "Back");
-            Tap(game, "GoAttack");
-            Tap(game, "Mate(Clone)");
-            Tap(game, "Sortie");
+            game.Tap("Back");
+            game.Tap("GoAttack");
+            game.Tap("Mate(Clone)");
+            game.Tap("Sortie");
             Quit(game);
-            Tap(game, "Reload");
+            game.Tap("Reload");
             Assert.True(game.Until(() => game.Label("m_Times") == "Tries left today: 19/20"), game.Screen);
         }
     }
@@ -147,17 +140,17 @@ public class EventsTests
         using (var game = Game.AtMainScreen("Ko"))
         {
             game.Frames(60);
-            Tap(game, "Vestiges");
-            Tap(game, "m_PVPButton");
+            game.Tap("Vestiges");
+            game.Tap("m_PVPButton");
             Assert.True(game.Until(() => game.Label("m_BattleCount") == "10/10"), game.Screen);
-            Tap(game, "Edit");
-            foreach (string name in new[] { "Hero(Clone)", "m_HeroBG0", "m_RightPageBtn", "Hero(Clone)", "m_HeroBG0", "Back", "Fight", "PlayerData(Clone)", "Submit" }) Tap(game, name);
+            game.Tap("Edit");
+            foreach (string name in new[] { "Hero(Clone)", "m_HeroBG0", "m_RightPageBtn", "Hero(Clone)", "m_HeroBG0", "Back", "Fight", "PlayerData(Clone)", "Submit" }) game.Tap(name);
             Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
             Quit(game);
-            Tap(game, "m_PVPButton");
+            game.Tap("m_PVPButton");
             Assert.True(game.Until(() => game.Label("m_BattleCount") == "9/10"), game.Screen);
             Assert.Equal(1u, GData.PlayerParams.m_PVP.lose);
-            Tap(game, "Rank");
+            game.Tap("Rank");
             Assert.True(game.Until(() => game.Screen.Contains("m_PlayerName: Ko")), game.Screen);
             Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Score\n  m_Value1: 990", game.Screen.Replace("\r", ""));
         }

@@ -118,6 +118,13 @@ public sealed class Game : IDisposable
     // As a user would, touches only once the screen has settled: no switching or loading screen, no transition playing.
     public void Click(string name) { Until(() => !Program.Busy()); UICamera.Touch(Find(name)); Frames(5); }
 
+    // A tab or button the main screen's input lock would ignore: waits for the lock to clear first.
+    public void Tap(string name)
+    {
+        Assert.True(Until(() => !MainScreenControll.g_Lock), Screen);
+        Click(name);
+    }
+
     public void Type(string name, string text) { UICamera.Type(Find(name), text); Frames(5); }
 
     // The text of the active label of that name, or null.

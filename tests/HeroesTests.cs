@@ -4,23 +4,16 @@ using Xunit;
 // Hero management, summons, bonds, library, hero book, night talk: from the main screen's tabs, against the server stand-in.
 public class HeroesTests
 {
-    // A touch once the screen has settled (no transition holds the game's input lock), as a user waits.
-    static void Tap(Game game, string name)
-    {
-        Assert.True(game.Until(() => !MainScreenControll.g_Lock), game.Screen);
-        game.Click(name);
-    }
-
     // Hero tab -> roster -> the first hero's sheet, from the game's tables.
     [Fact]
     public void HeroListOpensTheHeroSheet()
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "HeroList");
+            game.Tap("Hero");
+            game.Tap("HeroList");
             Assert.True(game.Until(() => game.Label("m_HeroNumber") == "3/50"), game.Screen);
-            Tap(game, "Hero(Clone)");
+            game.Tap("Hero(Clone)");
             Assert.True(game.Until(() => game.Label("m_DetailName") == "Aldric"), game.Screen);
             Assert.Equal("3/20", game.Label("m_DetailLV"));
         }
@@ -32,12 +25,12 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "Sell");
-            Tap(game, "LV.5");
+            game.Tap("Hero");
+            game.Tap("Sell");
+            game.Tap("LV.5");
             Assert.Equal("Sale price: 90 gold", game.Label("m_SellPrice"));
-            Tap(game, "SellTip");
-            Tap(game, "Sell");
+            game.Tap("SellTip");
+            game.Tap("Sell");
             Assert.True(game.Until(() => game.Label("m_HeroNumber") == "2/50"), game.Screen);
             Assert.Equal("3090", game.Label("m_MainCystal"));
         }
@@ -49,13 +42,13 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "Combine");
-            Tap(game, "LV.3");
-            Tap(game, "LV.4");
+            game.Tap("Hero");
+            game.Tap("Combine");
+            game.Tap("LV.3");
+            game.Tap("LV.4");
             Assert.Equal("1500", game.Label("m_NeedMoney"));
-            Tap(game, "m_Enter");
-            Tap(game, "Combine");
+            game.Tap("m_Enter");
+            game.Tap("Combine");
             Assert.True(game.Until(() => game.Label("m_MainCystal") == "1500"), game.Screen);
             Assert.Equal(2, GData.PlayerParams.m_Heros.Count);
         }
@@ -67,17 +60,17 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Draw");
-            Tap(game, "FreeDraw");
-            Tap(game, "OneDraw");
+            game.Tap("Draw");
+            game.Tap("FreeDraw");
+            game.Tap("OneDraw");
             Assert.True(game.Until(() => GData.PlayerParams.m_Heros.Count == 4 && game.Label("m_MainReputation") == "50"), game.Screen);
             game.Click("m_Next");
             game.Frames(60);
             game.Click("m_Next");
             game.Frames(60);
             game.Click("m_Next");
-            Tap(game, "Back");
-            Tap(game, "OneDraw");
+            game.Tap("Back");
+            game.Tap("OneDraw");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough bounty."), game.Screen);
         }
     }
@@ -88,9 +81,9 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Draw");
-            Tap(game, "PointDraw");
-            Tap(game, "OneDraw");
+            game.Tap("Draw");
+            game.Tap("PointDraw");
+            game.Tap("OneDraw");
             Assert.True(game.Until(() => GData.PlayerParams.GetPoint() == 45), game.Screen);
             Assert.Equal(20, GData.PlayerParams.GetFreePoint());
         }
@@ -117,8 +110,8 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "m_TalkBtn");
+            game.Tap("Hero");
+            game.Tap("m_TalkBtn");
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("m_Content") == "The stars are bright tonight."), game.Screen);
             game.Click("NightWnd(Clone)");
@@ -138,8 +131,8 @@ public class HeroesTests
             var res = GData.PlayerParams.GetResources();
             res.energy = 2 * 600f;
             GData.PlayerParams.LoadResources(res);
-            Tap(game, "Hero");
-            Tap(game, "m_TalkBtn");
+            game.Tap("Hero");
+            game.Tap("m_TalkBtn");
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough AP for a night talk."), game.Screen);
             Assert.Null(UnityEngine.Object.FindObjectOfType<NightWnd>());
@@ -152,9 +145,9 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "Organize");
-            Tap(game, "Binding");
+            game.Tap("Hero");
+            game.Tap("Organize");
+            game.Tap("Binding");
             BindingSet bond = null;
             Assert.True(game.Until(() => (bond = UnityEngine.Object.FindObjectOfType<BindingSet>()) != null), game.Screen);
             Assert.Equal("Old Friends", bond.m_Title.text);
@@ -168,12 +161,12 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "Library");
-            Tap(game, "Preview");
-            Tap(game, "Story");
+            game.Tap("Hero");
+            game.Tap("Library");
+            game.Tap("Preview");
+            game.Tap("Story");
             Assert.True(game.Until(() => game.Label("m_PointName") == "Meadow Gate"), game.Screen);
-            Tap(game, "Meadow Gate");
+            game.Tap("Meadow Gate");
             Assert.True(game.Until(() => game.Label("m_Content") == "The road ahead is quiet. Too quiet."), game.Screen);
         }
     }
@@ -184,11 +177,11 @@ public class HeroesTests
     {
         using (var game = Game.AtMainScreen())
         {
-            Tap(game, "Hero");
-            Tap(game, "Library");
-            Tap(game, "HeroBook");
+            game.Tap("Hero");
+            game.Tap("Library");
+            game.Tap("HeroBook");
             Assert.True(game.Until(() => Program.FindActive("BookData(Clone)") != null), game.Screen);
-            Tap(game, "NO.2");
+            game.Tap("NO.2");
             Assert.True(game.Until(() => game.Label("m_DetailName") == "Brina"), game.Screen);
         }
     }
@@ -200,9 +193,9 @@ public class HeroesTests
         using (var game = Game.AtMainScreen())
         {
             GData.PlayerParams.m_nHeroLimit = 2;
-            Tap(game, "Draw");
-            Tap(game, "FreeDraw");
-            Tap(game, "OneDraw");
+            game.Tap("Draw");
+            game.Tap("FreeDraw");
+            game.Tap("OneDraw");
             game.Click("One");
             game.Click("Yes");
             Assert.True(game.Until(() => GData.PlayerParams.m_nHeroLimit == 55), game.Screen);
