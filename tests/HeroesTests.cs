@@ -136,6 +136,10 @@ public class HeroesTests
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough AP for a night talk."), game.Screen);
             Assert.Null(UnityEngine.Object.FindObjectOfType<NightWnd>());
+            // The refusal frees the screen: the tabs still answer.
+            game.Click("OK");
+            game.Tap("Item");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is ItemWndControl), game.Screen);
         }
     }
 

@@ -17,4 +17,22 @@ public class LoginTests
             Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
         }
     }
+
+    // Leaving character creation shows the title anew; the old one is gone, and the login then removes the title.
+    [Fact]
+    public void ExitFromCharacterCreationLeavesOneTitle()
+    {
+        using (var game = new Game())
+        {
+            game.Click("Touch");
+            game.Click("Exit");
+            Assert.True(game.Until(() => Program.FindActive("Touch") != null), game.Screen);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<TitleControll>());
+            game.Click("Touch");
+            game.Type("m_CreateName", "Tester");
+            foreach (string button in new[] { "NameOK", "TypeOK", "ServantOK", "Yes" }) game.Click(button);
+            Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
+            Assert.True(game.Until(() => UnityEngine.Object.FindObjectsOfType<TitleControll>().Length == 0), game.Screen);
+        }
+    }
 }

@@ -909,7 +909,7 @@ public class CalculationWnd : BaseWnd
 
         ///最新的关卡进行中的最后一个点
         uint NowPointID = LastPointID;
-        for (uint i = LastPointID + 1; ; i++)
+        for (uint i = LastPointID + 1; i <= 2000u; i++)
         {
             _POINTDATA_ data = _GAMEDATA_<uint, _POINTDATA_>.GetData(i);
             if (data == null)

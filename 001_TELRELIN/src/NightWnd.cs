@@ -38,6 +38,7 @@ public class NightWnd : BaseWnd
         if (GData.PlayerParams.GetEnergy() < _PRICEDATA_.GetNightAP())
         {
             CommonAskWnd.CreateCommonAskWnd(string.Empty, _GAMEDATA_<uint, _STRINGDATA_>.GetData(1018).pString);
+            MainScreenControll.g_Lock = false;
             return;
         }
 
@@ -52,7 +53,7 @@ public class NightWnd : BaseWnd
         }
 
         // No matching entry means no window opens, with no message.
-        if (list.Count <= 0) return;
+        if (list.Count <= 0) { MainScreenControll.g_Lock = false; return; }
 
         // One qualifying entry is picked at random, and its id selects the whole talk sequence
         // that is shown.

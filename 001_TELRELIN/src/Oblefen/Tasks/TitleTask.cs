@@ -128,9 +128,10 @@ namespace Oblefen.Tasks
                         }
                         break;
                     }
-                // Destroys the creation window and brings the title screen back.
+                // Destroys the creation window with the old title and shows a new title screen.
                 case 20001:
                     UnityEngine.Object.Destroy(this.m_CreateCharacterControll.gameObject);
+                    UnityEngine.Object.Destroy(this.m_TitleControll.gameObject);
                     this.ShowTitle();
                     break;
             }

@@ -711,7 +711,7 @@ namespace TELRELIN.NetworkTasks
                     }
                     break;
                 case ProtocolID.A2C_Note:
-                    // 贈り物からの受け取り
+                    // A note from the account server, shown by the title task
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
                 case ProtocolID.M2C_LockHero:
@@ -875,7 +875,7 @@ namespace TELRELIN.NetworkTasks
                     M2C_Reconnect(protocolBase, main);
                     break;
                 case ProtocolID.A2C_NameRepeat:
-                    // VIP購買
+                    // Whether the chosen name is taken, for the title task's character creation
                     global::GData.PostMessage(TaskType.TitleTask, MessageHandle_TitleSelfData, protocolBase);
                     break;
                 case ProtocolID.A2C_InputContinueCode:
