@@ -28,6 +28,7 @@ namespace GameServerStandIn
             };
             public DB_WORLDBOSS_DATA WorldBoss = new DB_WORLDBOSS_DATA();
             public Dictionary<string, long> WorldBossScores = new Dictionary<string, long> { { "friend0", 5200 }, { "friend1", 800 } };
+            public long WorldBossAwarded;   // the start of the world boss event whose award was claimed
             // The arena record: ten battles a day; Carla attacked this player's defence team earlier and lost.
             public DB_PVP_DATA Pvp = new DB_PVP_DATA { score = 1000, battle = 10,
                 defend = new[] { new DB_PVP_RESULT_DATA { attackID = "inv-carla", result = 1, time = DateTime.Now.AddHours(-3).Ticks } } };
@@ -93,6 +94,32 @@ namespace GameServerStandIn
             On<C2M_GetWorldBossRank>(ProtocolID.C2M_GetWorldBossRank, (client, req) =>
             {
                 client.SendProtocol(new M2C_GetWorldBossRank { WorldBosses = WorldBossRanks(req.IsLast).ToArray(), IsLast = req.IsLast });
+            });
+            // The award: the band of the world boss table that holds this player's rank (or share, for a
+            // percent band) as the world boss screen shows it, this event's while it runs, else the last; once per event.
+            On<C2M_GetWorldBossAward>(ProtocolID.C2M_GetWorldBossAward, (client, req) =>
+            {
+                DB_ACTIVITY_DATA boss = player.Activities.First(a => a.type == (byte)TELRELIN._ActivityType._WORLDBOSS);
+                bool last = !boss.IsActive(DateTime.Now);
+                DB_WORLDBOSS_DATA wb = WorldBossRanks(last).First(w => w.InviteID == player.Account);
+                uint rank = last ? wb.LastRank : wb.Rank;
+                long share = (last ? wb.LastPercent : wb.Percent) * 1000L;
+                _WORLDBOSSDATA_ band = null, row;
+                for (int i = 0; rank > 0 && band == null && (row = _GAMEDATA_<uint, _WORLDBOSSDATA_>.GetByIndex(i)) != null; i++)
+                    if (row.RankUp != 0 && row.RankDown != 0 ? row.RankUp <= rank && rank <= row.RankDown : row.PercentUP <= share && share <= row.PercentDown) band = row;
+                if (band == null) { Note(client, 382); return; }
+                if (player.WorldBossAwarded == boss.lStartTime) { Note(client, 383); return; }
+                player.WorldBossAwarded = boss.lStartTime;
+                wb.Awards = new[] { band.id };
+                player.Reputation += band.Reputation;
+                player.Money += band.Money;
+                player.FreePoints += band.Point;
+                player.Energy += band.AP * 600f;
+                AddExp(band.Exp);
+                var heroes = band.Hero.Select(NewHero).ToArray();
+                for (int i = 0; i < heroes.Length; i++) { heroes[i].level = band.HeroLevel[i]; heroes[i].exp = _EXPDATA_.g_HeroExp.GetExp(band.HeroLevel[i]); }
+                client.SendProtocol(new M2C_GetWorldBossAward { WorldBoss = wb, Reputation = band.Reputation, Money = band.Money, FreePoint = band.Point, AP = band.AP, Exp = band.Exp,
+                    Item = band.Item.Select(NewItem).ToArray(), Hero = heroes });
             });
 
             // The arena: this player's record, the opponents on offer, and the ranking.

@@ -66,9 +66,10 @@ namespace UnityEngine
         internal static MethodInfo FindMethod(Type type, string name, object value)
         {
             var ms = Methods(type, name);
+            // As in Unity, a method taking the value, else one taking nothing (Open() beside Open(uint)), else another.
             return ms.FirstOrDefault(m => m.GetParameters().Length == 1 && value != null && m.GetParameters()[0].ParameterType.IsInstanceOfType(value))
-                ?? ms.FirstOrDefault(m => m.GetParameters().Length == (value == null ? 0 : 1))
                 ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0)
+                ?? ms.FirstOrDefault(m => m.GetParameters().Length == (value == null ? 0 : 1))
                 ?? ms.FirstOrDefault(m => value == null);
         }
         /// Calls a parameterless script method by name; an IEnumerator result runs as a coroutine.
