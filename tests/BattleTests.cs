@@ -155,4 +155,21 @@ public class BattleTests
             Assert.Null(Program.FindActive("Mate(Clone)"));
         }
     }
+
+    // Ruins > story: the menu's island entry opens the island list (none open yet), its story entry puts
+    // the map window beside the hub.
+    [Fact]
+    public void StoryMenuLeadsToItsMap()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Tap("Vestiges");
+            game.Tap("m_ButtonStory");
+            game.Click("IslandStory");
+            Assert.True(game.Until(() => game.Label("m_NoIslandText") == "No island is open yet."), game.Screen);
+            game.Click("IslandBack");
+            game.Click("Story");
+            Assert.True(game.Until(() => Program.FindActive("m_MapChange") != null && Program.FindActive("IslandStory") == null), game.Screen);
+        }
+    }
 }

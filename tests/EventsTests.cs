@@ -132,6 +132,32 @@ public class EventsTests
         }
     }
 
+    // Ruins > events > world boss: one rune on the boss ranks this player third of three; then Ruins >
+    // quest > Greenfield > Chapter 1 > world boss award lists the table's bands, and a claim pays the band
+    // of ranks 1-10 (worldboss.xml) once in the event.
+    [Fact]
+    public void WorldBossAwardPaysTheRankBandOnce()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (string name in new[] { "Vestiges", "Active", "VestigesActive(Clone)", "GoAttack", "Mate(Clone)", "Sortie" }) game.Tap(name);
+            Assert.True(game.Until(() => BattleWnd.g_Instance != null && BattleWnd.g_Instance.m_BattleAI.CanEliminate()), game.Screen);
+            UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead0"));
+            Assert.True(game.Until(() => BattleWnd.g_Instance.m_BattleAI.Orders.Length == 1), game.Screen);
+            Quit(game);
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "m_ButtonWorldBossAward" }) game.Tap(name);
+            Assert.True(game.Until(() => game.Screen.Contains("m_AwardName: Rank 11 - 100")), game.Screen);
+            Assert.Equal("Rank 1 - 10", game.Label("m_AwardName"));
+            long money = GData.PlayerParams.m_lMoney, reputation = GData.PlayerParams.GetReputation();
+            game.Click("Get");
+            Assert.True(game.Until(() => GData.PlayerParams.m_lMoney == money + 5000), game.Screen);
+            Assert.Equal(reputation + 500, GData.PlayerParams.GetReputation());
+            game.Click("Get");
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "This world boss award has already been received."), game.Screen);
+            Assert.Equal(money + 5000, GData.PlayerParams.m_lMoney);
+        }
+    }
+
     // Ruins > arena: attack and defence teams set in the party editor, an attack on an offered
     // opponent (lost by leaving it), then the ranking by arena score.
     [Fact]
