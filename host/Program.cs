@@ -1,6 +1,7 @@
 // The console host: it does Unity's part. It builds the scene that holds GameMainObject, runs frames
 // through the Unity stand-in and passes typed lines to the game as touches:
-//   click NAME        touch the active object of that name (or the clickable one showing that text)
+//   click NAME        touch the active object of that name (or the clickable one showing that text);
+//                     NAME#N is the Nth of several such (the screen lists them so: Hero(Clone)#2)
 //   type NAME TEXT    type TEXT into the UIInput on (or under) that object and submit it
 //   drag NAME TARGET  drag the active object NAME onto the active object TARGET
 //   wait N            run N frames
@@ -13,12 +14,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
 public static class Program
 {
     const int QuietFrames = 20, FrameCap = 1800;
+    static readonly Regex Countdown = new Regex(@"\d+(:\d\d)+");   // a ticking time (4:59, 00:04:59) settles nothing
     static UIPanel mainPanel;
     static readonly HashSet<GameObject> sceneRoots = new HashSet<GameObject>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -127,7 +130,7 @@ public static class Program
         for (int i = 0, quiet = 0; i < FrameCap && quiet < QuietFrames && !Application.isQuitting; i++)
         {
             Run(1);
-            string now = ScreenText();
+            string now = Countdown.Replace(ScreenText(), "0:00");
             quiet = now == last && !Busy() ? quiet + 1 : 0;
             last = now;
         }
@@ -162,6 +165,9 @@ public static class Program
     public static string ScreenText()
     {
         var sb = new StringBuilder();
+        // Same-named ones are numbered as FindActive counts them; those showing no text are listed once, as NAME#1..N.
+        var named = Searched().Where(Clickable).GroupBy(g => g.name).Where(s => s.Count() > 1)
+            .SelectMany(s => s.Select((g, i) => new { g, nth = Caption(g) != null ? "#" + (i + 1) : "#1.." + s.Count() })).ToDictionary(x => x.g, x => x.nth);
         sb.AppendLine("---- screen ----");
         foreach (GameObject window in Windows())
         {
@@ -172,7 +178,8 @@ public static class Program
                 foreach (UILabel label in go.GetComponents<UILabel>())
                     if (label.enabled && label.alpha > 0f && !string.IsNullOrEmpty(label.text))
                         sb.AppendLine("  " + go.name + ": " + label.text.Replace("\n", " / "));
-                if (Clickable(go)) clickable.Add(go.name + (Caption(go) != null ? " \"" + Caption(go) + "\"" : ""));
+                string nth;
+                if (Clickable(go)) clickable.Add(go.name + (named.TryGetValue(go, out nth) ? nth : "") + (Caption(go) != null ? " \"" + Caption(go) + "\"" : ""));
             }
             if (clickable.Count > 0) sb.AppendLine("  click: " + string.Join(", ", clickable.Distinct()));
         }
@@ -181,6 +188,7 @@ public static class Program
 
     static bool Clickable(GameObject go)
     {
+        if (!UICamera.Reaches(go)) return false;   // a button greyed out by its disabled collider
         if (go.GetComponent<Collider>() != null || go.GetComponent<UIEventListener>() != null) return true;
         return go.GetComponents<MonoBehaviour>().Any(c => c.GetType().Name.StartsWith("UIButton") ||
             c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
@@ -193,12 +201,18 @@ public static class Program
         return label != null ? label.text : null;
     }
 
+    static List<GameObject> Searched() { return Windows().Reverse().SelectMany(Subtree).ToList(); }
+
     // The active object of that name (a clickable one first, the newest window first), else the
-    // clickable object showing that text.
+    // clickable object showing that text. "NAME#N" takes the Nth of them instead of the first.
     public static GameObject FindActive(string name)
     {
-        var all = Windows().Reverse().SelectMany(Subtree).ToList();
+        var all = Searched();
+        int hash = name.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash); else n = 1;
         var found = all.Where(g => g.name == name).ToList();
-        return found.FirstOrDefault(Clickable) ?? found.FirstOrDefault() ?? all.FirstOrDefault(g => Clickable(g) && Caption(g) == name);
+        var shown = all.Where(g => Clickable(g) && Caption(g) == name).ToList();   // by the text it shows
+        var clickable = found.Where(Clickable).ToList();
+        return (clickable.Count > 0 ? clickable : found.Count > 0 ? found : shown).Skip(n - 1).FirstOrDefault();
     }
 }

@@ -50,10 +50,13 @@ public class UICamera : MonoBehaviour
         if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
+    /// <summary>Whether a touch reaches the object: NGUI's raycast skips an object whose collider is disabled.</summary>
+    public static bool Reaches(GameObject go) { return go != null && (go.collider == null || go.collider.enabled); }
+
     /// <summary>A tap on the object: OnPress(true), OnPress(false), OnRelease, then OnClick, as a touch would deliver them.</summary>
     public static void Touch(GameObject target)
     {
-        if (target == null) return;
+        if (!Reaches(target)) return;
         UICamera cam = FindCameraForLayer(target.layer);
         currentCamera = cam != null ? cam.GetComponent<Camera>() : Camera.main;
         Vector2 pos = ScreenPos(target);
@@ -72,7 +75,7 @@ public class UICamera : MonoBehaviour
     /// reaches the target, OnDrop(source) on the target, then OnPress(false) on the source.</summary>
     public static void Drag(GameObject source, GameObject target)
     {
-        if (source == null || target == null) return;
+        if (!Reaches(source) || !Reaches(target)) return;
         UICamera cam = FindCameraForLayer(source.layer);
         currentCamera = cam != null ? cam.GetComponent<Camera>() : Camera.main;
         Vector2 from = ScreenPos(source), to = ScreenPos(target);

@@ -86,7 +86,7 @@ public class UISprite : UIWidget
 {
     public enum Type { Simple, Sliced, Tiled, Filled, Inner, Book }
 
-    public UIAtlas atlas;
+    public UIAtlas atlas = UIAtlas.Blank;   // as in a prefab, a sprite has an atlas (a blank one: art is not shipped)
     [SerializeField] string mSpriteName = "";
     public Type type;
     public bool invert;
@@ -152,6 +152,17 @@ public class UIAtlas : MonoBehaviour
 
     public Material spriteMaterial;
     public List<Sprite> spriteList = new List<Sprite>();
+
+    static UIAtlas mBlank;
+    /// <summary>An atlas with no sprites, on a hidden object of its own.</summary>
+    public static UIAtlas Blank
+    {
+        get
+        {
+            if (mBlank == null) { var go = new GameObject("Blank atlas"); go.SetActive(false); mBlank = go.AddComponent<UIAtlas>(); }
+            return mBlank;
+        }
+    }
 
     public Texture texture { get { return spriteMaterial != null ? spriteMaterial.mainTexture : null; } }
 
