@@ -93,9 +93,8 @@ public class ItemsTests
             Tap(game, "Lv MAX");
             Assert.Equal("Steel Blade", game.Label("m_NextName"));
             Assert.Equal("10000", game.Label("m_Money"));
-            Tap(game, "Evolve");
-            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough gold."), game.Screen);
-            Tap(game, "OK");
+            Tap(game, "Evolve");   // greyed out (its collider off) below the gold it costs: the touch does not reach it
+            Assert.Null(game.Label("m_ContentLabel"));
             Assert.Equal(32u, Mine(301).ItemID);
             Tap(game, "Back");
             Tap(game, "Back");
