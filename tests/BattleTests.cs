@@ -97,6 +97,10 @@ public class BattleTests
             BattleWnd wnd = Sortie(game, "Windy Hill");
             game.Click("Menu");
             Assert.Equal("Windy Hill", game.Label("m_PointName"));
+            game.Click("System");
+            game.Click("Music");
+            Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("SystemMusic", 1));
+            game.Click("Back");
             game.Click("Quit");   // the server replays the orders so far: nobody has won, so nothing is paid
             Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is BattleWnd) && !MainScreenControll.g_Lock), game.Screen);
             Assert.Equal(0, GData.PlayerParams.m_PointRecords[2].count);
@@ -127,14 +131,33 @@ public class BattleTests
     {
         using (var game = Game.AtMainScreen())
         {
-            foreach (string name in new[] { "Hero", "Organize", "Back" })
+            // Slot 2 then slot 1 swaps them (TeamSet.Hero2Click, Hero1Click): Brina leads.
+            foreach (string name in new[] { "Hero", "Organize", "m_HeroBG1", "m_HeroBG0", "Back" })
             {
                 game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
                 game.Click(name);
             }
             Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is PartyEdit) && !MainScreenControll.g_Lock), game.Screen);
-            Assert.Equal(100, GData.PlayerParams.m_lLeader);
-            Assert.Equal(new long[] { 100, 101, 102, 0 }, GData.PlayerParams.m_Team.Take(4));
+            Assert.Equal(101, GData.PlayerParams.m_lLeader);
+            Assert.Equal(new long[] { 101, 100, 102, 0 }, GData.PlayerParams.m_Team.Take(4));
+        }
+    }
+
+    // The team choice pages to team 2, which has no leader: the sortie is refused.
+    [Fact]
+    public void SortieWithAnotherTeamNeedsItsLeader()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "Windy Hill", "Mate(Clone)", "m_RightPageBtn" })
+            {
+                game.Until(() => !MainScreenControll.g_Lock && Program.FindActive(name) != null);
+                game.Click(name);
+            }
+            Assert.True(game.Until(() => game.Label("m_TeamNumber") == "2"), game.Screen);
+            game.Click("Sortie");
+            Assert.Equal(_GAMEDATA_<uint, _STRINGDATA_>.GetData(225).pString, game.Label("m_ContentLabel"));
+            Assert.Null(BattleWnd.g_Instance);
         }
     }
 

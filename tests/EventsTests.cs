@@ -17,7 +17,8 @@ public class EventsTests
             game.Tap("HeroExplore");
             Assert.True(game.Until(() => game.Label("SimpleTime") == "1H"), game.Screen);
             game.Tap("Simple");
-            game.Tap("Hero(Clone)");
+            game.Tap("Hero(Clone)#2");   // a card below the first (the list's clip keeps them all enabled)
+            Assert.Equal("Send Brina on an expedition?", game.Label("m_ContentLabel"));
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("CallBackCost") == "Recall now: 10 points"), game.Screen);
             game.Tap("CallBack");

@@ -4,7 +4,8 @@ using Xunit;
 // Hero management, summons, bonds, library, hero book, night talk: from the main screen's tabs, against the server stand-in.
 public class HeroesTests
 {
-    // Hero tab -> roster -> the first hero's sheet, from the game's tables.
+    // Hero tab -> roster -> the second hero's sheet (every tile is Hero(Clone)), from the game's tables;
+    // a lock is kept on the device and the locked hero's sheet opens again.
     [Fact]
     public void HeroListOpensTheHeroSheet()
     {
@@ -13,9 +14,30 @@ public class HeroesTests
             game.Tap("Hero");
             game.Tap("HeroList");
             Assert.True(game.Until(() => game.Label("m_HeroNumber") == "3/50"), game.Screen);
-            game.Tap("Hero(Clone)");
-            Assert.True(game.Until(() => game.Label("m_DetailName") == "Aldric"), game.Screen);
-            Assert.Equal("3/20", game.Label("m_DetailLV"));
+            game.Tap("Hero(Clone)#2");
+            Assert.True(game.Until(() => game.Label("m_DetailName") == "Brina"), game.Screen);
+            Assert.Equal("4/30", game.Label("m_DetailLV"));
+            game.Tap("m_LockObj");
+            Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("101_HeroLock"));
+            game.Tap("Back");
+            game.Tap("Hero(Clone)#2");
+            Assert.True(game.Until(() => game.Label("m_DetailName") == "Brina" && !MainScreenControll.g_Lock), game.Screen);
+        }
+    }
+
+    // The roster's sort menu orders the heroes by level, highest first.
+    [Fact]
+    public void HeroListSortsByTheChosenOrder()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Tap("Hero");
+            game.Tap("HeroList");
+            game.Tap("Order");
+            game.Tap("m_LVSprite");
+            Assert.True(game.Until(() => game.Label("m_OrderType") == "By level"), game.Screen);
+            Assert.Contains("Hero(Clone)#1 \"LV.5\"", game.Screen);
+            Assert.Contains("Hero(Clone)#3 \"LV.3\"", game.Screen);
         }
     }
 
@@ -27,6 +49,8 @@ public class HeroesTests
         {
             game.Tap("Hero");
             game.Tap("Sell");
+            game.Tap("SellTip");   // greyed out until a hero is picked
+            Assert.Null(UnityEngine.Object.FindObjectOfType<SellTipControl>());
             game.Tap("LV.5");
             Assert.Equal("Sale price: 90 gold", game.Label("m_SellPrice"));
             game.Tap("SellTip");
@@ -45,6 +69,8 @@ public class HeroesTests
             game.Tap("Hero");
             game.Tap("Combine");
             game.Tap("LV.3");
+            game.Tap("m_Enter");   // greyed out until a food is picked
+            Assert.Null(UnityEngine.Object.FindObjectOfType<CombineTipControl>());
             game.Tap("LV.4");
             Assert.Equal("1500", game.Label("m_NeedMoney"));
             game.Tap("m_Enter");

@@ -44,6 +44,8 @@ public class ItemsTests
             Tap(game, "Order");
             Tap(game, "Level");
             Assert.True(game.Until(() => game.Label("m_OrderType") == "By level"), game.Screen);
+            Tap(game, "Lv.3");
+            Assert.Contains("m_Lock: Locked", game.Screen);
         }
     }
 

@@ -17,4 +17,18 @@ public class LoginTests
             Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
         }
     }
+
+    // The title's continue-code window asks for both the code and its password before it connects.
+    [Fact]
+    public void ContinueCodeNeedsTheCodeAndThePassword()
+    {
+        using (var game = new Game())
+        {
+            game.Click("m_ContinueBtn");
+            game.Type("m_ContinueCode", "12345");
+            game.Click("OK");
+            Assert.Equal("Please enter the continue code and its password.", game.Label("m_ContentLabel"));
+            Assert.Null(NowLoading.g_Instance);
+        }
+    }
 }
