@@ -1,12 +1,13 @@
 // The console host: it does Unity's part. It builds the scene that holds GameMainObject, runs frames
 // through the Unity stand-in and passes typed lines to the game as touches:
 //   click NAME        touch the active object of that name (or the clickable one showing that text);
-//                     NAME#N is the Nth of several such (the screen lists them so: Hero(Clone)#2)
+//                     NAME#N is the Nth of several such (the screen lists them so: Hero(Clone)#2),
+//                     here and in type and drag
 //   type NAME TEXT    type TEXT into the UIInput on (or under) that object and submit it
 //   drag NAME TARGET  drag the active object NAME onto the active object TARGET
 //   wait N            run N frames
 //   quit
-// After each input it runs frames until the game settles, then prints the screen.
+// After each input it runs frames until the game settles (a ticking countdown aside), then prints the screen.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -21,7 +22,7 @@ using UnityEngine;
 public static class Program
 {
     const int QuietFrames = 20, FrameCap = 1800;
-    static readonly Regex Countdown = new Regex(@"\d+(:\d\d)+");   // a ticking time (4:59, 00:04:59) settles nothing
+    static readonly Regex Countdown = new Regex(@"\d+(:\d\d)+");   // a ticking time (4:59, 00:04:59)
     static UIPanel mainPanel;
     static readonly HashSet<GameObject> sceneRoots = new HashSet<GameObject>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -123,7 +124,7 @@ public static class Program
     }
 
     // Runs frames until nothing waits on the network, no one-shot tween plays and the screen has
-    // stayed the same for a short while (or the frame cap is reached).
+    // stayed the same, but for its countdowns, for a short while (or the frame cap is reached).
     public static void Settle()
     {
         string last = null;

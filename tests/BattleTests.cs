@@ -157,7 +157,7 @@ public class BattleTests
             Assert.True(game.Until(() => game.Label("m_TeamNumber") == "2"), game.Screen);
             game.Click("Sortie");
             Assert.Equal(_GAMEDATA_<uint, _STRINGDATA_>.GetData(225).pString, game.Label("m_ContentLabel"));
-            Assert.Null(BattleWnd.g_Instance);
+            Assert.IsType<TeamSelectControl>(MainScreenControll.g_Instance.m_NowWnd);
         }
     }
 
