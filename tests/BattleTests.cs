@@ -196,7 +196,9 @@ public class BattleTests
             Assert.True(game.Until(() => game.Label("m_NoIslandText") == "No island is open yet."), game.Screen);
             game.Click("IslandBack");
             game.Click("Story");
-            Assert.True(game.Until(() => Program.FindActive("m_MapChange") != null && Program.FindActive("IslandStory") == null), game.Screen);
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is VestigesMapControll), game.Screen);
+            game.Tap("m_MapChange");
+            Assert.True(game.Until(() => Program.FindActive("Greenfield") != null), game.Screen);
         }
     }
 }

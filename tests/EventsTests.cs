@@ -153,6 +153,9 @@ public class EventsTests
             game.Click("Get");
             Assert.True(game.Until(() => GData.PlayerParams.m_lMoney == money + 5000), game.Screen);
             Assert.Equal(reputation + 500, GData.PlayerParams.GetReputation());
+            Assert.Contains("5000", game.Label("m_AwardContent"));
+            Assert.Equal((money + 5000).ToString(), game.Label("m_MainCystal"));
+            game.Click("OK");
             game.Click("Get");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "This world boss award has already been received."), game.Screen);
             Assert.Equal(money + 5000, GData.PlayerParams.m_lMoney);

@@ -208,6 +208,7 @@ public class StoryWndControll : MonoBehaviour
                     m_VestigesMapControll = Message.GetComponent<VestigesMapControll>();
                     m_VestigesMapControll.gameObject.transform.parent = this.transform.parent;
                 }
+                m_VestigesWndControll.Leave(m_VestigesMapControll);
             break;
         case "IslandStory":
                 m_NowScene = Scene.ISLAND_STORY;

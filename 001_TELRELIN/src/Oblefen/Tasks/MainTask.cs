@@ -1878,6 +1878,12 @@ namespace Oblefen.Tasks
                 if (!GData.PlayerParams.m_Heros.ContainsKey(pHero.uniqID))
                     GData.PlayerParams.m_Heros.Add(pHero.uniqID, pHero);
             }
+            m_MainScreenControll.UpdatePlayer();
+
+            if (m_MainScreenControll.m_NowWnd is VestigesPointControll)
+            {
+                m_MainScreenControll.m_NowWnd.GetComponentInChildren<WorldBossAwardControl>().AwardGetResponse(recvparam);
+            }
         }
 
         public void M2C_ProduceContinueCode(ProtocolBase protocol)
