@@ -92,6 +92,7 @@ public static class Program
         main.m_bNormalLogin = true;
         main.m_bNormalPurchase = true;   // the store build: the shop offers points from the app store (Native)
         main.m_bNight = true;   // the night build: the hubs offer the night talk (nothing in the game sets it)
+        main.m_bTutorial = true;   // the build with the guided tutorial: each screen's first visit shows its part
         sceneRoots.Add(uiRoot);
         sceneRoots.Add(game);
         game.SetActive(true);

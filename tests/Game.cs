@@ -61,10 +61,14 @@ public sealed class Game : IDisposable
         ((IList)typeof(TELRELIN.BuyPointControll).GetField("m_Iabs", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
-    // A new account: character creation on the title screen, then login to the main screen.
+    // A new account: character creation on the title screen, then login to the main screen. Tests that
+    // aren't about the tutorial play an account that has done the first-run tutorial, on the build
+    // without the per-screen tutorials.
     public static Game AtMainScreen(string name = "Tester")
     {
         var game = new Game();
+        game.Server.NewPlayerFlag = 1;
+        GData.gameMainObject.m_bTutorial = false;
         game.Click("Touch");
         game.Type("m_CreateName", name);
         game.Click("NameOK");

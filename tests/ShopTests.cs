@@ -3,7 +3,7 @@ using TELRELIN.Network.Protocols;
 using UnityEngine;
 using Xunit;
 
-// The shop, store purchases, the point bet and the first-run tutorial, played through the host's scene.
+// The shop, store purchases and the point bet, played through the host's scene.
 public class ShopTests
 {
     static Game AtShop()
@@ -127,30 +127,6 @@ public class ShopTests
             Assert.InRange(points, 70 - 2 + 2, 70 - 2 + ALL_DEFINE.PointBetMaxAward4Times(1));
             Assert.Equal("4", game.Label("m_ReminderBetTimes"));
             Assert.Equal("Bet 10 crystals", game.Label("m_BetCost"));
-        }
-    }
-
-    // A new player whose first-run flag is clear gets the tutorial; skipping the invite code ends it.
-    [Fact]
-    public void NewPlayerWithoutTheFlagGetsTheFirstRunTutorial()
-    {
-        using (var game = new Game())
-        {
-            game.Server.NewPlayerFlag = 0;
-            game.Click("Touch");
-            game.Type("m_CreateName", "Newbie");
-            game.Click("NameOK");
-            game.Click("TypeOK");
-            game.Click("ServantOK");
-            game.Click("Yes");
-            Assert.True(game.Until(() => game.Screen.Contains("Welcome, traveller!")), game.Screen);
-            game.Click("TutorialWnd(Clone)");
-            Assert.Equal("Enter a friend's invite code", game.Find("InputInviteCode").GetComponent<CommonInputWnd>().m_ContentLabel.text);
-            game.Click("Cancel");
-            game.Click("Yes");
-            Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
-            Assert.False(GData.PlayerParams.IsTuturial());
-            Assert.Equal("Newbie", game.Label("m_MainName"));
         }
     }
 

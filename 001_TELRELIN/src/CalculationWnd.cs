@@ -933,13 +933,14 @@ public class CalculationWnd : BaseWnd
             }
         }
         // The stored next stage only moves forward. The type tells End how far back to unwind: 1
-        // for a new group, 2 for a new chapter, 0 otherwise.
+        // for a new group (also the first stage, when none is cleared yet), 2 for a new chapter,
+        // 0 otherwise.
         if (PlayerPrefs.GetInt("NEXT_STAGE_" + GData.PlayerParams.m_pInviteId, 0) < NowPointID)
         {
             PlayerPrefs.SetInt("NEXT_STAGE_" + GData.PlayerParams.m_pInviteId, (int)NowPointID);
             _POINTDATA_ Now = _GAMEDATA_<uint, _POINTDATA_>.GetData(NowPointID);
             _POINTDATA_ Last = _GAMEDATA_<uint, _POINTDATA_>.GetData(LastPointID);
-            if (Now.Group != Last.Group)
+            if (Last == null || Now.Group != Last.Group)
             {
                 PlayerPrefs.SetInt("NEXT_STAGE_TYPE" + "_" + GData.PlayerParams.m_pInviteId, 1);
             }

@@ -23,8 +23,9 @@ namespace GameServerStandIn
             public DB_AWARD_RECORD Vip = new DB_AWARD_RECORD { AwardType = (byte)DB_AWARD_RECORD.AWARD_TYPE.VIP };
         }
 
-        // The flag bits every player has; bit 1 marks the first-run tutorial as done. Clear it to start that tutorial.
-        public uint NewPlayerFlag = 1;
+        // The flag bits every player has (none: a new account starts with the first-run tutorial and each
+        // screen's first-visit tutorial; bit 1 marks the first-run tutorial as done).
+        public uint NewPlayerFlag;
 
         // Purchase tokens of the store orders that were paid. The store stand-in answers nothing and no key
         // exists to check a signature, so an order counts as paid only when a caller puts its token here.

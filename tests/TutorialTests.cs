@@ -1,0 +1,83 @@
+using System.Linq;
+using Xunit;
+
+// The guided tutorial (TutorialWnd over the tutorial table): the first run of a new account, and each
+// screen's part on its first visit.
+public class TutorialTests
+{
+    // A new account is led through the first-run tutorial: the scripted battle by the moves its steps
+    // ask for, its result, the second battle fought freely, its result, the home screen, then the
+    // invite code (skipped) ends it on the main screen.
+    [Fact]
+    public void NewAccountIsLedThroughTheFirstRunTutorialToTheMainScreen()
+    {
+        using (var game = new Game())
+        {
+            game.Click("Touch");
+            game.Type("m_CreateName", "Newbie");
+            game.Click("NameOK");
+            game.Click("TypeOK");
+            game.Click("ServantOK");
+            game.Click("Yes");
+            Step(game, "Welcome, traveller!");
+            game.Click("TutorialWnd(Clone)");
+            Step(game, "Drag the shining rune");
+            Drag(game, "m_HeroHead0");
+            Step(game, "Well done!");
+            Drag(game, "m_HeroHead0");
+            Step(game, "Once more");
+            Drag(game, "m_HeroHead0");
+            Step(game, "Tap the helper");
+            game.Click("TutorialWnd(Clone)");
+            Step(game, "Victory!");
+            game.Click("TutorialWnd(Clone)");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
+            Result(game);
+            Step(game, "A second foe waits");
+            game.Click("TutorialWnd(Clone)");
+            // The second battle is the player's own: any rune onto the first hero until it is won.
+            Assert.True(game.Until(() => BattleWnd.g_Instance != null && BattleWnd.g_Instance.m_BattleAI is TutorialBattle2), game.Screen);
+            for (int move = 0; move < 40 && !BattleWnd.g_Instance.m_Winning2; move++)
+            {
+                Assert.True(game.Until(() => BattleWnd.g_Instance.m_Winning2 || BattleWnd.g_Instance.m_BattleAI.CanEliminate() && Idle(BattleWnd.g_Instance)), game.Screen);
+                if (!BattleWnd.g_Instance.m_Winning2) UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead0"));
+                game.Frames(5);
+            }
+            Result(game);
+            Step(game, "This is your home");
+            game.Click("TutorialWnd(Clone)");
+            Assert.Equal("Enter a friend's invite code", game.Find("InputInviteCode").GetComponent<CommonInputWnd>().m_ContentLabel.text);
+            game.Click("Cancel");
+            game.Click("Yes");
+            Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
+            Assert.False(GData.PlayerParams.IsTuturial());
+            Assert.Equal("Newbie", game.Label("m_MainName"));
+            Assert.True(MainScreenControll.g_Instance.m_NowWnd is VestigesWndControll, game.Screen);
+        }
+    }
+
+    // The tutorial's cover takes the touch and hands it to the rune it points at, as a finger on it would.
+    static void Drag(Game game, string target)
+    {
+        game.Until(() => !Program.Busy());
+        UICamera.Drag(game.Find("TutorialWnd(Clone)"), game.Find(target));
+        game.Frames(5);
+    }
+
+    // The result window counts up; each touch skips ahead until it closes.
+    static void Result(Game game)
+    {
+        Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
+        while (MainScreenControll.g_Instance.m_NowWnd is CalculationWnd) game.Click("m_Jump");
+    }
+
+    static bool Idle(BattleWnd wnd)
+    {
+        return !wnd.HasEffect() && !wnd.HasElementEffect() && !SkillOrderSet.g_Eliminating && !SkillOrderSet.g_Changing && !AdventurerControll.Casting;
+    }
+
+    static void Step(Game game, string text)
+    {
+        Assert.True(game.Until(() => game.Screen.Contains(text)), game.Screen);
+    }
+}
