@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 // The guided tutorial (TutorialWnd over the tutorial table): the first run of a new account, and each
@@ -31,7 +30,6 @@ public class TutorialTests
             game.Click("TutorialWnd(Clone)");
             Step(game, "Victory!");
             game.Click("TutorialWnd(Clone)");
-            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
             Result(game);
             Step(game, "A second foe waits");
             game.Click("TutorialWnd(Clone)");
@@ -56,6 +54,27 @@ public class TutorialTests
         }
     }
 
+    // On the build with the tutorial, a tab's first visit shows its part, and a later visit does not.
+    [Fact]
+    public void AScreensTutorialShowsOnItsFirstVisitOnly()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            GData.gameMainObject.m_bTutorial = true;
+            game.Tap("Hero");
+            Step(game, "Heroes: organise your team");
+            game.Click("TutorialWnd(Clone)");
+            Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
+            game.Tap("Vestiges");
+            Step(game, "Your home: quests");
+            game.Click("TutorialWnd(Clone)");
+            game.Tap("Hero");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is HeroWndControl && !MainScreenControll.g_Lock), game.Screen);
+            game.Frames(30);
+            Assert.True(TutorialWnd.g_Instance == null, game.Screen);
+        }
+    }
+
     // The tutorial's cover takes the touch and hands it to the rune it points at, as a finger on it would.
     static void Drag(Game game, string target)
     {
@@ -68,7 +87,8 @@ public class TutorialTests
     static void Result(Game game)
     {
         Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
-        while (MainScreenControll.g_Instance.m_NowWnd is CalculationWnd) game.Click("m_Jump");
+        for (int touch = 0; touch < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; touch++) game.Click("m_Jump");
+        Assert.False(MainScreenControll.g_Instance.m_NowWnd is CalculationWnd, game.Screen);
     }
 
     static bool Idle(BattleWnd wnd)
