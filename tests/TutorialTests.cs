@@ -42,6 +42,16 @@ public class TutorialTests
                 game.Frames(5);
             }
             Result(game);
+            Step(game, "pay for a summon");
+            game.Click("TutorialWnd(Clone)");
+            Step(game, "Tap One draw.");
+            int heroes = GData.PlayerParams.m_Heros.Count;
+            game.Click("TutorialWnd(Clone)");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is DrawShowControl), game.Screen);
+            Assert.Equal(heroes + 1, GData.PlayerParams.m_Heros.Count);
+            for (int touch = 0; touch < 3; touch++) { game.Click("m_Next"); game.Frames(60); }
+            Step(game, "A new hero joins you!");
+            game.Click("TutorialWnd(Clone)");
             Step(game, "This is your home");
             game.Click("TutorialWnd(Clone)");
             Assert.Equal("Enter a friend's invite code", game.Find("InputInviteCode").GetComponent<CommonInputWnd>().m_ContentLabel.text);

@@ -1,7 +1,7 @@
 // Stands in for the game server: the shop (energy refill, hero box, item bag and friend list expansion,
-// VIP, ticket market), store purchases of points, the point bet and the first-run tutorial, answered
-// from the player's record with the game's own prices and rules (_PRICEDATA_, _MARKETDATA_, _IABDATA_,
-// ALL_DEFINE, PlayerParams).
+// VIP, ticket market), store purchases of points, the point bet and the first-run tutorial (its steps,
+// its summon, its end), answered from the player's record with the game's own prices and rules
+// (_PRICEDATA_, _MARKETDATA_, _IABDATA_, _DRAWCARDDATA_, ALL_DEFINE, PlayerParams).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,6 +119,19 @@ namespace GameServerStandIn
             {
                 player.Flag |= 1;
                 client.SendProtocol(new M2C_FinishTutorial { heros = player.Heroes.ToArray(), resources = ShopResources(), point_record = player.PointRecords.Values.ToArray() });
+            });
+            // The tutorial's summon: one hero of the point draw's column, free, marked as the tutorial's own.
+            On<C2M_TutorialDraw>(ProtocolID.C2M_TutorialDraw, (client, req) =>
+            {
+                DB_HERO_DATA hero = DB_HERO_DATA.CreateHero((uint)_DRAWCARDDATA_.g_Hero.nProbs[PickWeighted(_DRAWCARDDATA_.g_PointOneDraw.nProbs)], player.Account);
+                hero.uniqID = player.Heroes.Max(h => h.uniqID) + 1;
+                hero.SetTutorialDraw();
+                player.Heroes.Add(hero);
+                var met = player.HeroBook.Any(b => b.hero == hero.heroID) ? new DB_HEROBOOK_DATA[0] : new[] { new DB_HEROBOOK_DATA { hero = hero.heroID } };
+                player.HeroBook.AddRange(met);
+                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
+                client.SendProtocol(new M2C_UpdateAdventurerBook { dbBookData = met });
+                client.SendProtocol(new M2C_DrawCard { DrawType = 4, Resource = ShopResources(), Point = ShopPoints(), heros = new[] { hero.uniqID } });
             });
             On<C2M_ModifyFlag>(ProtocolID.C2M_ModifyFlag, (client, req) =>
             {
