@@ -5,8 +5,8 @@ using Xunit;
 public class TutorialTests
 {
     // A new account is led through the first-run tutorial: the scripted battle by the moves its steps
-    // ask for, its result, the second battle fought freely, its result, the home screen, then the
-    // invite code (skipped) ends it on the main screen.
+    // ask for, its result, the power-up, the second battle fought freely, its result, the summon it pays
+    // for, the home screen, then the invite code (skipped) ends it on the main screen.
     [Fact]
     public void NewAccountIsLedThroughTheFirstRunTutorialToTheMainScreen()
     {
@@ -31,6 +31,14 @@ public class TutorialTests
             Step(game, "Victory!");
             game.Click("TutorialWnd(Clone)");
             Result(game);
+            foreach (string text in new[] { "Heroes grow", "Pick the hero", "then the heroes it takes", "It costs some gold" })
+            {
+                Step(game, text);
+                game.Click("TutorialWnd(Clone)");
+            }
+            for (int touch = 0; touch < 10 && !game.Screen.Contains("grown stronger"); touch++) { game.Click("TutorialWnd(Clone)"); game.Frames(60); }
+            Step(game, "grown stronger");
+            game.Click("TutorialWnd(Clone)");
             Step(game, "A second foe waits");
             game.Click("TutorialWnd(Clone)");
             // The second battle is the player's own: any rune onto the first hero until it is won.
@@ -45,10 +53,9 @@ public class TutorialTests
             Step(game, "pay for a summon");
             game.Click("TutorialWnd(Clone)");
             Step(game, "Tap One draw.");
-            int heroes = GData.PlayerParams.m_Heros.Count;
             game.Click("TutorialWnd(Clone)");
             Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is DrawShowControl), game.Screen);
-            Assert.Equal(heroes + 1, GData.PlayerParams.m_Heros.Count);
+            Assert.Contains(GData.PlayerParams.m_Heros.Values, h => h.IsTutorialDraw());
             for (int touch = 0; touch < 3; touch++) { game.Click("m_Next"); game.Frames(60); }
             Step(game, "A new hero joins you!");
             game.Click("TutorialWnd(Clone)");
