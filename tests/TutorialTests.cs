@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 // The guided tutorial (TutorialWnd over the tutorial table): the first run of a new account, and each
@@ -66,6 +67,8 @@ public class TutorialTests
             game.Click("Yes");
             Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
             Assert.False(GData.PlayerParams.IsTuturial());
+            // The server's record replaces the tutorial's stand-ins: its heroes, with the summoned one, and its hero book.
+            Assert.Contains(GData.PlayerParams.m_Heros.Values.Single(h => h.IsTutorialDraw()).heroID, GData.PlayerParams.m_HeroBookList.Keys);
             Assert.Equal("Newbie", game.Label("m_MainName"));
             Assert.True(MainScreenControll.g_Instance.m_NowWnd is VestigesWndControll, game.Screen);
         }

@@ -113,12 +113,13 @@ namespace GameServerStandIn
                 client.SendProtocol(reply);
             });
 
-            // The tutorial's steps are only noted; its end marks the first-run tutorial done and sends the record.
+            // The tutorial's steps are only noted; its end marks the first-run tutorial done and sends the record
+            // (the client takes its heroes, resources, stage records and hero book from it).
             On<C2M_Tutorial>(ProtocolID.C2M_Tutorial, (client, req) => { });
             On<C2M_FinishTutorial>(ProtocolID.C2M_FinishTutorial, (client, req) =>
             {
                 player.Flag |= 1;
-                client.SendProtocol(new M2C_FinishTutorial { heros = player.Heroes.ToArray(), resources = ShopResources(), point_record = player.PointRecords.Values.ToArray() });
+                client.SendProtocol(new M2C_FinishTutorial { heros = player.Heroes.ToArray(), resources = ShopResources(), point_record = player.PointRecords.Values.ToArray(), herobooks = player.HeroBook.ToArray() });
             });
             // The tutorial's summon: one hero of the point draw's column, free, marked as the tutorial's own.
             On<C2M_TutorialDraw>(ProtocolID.C2M_TutorialDraw, (client, req) =>
