@@ -87,8 +87,7 @@ public class BattleTests
             Assert.Equal(2, GData.PlayerParams.m_PointRecords[1].count);
             Assert.Equal(3000 + wnd.m_BattleAI.m_GainMoney, GData.PlayerParams.m_lMoney);
             // Leaving the results screen looks for the next stage point, which this table does not hold.
-            for (int i = 0; i < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; i++)
-                if (Program.FindActive("m_Jump") != null) game.Click("m_Jump"); else game.Frames(5);
+            for (int i = 0; i < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; i++) game.Click("CalculationWnd(Clone)");
             Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is CalculationWnd)), game.Screen);
         }
     }

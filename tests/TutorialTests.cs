@@ -107,7 +107,7 @@ public class TutorialTests
     static void Result(Game game)
     {
         Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
-        for (int touch = 0; touch < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; touch++) game.Click("m_Jump");
+        for (int touch = 0; touch < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; touch++) game.Click("CalculationWnd(Clone)");
         Assert.False(MainScreenControll.g_Instance.m_NowWnd is CalculationWnd, game.Screen);
     }
 
