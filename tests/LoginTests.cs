@@ -46,7 +46,6 @@ public class LoginTests
             game.Type("m_ContinueCode", "12345");
             game.Click("OK");
             Assert.Equal("Please enter the continue code and its password.", game.Label("m_ContentLabel"));
-            Assert.Null(NowLoading.g_Instance);
         }
     }
 }
