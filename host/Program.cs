@@ -92,6 +92,7 @@ public static class Program
         main.m_bNormalLogin = true;
         main.m_bNormalPurchase = true;   // the store build: the shop offers points from the app store (Native)
         main.m_bNight = true;   // the night build: the hubs offer the night talk (nothing in the game sets it)
+        main.m_bLoginSign = true;   // the daily login calendar: the first screen of a day stamps it (nothing in the game sets it)
         sceneRoots.Add(uiRoot);
         sceneRoots.Add(game);
         game.SetActive(true);

@@ -61,8 +61,9 @@ public sealed class Game : IDisposable
         ((IList)typeof(TELRELIN.BuyPointControll).GetField("m_Iabs", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
-    // A new account: character creation on the title screen, then login to the main screen.
-    public static Game AtMainScreen(string name = "Tester")
+    // A new account: character creation on the title screen, then login to the main screen. Unless the
+    // test is about the daily calendar, this device has shown today's (the first screen of a day opens it).
+    public static Game AtMainScreen(string name = "Tester", bool calendar = false)
     {
         var game = new Game();
         game.Click("Touch");
@@ -75,6 +76,7 @@ public sealed class Game : IDisposable
         // The switching screen still covers the main screen until its Start has run.
         Assert.True(game.Until(() => MarkSwitching.g_Instance == null && !MainScreenControll.g_Lock), game.Screen);
         game.Frames(5);
+        if (!calendar) PlayerPrefs.SetString("LOGINSIGN" + GData.PlayerParams.m_pInviteId, GData.ServerTime.ToString("yyyyMMdd") + GData.PlayerParams.m_pInviteId);
         return game;
     }
 

@@ -46,9 +46,8 @@ public class HubTests
     [Fact]
     public void TheFirstVisitOfTheDayStampsTheCalendarOnceAndPaysItsRow()
     {
-        using (var game = Game.AtMainScreen())
+        using (var game = Game.AtMainScreen(calendar: true))
         {
-            GData.gameMainObject.m_bLoginSign = true;
             Tap(game, "Vestiges");
             // Day 1 of an odd month is row 1 (300 gold), of an even month row 31 (2 crystals).
             bool odd = DateTime.Now.Month % 2 == 1;
@@ -173,9 +172,8 @@ public class HubTests
     [Fact]
     public void TappingACalendarDayShowsItsReward()
     {
-        using (var game = Game.AtMainScreen())
+        using (var game = Game.AtMainScreen(calendar: true))
         {
-            GData.gameMainObject.m_bLoginSign = true;
             Tap(game, "Set");   // the first screen of the day claims the stamp and opens the calendar
             Tap(game, "OK");
             Tap(game, "3");
@@ -187,9 +185,8 @@ public class HubTests
     [Fact]
     public void TheCalendarShowsTheHalfOfTheTableForTheRecordsMonth()
     {
-        using (var game = Game.AtMainScreen())
+        using (var game = Game.AtMainScreen(calendar: true))
         {
-            GData.gameMainObject.m_bLoginSign = true;
             Tap(game, "Set");
             Tap(game, "OK");
             foreach (int month in new[] { 1, 2 })
