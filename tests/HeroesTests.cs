@@ -122,6 +122,23 @@ public class HeroesTests
         }
     }
 
+    // The Item hub's night talk is group 3's: Corvin's lines, and the feeling goes to group 3.
+    [Fact]
+    public void NightTalkInTheItemHubIsItsGroups()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Tap("Item");
+            game.Tap("m_TalkBtn");
+            game.Click("Yes");
+            Assert.True(game.Until(() => game.Label("m_Content") == "The gear shines under the lamp."), game.Screen);
+            Assert.Equal("Corvin", game.Label("m_TalkerName"));
+            game.Click("NightWnd(Clone)");
+            game.Click("NightWnd(Clone)");
+            Assert.True(game.Until(() => GData.PlayerParams.GetNightFeeling(3) == 3), game.Screen);
+        }
+    }
+
     // Below the night AP the talk is refused with string 1018 and no window opens.
     [Fact]
     public void NightTalkNeedsTheNightAP()
@@ -168,6 +185,30 @@ public class HeroesTests
             Assert.True(game.Until(() => game.Label("m_PointName") == "Meadow Gate"), game.Screen);
             game.Tap("Meadow Gate");
             Assert.True(game.Until(() => game.Label("m_Content") == "The road ahead is quiet. Too quiet."), game.Screen);
+        }
+    }
+
+    // Cleared stages with a story: opening no hero they are the Story list's, one hero the Chapter list's,
+    // two heroes the Bond list's.
+    [Fact]
+    public void LibraryListsClearedStoriesByTheHeroesTheyOpen()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (uint point in new uint[] { 2, 4, 5 })
+                GData.PlayerParams.m_PointRecords[point] = new DB_POINT_RECORD { point = point, count = 1 };
+            game.Tap("Hero");
+            game.Tap("Library");
+            game.Tap("Preview");
+            foreach (string[] list in new[] { new[] { "Story", "Windy Hill" }, new[] { "Chapter", "Aldric's Oath" }, new[] { "Relation", "Old Comrades" } })
+            {
+                game.Tap(list[0]);
+                Assert.True(game.Until(() => Program.FindActive(list[1]) != null), game.Screen);
+                game.Tap("Back");
+            }
+            game.Tap("Relation");
+            game.Tap("Old Comrades");
+            Assert.True(game.Until(() => game.Label("m_Content") == "Remember the first time we met, Aldric?"), game.Screen);
         }
     }
 

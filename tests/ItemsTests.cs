@@ -1,3 +1,4 @@
+using System.Linq;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
 
@@ -110,6 +111,26 @@ public class ItemsTests
             Tap(game, "Evolve");
             Assert.True(game.Until(() => Mine(301).ItemID == 33 && Mine(301).Level == 1 && Mine(200) == null), game.Screen);
             Assert.Equal(5500, GData.PlayerParams.m_lMoney);
+        }
+    }
+
+    // The Rising Star award's Iron Blade is below its top level: its evolve page says so in place of MAX.
+    [Fact]
+    public void EvolveOfAnItemBelowItsTopLevelSaysSo()
+    {
+        using (var game = AtMainScreen())
+        {
+            Tap(game, "Vestiges");
+            Tap(game, "m_ButtonReward");
+            Tap(game, "AwardActive(Clone)");
+            Tap(game, "Award(Clone)");
+            Assert.True(game.Until(() => GData.PlayerParams.m_Items.Count == 7), game.Screen);
+            Tap(game, "Item");
+            Tap(game, "Evolve");
+            ItemSet blade = null;
+            Assert.True(game.Until(() => (blade = UnityEngine.Object.FindObjectsOfType<ItemSet>().FirstOrDefault(c => c.m_ItemData != null && c.m_ItemData.ItemID == 32 && c.m_ItemData.Level == 1)) != null), game.Screen);
+            UICamera.Touch(blade.gameObject);
+            Assert.True(game.Until(() => game.Label("m_EXPLabel") == "Not MAX yet"), game.Screen);
         }
     }
 

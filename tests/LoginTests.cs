@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class LoginTests
@@ -15,6 +16,26 @@ public class LoginTests
             game.Restart();
             game.Click("Touch");
             Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
+        }
+    }
+
+    // A swipe on the type page turns to the next type with its description; the type shown is the one created.
+    [Fact]
+    public void SwipedTypeIsTheOneCreated()
+    {
+        using (var game = new Game())
+        {
+            game.Click("Touch");
+            game.Type("m_CreateName", "Tester");
+            game.Click("NameOK");
+            GameObject right = game.Find("m_TypeRight");
+            game.Until(() => right.transform.localPosition.x > 5f);   // the swinging arrow, out to the right
+            UICamera.Drag(game.Find("m_CreateCharacterWnd"), right);
+            Assert.True(game.Until(() => GData.m_CameraMain.enabled && game.Label("m_TypeText") == "Archer"), game.Screen);
+            Assert.Equal("An archer who strikes from afar.", game.Label("m_TypeComment"));
+            game.Click("TypeOK");
+            game.Click("ServantOK");
+            Assert.Equal("Create Tester the Archer, with partner Witch?", game.Label("m_ContentLabel"));
         }
     }
 }
