@@ -63,8 +63,9 @@ public sealed class Game : IDisposable
 
     // A new account: character creation on the title screen, then login to the main screen. Tests that
     // aren't about the tutorial play an account that has done the first-run tutorial, on the build
-    // without the per-screen tutorials.
-    public static Game AtMainScreen(string name = "Tester")
+    // without the per-screen tutorials. Unless the test is about the daily calendar, this device has
+    // shown today's (the first screen of a day opens it).
+    public static Game AtMainScreen(string name = "Tester", bool calendar = false)
     {
         var game = new Game();
         game.Server.NewPlayerFlag = 1;
@@ -79,6 +80,7 @@ public sealed class Game : IDisposable
         // The switching screen still covers the main screen until its Start has run.
         Assert.True(game.Until(() => MarkSwitching.g_Instance == null && !MainScreenControll.g_Lock), game.Screen);
         game.Frames(5);
+        if (!calendar) PlayerPrefs.SetString("LOGINSIGN" + GData.PlayerParams.m_pInviteId, GData.ServerTime.ToString("yyyyMMdd") + GData.PlayerParams.m_pInviteId);
         return game;
     }
 
