@@ -19,7 +19,7 @@ public class BattleTests
         return BattleWnd.g_Instance;
     }
 
-    static bool Idle(BattleWnd wnd)
+    public static bool Idle(BattleWnd wnd)
     {
         return !wnd.HasEffect() && !wnd.HasElementEffect() && !SkillOrderSet.g_Eliminating && !SkillOrderSet.g_Changing && !AdventurerControll.Casting;
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
@@ -103,6 +104,12 @@ public class EventsTests
     }
 
     // Leaves a battle from its menu (the fight is reported as it stands).
+    static long Damage()
+    {
+        BattleWnd wnd = BattleWnd.g_Instance;
+        return Enumerable.Range(wnd.m_CreateBattle.heros.Length, 3).Select(wnd.m_BattleAI.GetCurrentHPResult).Where(r => r != null).Sum(r => r.max - r.now);
+    }
+
     static void Quit(Game game)
     {
         game.Tap("Menu");
@@ -142,9 +149,16 @@ public class EventsTests
         using (var game = Game.AtMainScreen())
         {
             foreach (string name in new[] { "Vestiges", "Active", "VestigesActive(Clone)", "GoAttack", "Mate(Clone)", "Sortie" }) game.Tap(name);
-            Assert.True(game.Until(() => BattleWnd.g_Instance != null && BattleWnd.g_Instance.m_BattleAI.CanEliminate()), game.Screen);
-            UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead0"));
-            Assert.True(game.Until(() => BattleWnd.g_Instance.m_BattleAI.Orders.Length == 1), game.Screen);
+            // Runes onto heroes until a move has hurt the boss (a rune a hero cannot use deals nothing).
+            Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
+            BattleWnd wnd = BattleWnd.g_Instance;
+            for (int move = 0; move < 20 && Damage() == 0; move++)
+            {
+                Assert.True(game.Until(() => BattleTests.Idle(wnd) && wnd.m_BattleAI.CanEliminate()), game.Screen);
+                int orders = wnd.m_BattleAI.Orders.Length;
+                UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead" + move % 3));
+                game.Until(() => wnd.m_BattleAI.Orders.Length > orders && BattleTests.Idle(wnd), 300);
+            }
             Quit(game);
             foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "m_ButtonWorldBossAward" }) game.Tap(name);
             Assert.True(game.Until(() => game.Screen.Contains("m_AwardName: Rank 11 - 100")), game.Screen);
