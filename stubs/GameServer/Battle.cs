@@ -14,6 +14,7 @@ namespace GameServerStandIn
         partial class PlayerRecord
         {
             public long[] Team = new long[] { 100, 101, 102 }.Concat(new long[29]).ToArray();
+            public long Leader = 100;   // the leader the last team request named
             public SortedList<uint, DB_POINT_RECORD> PointRecords = new SortedList<uint, DB_POINT_RECORD>();
             public List<M2C_DB_FRIEND_DATA> Strangers = new List<M2C_DB_FRIEND_DATA>();   // non-friends offered at the last helper request
             public M2C_CreateBattle Battle;   // the fight in progress, as sent
@@ -26,6 +27,9 @@ namespace GameServerStandIn
             On<C2M_Team>(ProtocolID.C2M_Team, (client, req) =>
             {
                 player.Team = req.heros;
+                if (req.leader != 0) player.Leader = req.leader;   // the PVP teams are sent without one
+                MarkTeams(player);
+                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
                 client.SendProtocol(new M2C_Team { team = player.Team });
             });
             On<C2M_RequestMate>(ProtocolID.C2M_RequestMate, (client, req) =>
@@ -50,6 +54,7 @@ namespace GameServerStandIn
                     .Select(id => player.Heroes.Find(h => h.uniqID == id)).Where(h => h != null).ToList();
                 var mate = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == req.pInvite);
                 if (mate != null) { var leader = Copy(mate.Leader); leader.SetFriendLeader(); heros.Add(leader); }
+                if (mate != null) mate.ColdTime = DateTime.Now.AddHours(1.0).Ticks;   // the helper's hour of rest, as the client sets it
                 player.Battle = new M2C_CreateBattle { point = req.uPoint, seed = dice.Next(1, int.MaxValue), FriendID = req.pInvite, heros = heros.ToArray(),
                     rate_exp = 100, rate_money = 100, rate_drop = 100, Items = player.Items.Where(i => heros.Any(h => h.equip1 == i.UniqID || h.equip2 == i.UniqID)).ToArray() };
                 client.SendProtocol(new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket });
@@ -70,6 +75,10 @@ namespace GameServerStandIn
                 foreach (BattleAI.DropResult d in ai.m_Drops)
                     drops.Add(d.herodata != null ? NewHero(d.herodata.id).uniqID : -NewItem(d.itemdata.id).UniqID);
                 result.drop_heros = drops.ToArray();
+                // The drops come before the result that shows them; the raised heroes after it, as the results
+                // screen compares them with the heroes it holds to show a level-up.
+                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
+                client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
                 result.UpdateHeros = battle.heros.Where(h => !h.IsFriendLeader()).Select(h => player.Heroes.Find(x => x.uniqID == h.uniqID)).Where(h => h != null).ToArray();
                 foreach (DB_HERO_DATA h in result.UpdateHeros)
                 {
@@ -81,11 +90,25 @@ namespace GameServerStandIn
                 rec.count++;
                 rec.update_time = DateTime.Now.Ticks;
                 result.point_record = rec;
-                result.Friend = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == battle.FriendID);
+                // The helper's bounty the results screen shows: 10 for a friend, 5 for a stranger (no helper: none, and a blank friend).
+                M2C_DB_FRIEND_DATA mate = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == battle.FriendID);
+                if (mate != null) { result.Friend = mate; player.Reputation += mate.pUserID != string.Empty ? 10 : 5; }
+                // With the raid boss event on and no boss of this player standing, a won stage finds one: the event
+                // point's boss at the last one's level, for a day, with full raid AP; the results screen shows it.
+                DB_ACTIVITY_DATA raid = player.Activities.FirstOrDefault(a => a.type == (byte)TELRELIN._ActivityType._RAIDBOSS && a.IsActive(DateTime.Now));
+                DB_RAID_BOSS_DATA own;
+                player.RaidBosses.TryGetValue(player.Account, out own);
+                if (raid != null && point.Group != ArenaPoint && player.Activities.All(a => a.target != point.id) && (own == null || !own.IsValid(DateTime.Now)))
+                {
+                    own = new DB_RAID_BOSS_DATA { owner = player.Account, owner_name = player.Name, point = raid.target, level = own != null ? own.level : (byte)1,
+                        expire = DateTime.Now.AddDays(1).Ticks, ap = DateTime.Now.AddSeconds(-DB_RAID_BOSS_DATA.MAX_AP * DB_RAID_BOSS_DATA.AP_INTERVAL).Ticks };
+                    own.max_hp = own.MonsterData.CalcLevelAttr(own.level).nMaxHP;
+                    player.RaidBosses[player.Account] = own;
+                    result.RaidBoss = new[] { own };
+                }
                 result.resources = new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket };
-                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
-                client.SendProtocol(new M2C_Items { items = player.Items.ToArray() });
                 client.SendProtocol(result);
+                client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
             });
             // A revive is paid at the game's price; its ticket is an order the fight then accepts once.
             On<C2M_BattleReborn>(ProtocolID.C2M_BattleReborn, (client, req) =>
@@ -100,6 +123,14 @@ namespace GameServerStandIn
                 reply.points = ShopPoints();
                 client.SendProtocol(reply);
             });
+        }
+
+        // Each hero's team bits (DB_HERO_DATA.SetTeamPos) follow the team slots: its position in each team, else 0.
+        static void MarkTeams(PlayerRecord p)
+        {
+            foreach (DB_HERO_DATA h in p.Heroes)
+                for (int team = 0; team < p.Team.Length / M2C_Team.POS_NUM; team++)
+                    h.SetTeamPos(team, Enumerable.Range(1, M2C_Team.POS_NUM).FirstOrDefault(pos => p.Team[M2C_Team.IndexOf(team, pos)] == h.uniqID));
         }
 
         // The fight as the client played it: the game's BattleAI on a copy of the sent battle.

@@ -213,7 +213,7 @@ namespace GameServerStandIn
                 reply.Hero = hero;
                 reply.Money = p.Money;
                 reply.Reputation = p.Reputation;
-                reply.Points = new M2C_UpdatePoint { lPoint = p.Points, lFreePoint = p.FreePoints, lTotalPoint = p.Points, lTotalFreePoint = p.FreePoints };
+                reply.Points = new M2C_UpdatePoint { lPoint = p.Points, lFreePoint = p.FreePoints, lTotalPoint = p.PointsBought, lTotalFreePoint = p.FreePoints };
                 client.SendProtocol(reply);
             });
 
@@ -237,6 +237,7 @@ namespace GameServerStandIn
                 .Select(id => player.Heroes.Find(h => h.uniqID == id)).Where(h => h != null).ToList();
             var friend = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == mate);
             if (friend != null) { var leader = Copy(friend.Leader); leader.SetFriendLeader(); heros.Add(leader); }
+            if (friend != null) friend.ColdTime = DateTime.Now.AddHours(1.0).Ticks;   // the helper's hour of rest, as the client sets it
             player.Battle = new M2C_CreateBattle { point = point, seed = dice.Next(1, int.MaxValue), FriendID = mate, heros = heros.ToArray(), param = param,
                 rate_exp = 100, rate_money = 100, rate_drop = 100, Items = player.Items.Where(i => heros.Any(h => h.equip1 == i.UniqID || h.equip2 == i.UniqID)).ToArray() };
             client.SendProtocol(player.Battle);

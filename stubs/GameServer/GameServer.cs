@@ -43,7 +43,15 @@ namespace GameServerStandIn
             public string Name;
             public byte Type = 1, Servant = 1, Level = 5;
             public long Exp = 2000, Money = 3000, Reputation = 150, Ticket = 0, Points = 50, FreePoints = 20;
-            public float Energy = 30 * 600f;   // seconds of refill: 30 points
+            // Seconds of refill (one point per 600 s, as PlayerParams counts them): 30 points at energyTime, the
+            // time of the last change; read, they have gone on refilling since, up to the level's limit.
+            float energy = 30 * 600f;
+            long energyTime = DateTime.Now.Ticks;
+            public float Energy
+            {
+                get { return Math.Min(energy + (float)TimeSpan.FromTicks(DateTime.Now.Ticks - energyTime).TotalSeconds, _EXPDATA_.g_EnergyLimit.GetExp(Level) * 600f); }
+                set { energy = value; energyTime = DateTime.Now.Ticks; }
+            }
             public long CreateTime = DateTime.Now.Ticks;
             public List<DB_HERO_DATA> Heroes = new List<DB_HERO_DATA>();
             public List<DB_ITEM_DATA> Items = new List<DB_ITEM_DATA>();
@@ -171,6 +179,7 @@ namespace GameServerStandIn
                         Log("C2M_MapLogin login_id=" + req.login_id);
                         var reply = new M2C_MapLogin();
                         reply.is_succeeded = player != null && req.login_id == loginId;
+                        if (reply.is_succeeded) CountLogin();
                         client.SendProtocol(reply);
                         break;
                     }
@@ -195,13 +204,13 @@ namespace GameServerStandIn
                 case ProtocolID.C2M_GetAward:
                 case ProtocolID.C2M_GetNotifyData:
                 case ProtocolID.C2M_AwardRecord:
-                    // The main screen asks for these on entry; this player has none of them.
+                    // The main screen asks for these on entry: the stage records, the claimed awards and the award records.
                     Log(id.ToString());
                     client.SendProtocol(id == ProtocolID.C2M_PointRecord ? new M2C_PointRecord { point_records = new List<DB_POINT_RECORD>(player.PointRecords.Values).ToArray() }
                         : id == ProtocolID.C2M_GetActivity ? new M2C_GetActivity()
-                        : id == ProtocolID.C2M_GetAward ? new M2C_GetAward()
+                        : id == ProtocolID.C2M_GetAward ? new M2C_GetAward { Award = player.Awards.ToArray() }
                         : id == ProtocolID.C2M_GetNotifyData ? new M2C_GetNotifyData()
-                        : (ProtocolBase)new M2C_AwardReocrd());
+                        : (ProtocolBase)new M2C_AwardReocrd { AwardRecords = AwardRecords() });
                     break;
                 default:
                     Log("unhandled request " + id + " (" + (uint)id + "), no answer");
@@ -242,7 +251,7 @@ namespace GameServerStandIn
             data.login_id = loginId;
             data.lPoints = p.Points;
             data.lFreePoints = p.FreePoints;
-            data.lTotalPoints = p.Points;
+            data.lTotalPoints = p.PointsBought;
             data.lTotalFreePoints = p.FreePoints;
             data.pName = p.Name;
             data.uFlag = p.Flag | NewPlayerFlag;
@@ -252,12 +261,12 @@ namespace GameServerStandIn
             data.pMessage = string.Empty;
             data.lCreateTime = p.CreateTime;
             data.pInviteId = p.Account;
-            data.lFriendNumber = p.Friends.Count;
+            data.lFriendNumber = p.FriendNumber;
             data.HeroLimit = p.HeroLimit;
             data.ItemLimit = p.ItemLimit;
             data.FriendLimitEx = p.FriendLimitEx;
             data.cPointBetTimes = p.PointBetTimes;
-            data.lLeader = p.Heroes[0].uniqID;
+            data.lLeader = p.Leader;
             data.FriendList = p.Friends.ToArray();
             data.CheckCFriendList = p.Requests.ToArray();
             data.MailData = p.Mails.ToArray();
@@ -270,19 +279,27 @@ namespace GameServerStandIn
         PlayerRecord NewPlayer(string name, byte type, byte servant)
         {
             var p = new PlayerRecord();
-            p.Account = "acc" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            p.Account = dice.Next(100000, 1000000).ToString() + dice.Next(100000, 1000000);   // digits, as Settings shows the ID
             p.Name = name;
             p.Type = type == 0 ? (byte)1 : type;
             p.Servant = servant == 0 ? (byte)1 : servant;
             uint[] heroIds = { 1, 2, 3 };
             for (int i = 0; i < heroIds.Length; i++)
-                p.Heroes.Add(new DB_HERO_DATA { uniqID = 100 + i, playerID = p.Account, heroID = heroIds[i], level = (byte)(3 + i), exp = 0 });
+            {
+                // The hero's table row (its skill) at level 3-5, with the exp of that level as FindLevel(exp, rank) reads it.
+                DB_HERO_DATA hero = DB_HERO_DATA.CreateHero(heroIds[i], p.Account);
+                hero.uniqID = 100 + i;
+                hero.level = (byte)(3 + i);
+                hero.exp = _EXPDATA_.g_HeroExp.GetExp(hero.level) * hero.HeroData.Rank;
+                p.Heroes.Add(hero);
+            }
+            MarkTeams(p);
             uint[] itemIds = { 1, 2 };
             for (int i = 0; i < itemIds.Length; i++)
                 p.Items.Add(new DB_ITEM_DATA { UniqID = 200 + i, PlayerID = p.Account, ItemID = itemIds[i], Level = 1 });
             string[] friends = { "Alice", "Bruno" };
             for (int i = 0; i < friends.Length; i++)
-                p.Friends.Add(new M2C_DB_FRIEND_DATA { pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks,
+                p.Friends.Add(new M2C_DB_FRIEND_DATA { lUniqueID = i + 1, pUserID = p.Account, pFriendID = "friend" + i, pFriendName = friends[i], cLevel = (byte)(4 + i), lLoginTime = DateTime.Now.Ticks,
                     Leader = new DB_HERO_DATA { uniqID = 800 + i, playerID = "friend" + i, heroID = (uint)(1 + i), level = (byte)(4 + i) } });
             foreach (DB_POINT_RECORD r in p.SeedPoints) p.PointRecords.Add(r.point, r);
             return p;

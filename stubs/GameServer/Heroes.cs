@@ -87,10 +87,12 @@ namespace GameServerStandIn
                 client.SendProtocol(new M2C_DrawCard { DrawType = req.DrawType, Resource = HeroResources(), Point = HeroPoints(), heros = drawn });
             });
 
-            // A finished night talk: its group's feeling grows by the rows' feeling, for the night AP (price 102).
+            // A finished night talk: its group's feeling grows by the rows' feeling, for the night AP (price 102)
+            // when the energy covers it (else the game's note 1018).
             On<C2M_Night>(ProtocolID.C2M_Night, (client, req) =>
             {
                 List<_NIGHTDATA_> rows = _NIGHTDATA_.Range(req.night);
+                if ((long)player.Energy / 600 < _PRICEDATA_.GetNightAP()) { client.SendProtocol(new M2C_Note { uNoteID = 1018, Params = new string[0] }); return; }
                 player.Energy -= _PRICEDATA_.GetNightAP() * 600f;
                 player.NightFeeling[rows[0].uGroup - 1] += (short)rows.Sum(r => r.nFeelingAdd);
                 client.SendProtocol(new M2C_Night { feeling = player.NightFeeling, resources = HeroResources() });
@@ -118,7 +120,7 @@ namespace GameServerStandIn
 
         M2C_UpdatePoint HeroPoints()
         {
-            return new M2C_UpdatePoint { lPoint = player.Points, lFreePoint = player.FreePoints, lTotalPoint = player.Points, lTotalFreePoint = player.FreePoints };
+            return new M2C_UpdatePoint { lPoint = player.Points, lFreePoint = player.FreePoints, lTotalPoint = player.PointsBought, lTotalFreePoint = player.FreePoints };
         }
     }
 }

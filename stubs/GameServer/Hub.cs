@@ -71,6 +71,21 @@ namespace GameServerStandIn
                 player.ContinueDeadline = DateTime.Now.AddDays(7).Ticks;
                 client.SendProtocol(new M2C_ProduceContinueCode { deadline = player.ContinueDeadline });
             });
+            // On another device's title screen: the code's ID (the invite ID, with or without the commas Settings
+            // shows) and password before the deadline give the account, which then logs in with the code.
+            On<C2A_InputContinueCode>(ProtocolID.C2A_InputContinueCode, (client, req) =>
+            {
+                if (ContinueCodeHolds(req.ContinueID) && req.Password == player.ContinuePassword)
+                    client.SendProtocol(new A2C_InputContinueCode { Account = player.Account, ContinueID = req.ContinueID });
+                else
+                    client.SendProtocol(new A2C_Note { uNoteID = 639, Params = new string[0] });
+            });
+            On<C2A_CheckContinueCode>(ProtocolID.C2A_CheckContinueCode, (client, req) =>
+            {
+                if (req.Version != (uint)ProtocolID.Version) client.SendProtocol(new A2C_Note { uNoteID = 208, Params = new string[0] });
+                else if (ContinueCodeHolds(req.ContinueID) && req.Account == player.Account) client.SendProtocol(EntryWorld());
+                else client.SendProtocol(new A2C_Note { uNoteID = 639, Params = new string[0] });
+            });
             // A serial code gives its rewards once (Result 1); an unknown or used code gives Result 0.
             On<C2M_GetVItemForCardNo>(ProtocolID.C2M_GetVItemForCardNo, (client, req) =>
             {
@@ -91,6 +106,11 @@ namespace GameServerStandIn
                 if (code.Hero != 0) reply.Hero = NewHero(code.Hero);
                 client.SendProtocol(reply);
             });
+        }
+
+        bool ContinueCodeHolds(string id)
+        {
+            return player != null && player.ContinuePassword != null && id.Replace(",", "") == player.Account && DateTime.Now.Ticks <= player.ContinueDeadline;
         }
 
         void AddExp(long exp)

@@ -20,6 +20,7 @@ namespace GameServerStandIn
             public uint Flag;                                   // flag bits earned in play (tutorials done)
             public int HeroLimit = 50, ItemLimit = 50, FriendLimitEx;
             public byte PointBetTimes;
+            public long PointsBought;                           // the points bought in the store (lTotalPoints)
             public DB_AWARD_RECORD Vip = new DB_AWARD_RECORD { AwardType = (byte)DB_AWARD_RECORD.AWARD_TYPE.VIP };
         }
 
@@ -87,6 +88,7 @@ namespace GameServerStandIn
                     _IABDATA_ pack = _GAMEDATA_<string, _IABDATA_>.GetData((string)order["productId"] ?? string.Empty);
                     if (pack == null || token == null || !PaidOrders.Remove(token)) continue;
                     player.Points += pack.nPoint;
+                    player.PointsBought += pack.nPoint;
                     player.FreePoints += pack.nFreePoint;
                     confirmed.Add(token);
                 }
@@ -169,7 +171,7 @@ namespace GameServerStandIn
 
         M2C_UpdatePoint ShopPoints()
         {
-            return new M2C_UpdatePoint { lPoint = player.Points, lFreePoint = player.FreePoints, lTotalPoint = player.Points, lTotalFreePoint = player.FreePoints };
+            return new M2C_UpdatePoint { lPoint = player.Points, lFreePoint = player.FreePoints, lTotalPoint = player.PointsBought, lTotalFreePoint = player.FreePoints };
         }
     }
 }

@@ -18,17 +18,20 @@ namespace GameServerStandIn
             public List<M2C_DB_FRIEND_DATA> Others = new List<M2C_DB_FRIEND_DATA> { Other("inv-carla", "Carla", 7, 2), Other("inv-dario", "Dario", 3, 3) };
             public List<M2C_DB_CHECKFRIEND_DATA> Requests = new List<M2C_DB_CHECKFRIEND_DATA>
             {
-                new M2C_DB_CHECKFRIEND_DATA { UniqID = 1, InviteID = "inv-carla", InviteName = "Carla", InviteLevel = 7, InviteLeader = new DB_HERO_DATA { uniqID = 902, heroID = 2, level = 7 } }
+                new M2C_DB_CHECKFRIEND_DATA { UniqID = 1, InviteID = "inv-carla", InviteName = "Carla", InviteLevel = 7, InviteLoginTime = DateTime.Now.AddHours(-2).Ticks, InviteLeader = new DB_HERO_DATA { uniqID = 902, heroID = 2, level = 7 } }
             };
             public List<string> Applied = new List<string>();
             public List<M2C_DB_MAIL_DATA> Mails = new List<M2C_DB_MAIL_DATA>
             {
                 new M2C_DB_MAIL_DATA { UniqID = 1, SenderID = "friend0", Sender = "Alice", SenderType = 1, Title = "Welcome", Content = "Glad you joined us!", SendTime = DateTime.Now.Ticks,
-                    Leader = new DB_HERO_DATA { uniqID = 800, playerID = "friend0", heroID = 1, level = 4 } }
+                    Leader = new DB_HERO_DATA { uniqID = 800, playerID = "friend0", heroID = 1, level = 4 } },
+                new M2C_DB_MAIL_DATA { UniqID = 2, SenderID = "friend1", Sender = "Bruno", SenderType = 1, Title = "Raid tonight?", Content = "Bring your best team.", SendTime = DateTime.Now.AddHours(-1).Ticks,
+                    Leader = new DB_HERO_DATA { uniqID = 801, playerID = "friend1", heroID = 2, level = 5 } }
             };
             public List<M2C_DB_MAIL_DATA> Outbox = new List<M2C_DB_MAIL_DATA>();
             public long FriendNumber;
             public List<M2C_DB_AWARD_DATA> Awards = new List<M2C_DB_AWARD_DATA>();
+            public DB_AWARD_RECORD Logins = new DB_AWARD_RECORD { AwardType = (byte)TELRELIN._AwardType.AWARD_LOGIN };   // the count behind the "Log in" awards
 
             static M2C_DB_FRIEND_DATA Other(string id, string name, byte level, uint hero)
             {
@@ -144,8 +147,9 @@ namespace GameServerStandIn
         _AWARDDATA_ Claim(uint id, bool fast, List<DB_ITEM_DATA> items, List<DB_HERO_DATA> heroes)
         {
             var rules = new PlayerParams { m_cLevel = player.Level, m_lExp = player.Exp };
-            rules.SetTotalPoints(player.Points);
+            rules.SetTotalPoints(player.PointsBought);
             foreach (var a in player.Awards) rules.m_Awards.Add(a.uAwardID, a);
+            foreach (var r in AwardRecords()) rules.m_AwardRecords.Add(r.AwardType, r);
             var data = _GAMEDATA_<uint, _AWARDDATA_>.GetData(id);
             if (data == null || !rules.IsGetAward(id, fast)) return null;
             player.Awards.RemoveAll(a => a.uAwardID == id);
@@ -168,6 +172,20 @@ namespace GameServerStandIn
                 player.Heroes.Add(heroes[heroes.Count - 1]);
             }
             return data;
+        }
+
+        // The award records kept (the login stamp, the login count, VIP), those ever set.
+        DB_AWARD_RECORD[] AwardRecords()
+        {
+            return new[] { player.LoginSign, player.Logins, player.Vip }.Where(r => r.UpdateTime != 0).ToArray();
+        }
+
+        // A login counts for the "Log in" awards as the game counts a day's records (PlayerParams.IncAwardCount).
+        void CountLogin()
+        {
+            var rules = new PlayerParams();
+            rules.m_AwardRecords.Add(player.Logins.AwardType, player.Logins);
+            rules.IncAwardCount(player.Logins.AwardType, true);
         }
 
         string Text(uint id)
