@@ -1,9 +1,25 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
 
 // Hero management, summons, bonds, library, hero book, night talk: from the main screen's tabs, against the server stand-in.
 public class HeroesTests
 {
+    // A hero outside the team (a bounty summon's, level 1), as the team's heroes cannot be sold, fed or sent away.
+    internal static DB_HERO_DATA SpareHero(Game game)
+    {
+        game.Tap("Draw");
+        game.Tap("FreeDraw");
+        game.Tap("OneDraw");
+        Assert.True(game.Until(() => GData.PlayerParams.m_Heros.Count == 4), game.Screen);
+        for (int i = 0; i < 3; i++) { game.Frames(60); game.Click("m_Next"); }
+        game.Tap("Back");
+        return GData.PlayerParams.m_Heros.Values.Single(h => !h.IsOrganize());
+    }
+
     // Hero tab -> roster -> the first hero's sheet, from the game's tables.
     [Fact]
     public void HeroListOpensTheHeroSheet()
@@ -16,41 +32,49 @@ public class HeroesTests
             game.Tap("Hero(Clone)");
             Assert.True(game.Until(() => game.Label("m_DetailName") == "Aldric"), game.Screen);
             Assert.Equal("3/20", game.Label("m_DetailLV"));
+            Assert.Equal("Flame Burst", game.Label("m_DetailSkill"));   // the skill of Aldric's table row
         }
     }
 
-    // Sell a level 5 Corvin (rank 3, price 120): 3 * 50 * 5 * 120 / 1000 = 90 gold, shown before and paid after.
+    // The team's level 5 Corvin is marked and cannot be picked; a summoned hero sells for its price
+    // (rank * 50 * level * price / 1000), shown before and paid after.
     [Fact]
     public void SellingAHeroPaysItsPrice()
     {
         using (var game = Game.AtMainScreen())
         {
+            DB_HERO_DATA spare = SpareHero(game);
             game.Tap("Hero");
             game.Tap("Sell");
             game.Tap("LV.5");
-            Assert.Equal("Sale price: 90 gold", game.Label("m_SellPrice"));
+            Assert.Contains("m_MarkMsg: In team", game.Screen);
+            Assert.Equal("Sale price: 0 gold", game.Label("m_SellPrice"));
+            game.Tap("LV.1");
+            long price = spare.HeroData.Rank * 50 * 1 * spare.HeroData.nPrice / 1000;
+            Assert.Equal("Sale price: " + price + " gold", game.Label("m_SellPrice"));
             game.Tap("SellTip");
             game.Tap("Sell");
-            Assert.True(game.Until(() => game.Label("m_HeroNumber") == "2/50"), game.Screen);
-            Assert.Equal("3090", game.Label("m_MainCystal"));
+            Assert.True(game.Until(() => game.Label("m_HeroNumber") == "3/50"), game.Screen);
+            Assert.Equal((3000 + price).ToString(), game.Label("m_MainCystal"));
         }
     }
 
-    // Feed Brina to Aldric (level 3): 3 * 500 gold per food, the food leaves the roster.
+    // Feed a summoned hero to Aldric (level 3): 3 * 500 gold per food, the food leaves the roster.
     [Fact]
     public void PowerUpFeedsAHeroForGold()
     {
         using (var game = Game.AtMainScreen())
         {
+            SpareHero(game);
             game.Tap("Hero");
             game.Tap("Combine");
             game.Tap("LV.3");
-            game.Tap("LV.4");
+            game.Tap("LV.1");
             Assert.Equal("1500", game.Label("m_NeedMoney"));
             game.Tap("m_Enter");
             game.Tap("Combine");
             Assert.True(game.Until(() => game.Label("m_MainCystal") == "1500"), game.Screen);
-            Assert.Equal(2, GData.PlayerParams.m_Heros.Count);
+            Assert.Equal(3, GData.PlayerParams.m_Heros.Count);
         }
     }
 
@@ -103,13 +127,22 @@ public class HeroesTests
             Assert.Equal(40, food.GetLevelLimit());
         }
     }
-    // Night talk from the Hero hub: Aldric's two lines, then the server takes price 102's AP (3) and
-    // adds the rows' feeling (2 + 1) to group 1.
+    // Time passing for the player's record on the server: its energy, counted at its last change, refills by t.
+    static void Pass(Game game, TimeSpan t)
+    {
+        object record = typeof(GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+        FieldInfo at = record.GetType().GetField("energyTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        lock (game.Server) at.SetValue(record, (long)at.GetValue(record) - t.Ticks);
+    }
+
+    // Night talk from the Hero hub ten minutes after login (30 + 1 energy): Aldric's two lines, then the
+    // server takes price 102's AP (3) and adds the rows' feeling (2 + 1) to group 1.
     [Fact]
     public void NightTalkCostsAPAndRaisesFeeling()
     {
         using (var game = Game.AtMainScreen())
         {
+            Pass(game, TimeSpan.FromMinutes(10));
             game.Tap("Hero");
             game.Tap("m_TalkBtn");
             game.Click("Yes");
@@ -118,20 +151,29 @@ public class HeroesTests
             Assert.Equal("Get some rest.", game.Label("m_Content"));
             game.Click("NightWnd(Clone)");
             Assert.True(game.Until(() => GData.PlayerParams.GetNightFeeling(1) == 3), game.Screen);
-            Assert.True(game.Until(() => game.Label("m_MainEnergy") == "27 / 40"), game.Screen);
+            Assert.True(game.Until(() => game.Label("m_MainEnergy") == "28 / 40"), game.Screen);
         }
     }
 
-    // Below the night AP the talk is refused with string 1018 and no window opens.
+    // Below the night AP the talk is refused with string 1018: by the server at the talk's end when its
+    // count is short (2), and no feeling is added; by the client, and no window opens.
     [Fact]
     public void NightTalkNeedsTheNightAP()
     {
         using (var game = Game.AtMainScreen())
         {
+            Pass(game, TimeSpan.FromMinutes(-28 * 10));
+            game.Tap("Hero");
+            game.Tap("m_TalkBtn");
+            game.Click("Yes");
+            game.Click("NightWnd(Clone)");
+            game.Click("NightWnd(Clone)");
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough AP for a night talk."), game.Screen);
+            Assert.Equal(0, GData.PlayerParams.GetNightFeeling(1));
+            game.Click("OK");
             var res = GData.PlayerParams.GetResources();
             res.energy = 2 * 600f;
             GData.PlayerParams.LoadResources(res);
-            game.Tap("Hero");
             game.Tap("m_TalkBtn");
             game.Click("Yes");
             Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Not enough AP for a night talk."), game.Screen);
