@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
@@ -27,7 +28,7 @@ public class BattleTests
     // Plays the fight as a player dragging runes onto heroes (UICamera.Drag, as the host's drag does):
     // each move is the accepted drop of a rune that leaves the monsters the least HP, tried on the
     // game's BattleAI replaying the orders so far.
-    static void Win(Game game, BattleWnd wnd)
+    internal static void Win(Game game, BattleWnd wnd)
     {
         for (int move = 0; move < 80 && Replay(wnd, new short[0]).GetWinner() == BattleAI.Winner.DEUCE; move++)
         {
@@ -86,6 +87,21 @@ public class BattleTests
             Assert.Equal(wnd.m_BattleAI.m_GainMoney.ToString(), game.Label("m_GetMoney"));
             Assert.Equal(2, GData.PlayerParams.m_PointRecords[1].count);
             Assert.Equal(3000 + wnd.m_BattleAI.m_GainMoney, GData.PlayerParams.m_lMoney);
+            // The helper's bounty (a friend's 10) joins the reputation; the heroes keep their levels, and the
+            // results screen compares the raised ones with those held before (Aldric: 200 exp, then 230).
+            Assert.Equal("160", game.Label("m_MainReputation"));
+            Assert.True(game.Until(() => game.Label("m_HeroLevels0") == "LV.3"), game.Screen);
+            var held = (List<DB_HERO_DATA>)typeof(CalculationWnd).GetField("m_OldHeros", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(MainScreenControll.g_Instance.m_NowWnd);
+            Assert.Equal(new long[] { 200, 230 }, new[] { held[0].exp, GData.PlayerParams.m_Heros[100].exp });
+            // After a restart the next helper list leaves out the friend who helped, for the hour the client set.
+            string helper = wnd.m_CreateBattle.FriendID;
+            game.Restart();
+            game.Click("Touch");
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)", "Windy Hill" })
+                game.Tap(name);
+            Assert.True(game.Until(() => Program.FindActive("Mate(Clone)") != null), game.Screen);
+            Assert.DoesNotContain(GData.PlayerParams.GetMate(), m => m.pFriendID == helper);
         }
     }
 
@@ -135,6 +151,7 @@ public class BattleTests
             Assert.True(game.Until(() => !(MainScreenControll.g_Instance.m_NowWnd is PartyEdit) && !MainScreenControll.g_Lock), game.Screen);
             Assert.Equal(100, GData.PlayerParams.m_lLeader);
             Assert.Equal(new long[] { 100, 101, 102, 0 }, GData.PlayerParams.m_Team.Take(4));
+            Assert.Equal(new[] { 1, 2, 3 }, new long[] { 100, 101, 102 }.Select(h => GData.PlayerParams.m_Heros[h].GetTeamPos(0)));   // marked as in the team
         }
     }
 

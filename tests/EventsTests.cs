@@ -6,12 +6,14 @@ using Xunit;
 // Raid boss, world boss, PVP, leaderboards and hero expeditions, as a user runs them from the main screen.
 public class EventsTests
 {
-    // Town > expedition hall > hero expedition, easy: a hero is sent, then recalled early for points.
+    // Town > expedition hall > hero expedition, easy: a hero outside the team is sent, then recalled early for points.
     [Fact]
     public void HeroExpeditionSendsAndRecallsAHero()
     {
         using (var game = Game.AtMainScreen())
         {
+            HeroesTests.SpareHero(game);
+            UnityEngine.PlayerPrefs.SetInt("HeroOrderGet", 1);   // the newest first
             game.Tap("Town");
             game.Tap("ExploreWnd");
             game.Tap("HeroExplore");
@@ -132,8 +134,8 @@ public class EventsTests
         }
     }
 
-    // Ruins > arena: attack and defence teams set in the party editor, an attack on an offered
-    // opponent (lost by leaving it), then the ranking by arena score.
+    // Ruins > arena: attack and defence teams set in the party editor (their heroes marked in those
+    // teams), an attack on an offered opponent won without a helper, then the ranking by arena score.
     [Fact]
     public void ArenaFightIsCountedAndRanked()
     {
@@ -144,15 +146,24 @@ public class EventsTests
             game.Tap("m_PVPButton");
             Assert.True(game.Until(() => game.Label("m_BattleCount") == "10/10"), game.Screen);
             game.Tap("Edit");
-            foreach (string name in new[] { "Hero(Clone)", "m_HeroBG0", "m_RightPageBtn", "Hero(Clone)", "m_HeroBG0", "Back", "Fight", "PlayerData(Clone)", "Submit" }) game.Tap(name);
+            foreach (string name in new[] { "Hero(Clone)", "m_HeroBG0", "m_RightPageBtn", "Hero(Clone)", "m_HeroBG0", "Back" }) game.Tap(name);
+            long attacker = GData.PlayerParams.m_Team[M2C_Team.IndexOf(6, 1)];
+            Assert.True(game.Until(() => GData.PlayerParams.m_Heros[attacker].GetTeamPos(6) == 1), game.Screen);
+            foreach (string name in new[] { "Fight", "PlayerData(Clone)", "Submit" }) game.Tap(name);
             Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
-            Quit(game);
+            BattleTests.Win(game, BattleWnd.g_Instance);
+            game.Click("m_FinishCollider");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
+            Assert.Equal("Arena", game.Label("m_PointName"));
+            game.Restart();
+            game.Click("Touch");
+            game.Tap("Vestiges");
             game.Tap("m_PVPButton");
             Assert.True(game.Until(() => game.Label("m_BattleCount") == "9/10"), game.Screen);
-            Assert.Equal(1u, GData.PlayerParams.m_PVP.lose);
+            Assert.Equal(1u, GData.PlayerParams.m_PVP.win);
             game.Tap("Rank");
             Assert.True(game.Until(() => game.Screen.Contains("m_PlayerName: Ko")), game.Screen);
-            Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Score\n  m_Value1: 990", game.Screen.Replace("\r", ""));
+            Assert.Contains("m_PlayerName: Ko\n  m_PlayerLevel: 5\n  m_Value1Title: Score\n  m_Value1: 1010", game.Screen.Replace("\r", ""));
         }
     }
 
