@@ -63,6 +63,14 @@ public class HubTests
             game.Frames(60);
             Assert.Equal(1, GData.PlayerParams.m_AwardRecords[(byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN].Count);
             Assert.DoesNotContain("m_Description", game.Screen);
+            // The stamp is kept by the server: after a restart the calendar still opens on it.
+            game.Restart();
+            GData.gameMainObject.m_bLoginSign = true;
+            Tap(game, "Touch");
+            Tap(game, "Set");
+            Tap(game, "LoginSign");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is LoginSignControl), game.Screen);
+            Assert.Equal(DateTime.Today, new DateTime(GData.PlayerParams.m_AwardRecords[(byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN].UpdateTime).Date);
         }
     }
 
@@ -104,7 +112,8 @@ public class HubTests
         }
     }
 
-    // The continue code takes letters and digits only; a good one comes back with its deadline.
+    // The continue code takes letters and digits only; a good one comes back with its deadline, and on
+    // another device's title screen the ID shown (digits) with that password, not another, restores the account.
     [Fact]
     public void ContinueCodeChecksThePasswordAndShowsTheDeadline()
     {
@@ -119,6 +128,18 @@ public class HubTests
             game.Type("m_Password", "ab12");
             Tap(game, "Submit");
             Assert.True(Shows(game, "Password: ab12 / Valid until " + DateTime.Now.AddDays(7).ToString("yyyy/MM/dd")), game.Screen);
+            string id = GData.PlayerParams.AddStringPoint(GData.PlayerParams.m_pInviteId);
+            Assert.Matches("^[0-9]{1,3}(,[0-9]{3})+$", id);
+            game.Restart(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N")));
+            Tap(game, "m_ContinueBtn");
+            game.Type("m_ContinueCode", id);
+            game.Type("m_ContinuePasswd", "ab13");
+            Tap(game, "ContinueOK");
+            Assert.True(Shows(game, "The password is not correct."), game.Screen);
+            Tap(game, "OK");
+            game.Type("m_ContinuePasswd", "ab12");
+            Tap(game, "ContinueOK");
+            Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
         }
     }
 

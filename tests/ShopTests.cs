@@ -94,12 +94,14 @@ public class ShopTests
         }
     }
 
-    // The store answers nothing by itself; here the test plays the store reporting a paid order.
+    // The store answers nothing by itself; here the test plays the store reporting a paid order. The points
+    // bought so far (the total the purchase awards count) are those of the order, not the 50 the account began with.
     [Fact]
     public void StorePurchaseIsCreditedOnceTheOrderIsPaid()
     {
         using (var game = AtShop())
         {
+            Assert.Equal(0, GData.PlayerParams.GetTotalPoints());
             game.Click("BuyPoint");
             game.Click("$30");
             Assert.Equal("70", game.Label("m_MainPoint"));
@@ -107,6 +109,7 @@ public class ShopTests
             game.Find("BuyPointWnd(Clone)").SendMessage("onQueryInventoryFinished", "{\"productId\":\"crystal_small\",\"purchaseToken\":\"t1\"};sig");
             Assert.Equal("Thank you for your purchase.", Dialog(game));
             Assert.Equal("80", game.Label("m_MainPoint"));
+            Assert.Equal(10, GData.PlayerParams.GetTotalPoints());
             Assert.NotNull(Program.FindActive("$30"));
         }
     }

@@ -27,6 +27,7 @@ public class SocialTests
 
     static bool Says(Game game, string text) { return game.Until(() => game.Label("m_ContentLabel") == text); }
 
+    // The friends not yet seen (numbered past the record's friend number) are marked new until the list has shown them.
     [Fact]
     public void FriendListOpensAFriendWhoIsLockedUnlockedAndRemoved()
     {
@@ -34,6 +35,8 @@ public class SocialTests
         {
             Tap(game, "FriendList");
             Assert.True(game.Until(() => game.Label("m_FriendNumber") == "Friends 2/25"), game.Screen);
+            Assert.NotNull(Program.FindActive("m_New"));
+            Assert.True(game.Until(() => GData.PlayerParams.m_lFriendNumber == 2), game.Screen);
             Tap(game, "Alice");
             Tap(game, "m_FriendLock");
             Assert.True(game.Until(() => game.Label("m_FriendLockLabel") == "Unlock friend"), game.Screen);
@@ -60,6 +63,7 @@ public class SocialTests
         }
     }
 
+    // One mail is read and locked, the other deleted; the accepted friend comes with the request's login time, marked new.
     [Fact]
     public void MailboxReadsAndLocksAMailAndAcceptsAFriendRequest()
     {
@@ -72,9 +76,17 @@ public class SocialTests
             Assert.True(game.Until(() => game.Label("m_MailLockLabel") == "Unlock"), game.Screen);
             Assert.Null(Program.FindActive("m_MailDelect"));
             Tap(game, "Back");
+            Tap(game, "Raid tonight?");
+            Tap(game, "m_MailDelect");
+            Tap(game, "Yes");
+            Assert.True(game.Until(() => GData.PlayerParams.m_Mails.Count == 1), game.Screen);
             Tap(game, "Agree");
             Assert.True(Says(game, "You are now friends."), game.Screen);
-            Assert.Equal("Carla", GData.PlayerParams.m_Friends["inv-carla"].pFriendName);
+            Assert.Equal(3, GData.PlayerParams.m_Friends["inv-carla"].lUniqueID);
+            Tap(game, "OK");
+            Tap(game, "Back");
+            Tap(game, "FriendList");
+            Assert.True(game.Until(() => game.Screen.Replace("\r", "").Contains("m_FriendName: Carla\n  m_Value: LV.7\n  m_Level: 7\n  m_LoginTime: 2 hours ago")), game.Screen);
         }
     }
 
@@ -93,6 +105,8 @@ public class SocialTests
         }
     }
 
+    // The day's login (counted by the server) makes the daily login award claimable; once claimed, it stays
+    // claimed after a restart, as does the level award.
     [Fact]
     public void AwardIsClaimedAndItsRewardsArrive()
     {
@@ -100,12 +114,23 @@ public class SocialTests
         {
             Tap(game, "Vestiges");
             Tap(game, "m_ButtonReward");
-            Tap(game, "AwardActive(Clone)");
+            Tap(game, "Login");
+            Assert.True(game.Until(() => game.Label("m_AwardName") == "Daily Login"), game.Screen);
+            Tap(game, "Award(Clone)");
+            Assert.True(game.Until(() => game.Label("m_MainCystal") == "3500"), game.Screen);
+            Tap(game, "OK");
+            Tap(game, "Back");
+            Tap(game, "Player level");
             Assert.True(game.Until(() => game.Label("m_AwardName") == "Rising Star"), game.Screen);
             Tap(game, "Award(Clone)");
-            Assert.True(game.Until(() => game.Label("m_MainCystal") == "4000"), game.Screen);
-            Assert.True(GData.PlayerParams.m_Awards.ContainsKey(2));
+            Assert.True(game.Until(() => game.Label("m_MainCystal") == "4500"), game.Screen);
             Assert.Null(Program.FindActive("Award(Clone)"));
+            game.Restart();
+            game.Click("Touch");
+            Tap(game, "Vestiges");
+            Tap(game, "m_ButtonReward");
+            Assert.True(game.Until(() => GData.PlayerParams.m_Awards.Count == 2), game.Screen);
+            Assert.False(GData.PlayerParams.IsGetAward(1, false) || GData.PlayerParams.IsGetAward(2, false));
         }
     }
 
