@@ -36,6 +36,7 @@ public sealed class Game : IDisposable
     }
 
     readonly ushort port;
+    bool tutorial = true;
 
     // Starts the program anew (the same server; PlayerPrefs kept in that folder).
     public void Restart(string prefsFolder = null)
@@ -45,6 +46,7 @@ public sealed class Game : IDisposable
         if (prefsFolder != null) Application.persistentDataPath = prefsFolder;
         Directory.CreateDirectory(Application.persistentDataPath);
         Program.BuildScene();
+        GData.gameMainObject.m_bTutorial &= tutorial;
         Frames(30);
         // The settings' connection row names the stand-in's usual port; this one listens elsewhere.
         _GAMEDATA_<uint, _CONNECTION_>.GetByIndex(0).wPort = port;
@@ -69,7 +71,7 @@ public sealed class Game : IDisposable
     {
         var game = new Game();
         game.Server.NewPlayerFlag = 1;
-        GData.gameMainObject.m_bTutorial = false;
+        GData.gameMainObject.m_bTutorial = game.tutorial = false;
         game.Click("Touch");
         game.Type("m_CreateName", name);
         game.Click("NameOK");

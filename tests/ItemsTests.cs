@@ -123,7 +123,7 @@ public class ItemsTests
         {
             Tap(game, "Vestiges");
             Tap(game, "m_ButtonReward");
-            Tap(game, "AwardActive(Clone)");
+            Tap(game, "Player level");
             Tap(game, "Award(Clone)");
             Assert.True(game.Until(() => GData.PlayerParams.m_Items.Count == 7), game.Screen);
             Tap(game, "Item");
