@@ -228,6 +228,19 @@ public class HeroesTests
         }
     }
 
+    // Spending from a bar past its cap starts from the cap, however long the game has run: 40 of 40, less 3, is 37.
+    [Fact]
+    public void SpendingFromAFullBarStartsFromTheCap()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            typeof(UnityEngine.Time).GetProperty("unscaledTime").SetValue(null, 3600f);   // an hour into the game
+            GData.PlayerParams.AddEnergy(100);
+            GData.PlayerParams.AddEnergy(-3);
+            Assert.Equal(GData.PlayerParams.GetEnergyLimit() - 3, GData.PlayerParams.GetEnergy());
+        }
+    }
+
     // Organize -> Bonds: the team (Aldric, Brina, Corvin) completes "Old Friends", so it is not marked.
     [Fact]
     public void BondsListShowsTheTeamsBond()

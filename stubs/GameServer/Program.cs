@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using UnityEngine;
 
 namespace GameServerStandIn
 {
@@ -23,6 +24,11 @@ namespace GameServerStandIn
                     return 1;
                 }
             }
+            // The game's award rules read the day from GData.ServerTime, which a GameMainObject holds; this
+            // process has no scene, so an inactive one holds the server's own clock.
+            var holder = new GameObject("GameMainObject");
+            holder.SetActive(false);
+            GData.gameMainObject = holder.AddComponent<GameMainObject>();
             var server = new GameServer();
             if (!server.Start(port))
             {
@@ -31,6 +37,7 @@ namespace GameServerStandIn
             }
             while (true)
             {
+                GData.ServerTime = DateTime.Now;
                 server.Think();
                 Thread.Sleep(5);
             }

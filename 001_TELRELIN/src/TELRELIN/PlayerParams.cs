@@ -127,7 +127,7 @@ namespace	TELRELIN
 				long have = (long)((Time.realtimeSinceStartup - f) * factory / 3600.0f);
 				if(have > limit)
 				{
-					f = limit * -3600.0f / factory;
+					f = Time.realtimeSinceStartup + limit * -3600.0f / factory;
 				}
 				f += -add * 3600.0f / factory;
 				// The cast to long drops the fractional seconds of the timestamp, so the stored
