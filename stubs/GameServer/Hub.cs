@@ -128,7 +128,8 @@ namespace GameServerStandIn
 
         DB_HERO_DATA NewHero(uint heroId)
         {
-            var hero = new DB_HERO_DATA { uniqID = player.Heroes.Select(x => x.uniqID).DefaultIfEmpty(100).Max() + 1, playerID = player.Account, heroID = heroId, level = 1 };
+            var hero = DB_HERO_DATA.CreateHero(heroId, player.Account);
+            hero.uniqID = player.Heroes.Select(x => x.uniqID).DefaultIfEmpty(100).Max() + 1;
             player.Heroes.Add(hero);
             return hero;
         }

@@ -168,7 +168,8 @@ namespace GameServerStandIn
             }
             foreach (uint h in data.Hero)
             {
-                heroes.Add(new DB_HERO_DATA { uniqID = player.Heroes.Select(x => x.uniqID).DefaultIfEmpty(0).Max() + 1, playerID = player.Account, heroID = h, level = 1 });
+                heroes.Add(DB_HERO_DATA.CreateHero(h, player.Account));
+                heroes[heroes.Count - 1].uniqID = player.Heroes.Select(x => x.uniqID).DefaultIfEmpty(0).Max() + 1;
                 player.Heroes.Add(heroes[heroes.Count - 1]);
             }
             return data;
