@@ -199,8 +199,8 @@ public class BattleTests
         }
     }
 
-    // Ruins > story: the menu's island entry opens the island list (none open yet), its story entry puts
-    // the map window beside the hub.
+    // Ruins > story: the menu's island entry opens the island list (none open yet), its story entry hands
+    // the map window to the main screen, where it lists the maps.
     [Fact]
     public void StoryMenuLeadsToItsMap()
     {

@@ -50,15 +50,8 @@ namespace GameServerStandIn
                 long energy = (long)player.Energy / 600;
                 if (point == null || point.Ap > energy) { client.SendProtocol(new M2C_Note { uNoteID = 205, Params = new[] { _PRICEDATA_.GetEnergyResume().ToString() } }); return; }
                 player.Energy -= point.Ap * 600;
-                var heros = Enumerable.Range(1, 4).Select(pos => player.Team[M2C_Team.IndexOf(req.nTeam, pos)])
-                    .Select(id => player.Heroes.Find(h => h.uniqID == id)).Where(h => h != null).ToList();
-                var mate = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == req.pInvite);
-                if (mate != null) { var leader = Copy(mate.Leader); leader.SetFriendLeader(); heros.Add(leader); }
-                if (mate != null) mate.ColdTime = DateTime.Now.AddHours(1.0).Ticks;   // the helper's hour of rest, as the client sets it
-                player.Battle = new M2C_CreateBattle { point = req.uPoint, seed = dice.Next(1, int.MaxValue), FriendID = req.pInvite, heros = heros.ToArray(),
-                    rate_exp = 100, rate_money = 100, rate_drop = 100, Items = player.Items.Where(i => heros.Any(h => h.equip1 == i.UniqID || h.equip2 == i.UniqID)).ToArray() };
-                client.SendProtocol(new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket });
-                client.SendProtocol(player.Battle);
+                client.SendProtocol(ShopResources());
+                Sortie(client, req.uPoint, req.nTeam, req.pInvite, string.Empty);
             });
             On<C2M_BattleResult>(ProtocolID.C2M_BattleResult, (client, req) =>
             {

@@ -225,9 +225,7 @@ namespace GameServerStandIn
                 p.Reputation += _EXPLOREDATA_.g_RewardReputation.nProbs[map];
                 if (_EXPLOREDATA_.g_RewardHero.nProbs[map] > 0)
                 {
-                    DB_HERO_DATA won = DB_HERO_DATA.CreateHero((uint)_EXPLOREDATA_.g_RewardHero.nProbs[map], p.Account);
-                    won.uniqID = p.Heroes.Max(x => x.uniqID) + 1;
-                    p.Heroes.Add(won);
+                    DB_HERO_DATA won = NewHero((uint)_EXPLOREDATA_.g_RewardHero.nProbs[map]);
                     reply.NewHeros = new[] { won };
                 }
                 if (_EXPLOREDATA_.g_RewardItem.nProbs[map] > 0)
@@ -240,7 +238,7 @@ namespace GameServerStandIn
                 reply.Hero = hero;
                 reply.Money = p.Money;
                 reply.Reputation = p.Reputation;
-                reply.Points = new M2C_UpdatePoint { lPoint = p.Points, lFreePoint = p.FreePoints, lTotalPoint = p.PointsBought, lTotalFreePoint = p.FreePoints };
+                reply.Points = ShopPoints();
                 client.SendProtocol(reply);
             });
 
@@ -257,7 +255,7 @@ namespace GameServerStandIn
 
         const uint RaidGroup = 10101, ArenaPoint = 20001;   // the point groups BattleAI.CreateBattle fights as raid and PVP
 
-        // The fight as the stage battles build it (Battle.cs), with the event's parameter.
+        // The fight of a stage or an event (with its parameter): the team, the helper's leader, the seed.
         void Sortie(TcpEndPoint client, uint point, int team, string mate, string param)
         {
             var heros = Enumerable.Range(1, 4).Select(pos => player.Team[M2C_Team.IndexOf(team, pos)])

@@ -72,19 +72,13 @@ namespace GameServerStandIn
                 else { wallet.DecPoints(cost); p.Points = wallet.GetPoint(); p.FreePoints = wallet.GetFreePoint(); }
                 _DRAWCARDDATA_ column = free ? (times > 1 ? _DRAWCARDDATA_.g_FreeTenDraw : _DRAWCARDDATA_.g_FreeOneDraw)
                     : (times > 1 ? _DRAWCARDDATA_.g_PointTenDraw : _DRAWCARDDATA_.g_PointOneDraw);
-                var drawn = Enumerable.Range(0, times).Select(i =>
-                {
-                    DB_HERO_DATA hero = DB_HERO_DATA.CreateHero((uint)_DRAWCARDDATA_.g_Hero.nProbs[PickWeighted(column.nProbs)], p.Account);
-                    hero.uniqID = p.Heroes.Max(h => h.uniqID) + 1;
-                    p.Heroes.Add(hero);
-                    return hero.uniqID;
-                }).ToArray();
+                var drawn = Enumerable.Range(0, times).Select(i => NewHero((uint)_DRAWCARDDATA_.g_Hero.nProbs[PickWeighted(column.nProbs)]).uniqID).ToArray();
                 var met = drawn.Select(uid => p.Heroes.First(h => h.uniqID == uid).heroID).Distinct().Where(id => p.HeroBook.All(b => b.hero != id))
                     .Select(id => new DB_HEROBOOK_DATA { hero = id }).ToArray();
                 p.HeroBook.AddRange(met);
                 client.SendProtocol(new M2C_Heros { heros = p.Heroes.ToArray() });
                 client.SendProtocol(new M2C_UpdateAdventurerBook { dbBookData = met });
-                client.SendProtocol(new M2C_DrawCard { DrawType = req.DrawType, Resource = HeroResources(), Point = HeroPoints(), heros = drawn });
+                client.SendProtocol(new M2C_DrawCard { DrawType = req.DrawType, Resource = ShopResources(), Point = ShopPoints(), heros = drawn });
             });
 
             // A finished night talk: its group's feeling grows by the rows' feeling, for the night AP (price 102)
@@ -95,7 +89,7 @@ namespace GameServerStandIn
                 if ((long)player.Energy / 600 < _PRICEDATA_.GetNightAP()) { client.SendProtocol(new M2C_Note { uNoteID = 1018, Params = new string[0] }); return; }
                 player.Energy -= _PRICEDATA_.GetNightAP() * 600f;
                 player.NightFeeling[rows[0].uGroup - 1] += (short)rows.Sum(r => r.nFeelingAdd);
-                client.SendProtocol(new M2C_Night { feeling = player.NightFeeling, resources = HeroResources() });
+                client.SendProtocol(new M2C_Night { feeling = player.NightFeeling, resources = ShopResources() });
             });
         }
 
@@ -110,17 +104,6 @@ namespace GameServerStandIn
         static long[] HeroEquips(System.Collections.Generic.IEnumerable<DB_HERO_DATA> heroes)
         {
             return heroes.SelectMany(h => new[] { h.equip1, h.equip2 }).Where(e => e != 0).ToArray();
-        }
-
-        M2C_Resources HeroResources()
-        {
-            var p = player;
-            return new M2C_Resources { level = p.Level, exp = p.Exp, money = p.Money, reputation = p.Reputation, energy = p.Energy, ticket = p.Ticket };
-        }
-
-        M2C_UpdatePoint HeroPoints()
-        {
-            return new M2C_UpdatePoint { lPoint = player.Points, lFreePoint = player.FreePoints, lTotalPoint = player.PointsBought, lTotalFreePoint = player.FreePoints };
         }
     }
 }

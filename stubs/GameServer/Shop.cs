@@ -126,10 +126,8 @@ namespace GameServerStandIn
             // The tutorial's summon: one hero of the point draw's column, free, marked as the tutorial's own.
             On<C2M_TutorialDraw>(ProtocolID.C2M_TutorialDraw, (client, req) =>
             {
-                DB_HERO_DATA hero = DB_HERO_DATA.CreateHero((uint)_DRAWCARDDATA_.g_Hero.nProbs[PickWeighted(_DRAWCARDDATA_.g_PointOneDraw.nProbs)], player.Account);
-                hero.uniqID = player.Heroes.Max(h => h.uniqID) + 1;
+                DB_HERO_DATA hero = NewHero((uint)_DRAWCARDDATA_.g_Hero.nProbs[PickWeighted(_DRAWCARDDATA_.g_PointOneDraw.nProbs)]);
                 hero.SetTutorialDraw();
-                player.Heroes.Add(hero);
                 var met = player.HeroBook.Any(b => b.hero == hero.heroID) ? new DB_HEROBOOK_DATA[0] : new[] { new DB_HEROBOOK_DATA { hero = hero.heroID } };
                 player.HeroBook.AddRange(met);
                 client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });

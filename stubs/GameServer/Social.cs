@@ -167,11 +167,7 @@ namespace GameServerStandIn
                 player.Items.Add(items[items.Count - 1]);
             }
             foreach (uint h in data.Hero)
-            {
-                heroes.Add(DB_HERO_DATA.CreateHero(h, player.Account));
-                heroes[heroes.Count - 1].uniqID = player.Heroes.Select(x => x.uniqID).DefaultIfEmpty(0).Max() + 1;
-                player.Heroes.Add(heroes[heroes.Count - 1]);
-            }
+                heroes.Add(NewHero(h));
             return data;
         }
 
