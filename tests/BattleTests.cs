@@ -108,6 +108,65 @@ public class BattleTests
         }
     }
 
+    // World boss: Guard Wall on the party, then runes until a walled hero falls to the boss's party-wide fire;
+    // the fight goes on (the fallen hero's buff ends with it).
+    [Fact]
+    public void AHeroFallingUnderGuardWallLeavesTheFightGoingOn()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            // The server's dice, seeded so that the fight's seed lets a hero fall before the boss.
+            typeof(GameServerStandIn.GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Server, new System.Random(3));
+            foreach (string name in new[] { "Vestiges", "Active", "VestigesActive(Clone)", "GoAttack", "Mate(Clone)", "Sortie" }) game.Tap(name);
+            Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
+            BattleWnd wnd = BattleWnd.g_Instance;
+            int heros = wnd.m_CreateBattle.heros.Length, wall = System.Array.FindIndex(wnd.m_CreateBattle.heros, h => h.HeroData.uSkill == 1002);
+            bool cast = false;
+            while (!cast || Enumerable.Range(0, heros).All(i => wnd.m_BattleAI.GetCurrentHPResult(i).now > 0))
+            {
+                Assert.True(game.Until(() => Idle(wnd) && wnd.m_BattleAI.CanEliminate()), game.Screen);
+                Assert.Equal(BattleAI.Winner.DEUCE, wnd.m_BattleAI.GetWinner());
+                if (!cast && wnd.m_BattleAI.CanCastMagic(wall) == 0 && wnd.m_Adventurers[wall].m_nCooldown == 0)
+                {
+                    game.Click("m_HeroHead" + wall);
+                    game.Click("Yes");
+                    cast = true;
+                    continue;
+                }
+                int orders = wnd.m_BattleAI.Orders.Length;
+                UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead0"));
+                Assert.True(game.Until(() => wnd.m_BattleAI.Orders.Length > orders), game.Screen);
+            }
+            Assert.True(game.Until(() => Idle(wnd)), game.Screen);
+        }
+    }
+
+    // With this player's raid boss gone, a won stage finds a new one: the results screen's last page shows it.
+    [Fact]
+    public void AWonStageFindsARaidBossThatTheResultsShow()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Frames(60);   // the events arrive just after login
+            object record = typeof(GameServerStandIn.GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+            lock (game.Server)
+                foreach (var boss in ((Dictionary<string, DB_RAID_BOSS_DATA>)record.GetType().GetField("RaidBosses").GetValue(record)).Values)
+                    boss.expire = System.DateTime.Now.AddDays(-1).Ticks;
+            BattleWnd wnd = Sortie(game, "Meadow Gate");
+            game.Click("m_Skip");
+            Assert.True(game.Until(() => DialogWnd.g_Instance == null), game.Screen);
+            Win(game, wnd);
+            game.Click("m_FinishCollider");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
+            var results = (CalculationWnd)MainScreenControll.g_Instance.m_NowWnd;
+            for (int i = 0; i < 20 && !results.m_RaidBossPanel.gameObject.activeSelf; i++) game.Click("CalculationWnd(Clone)");
+            string cutin = GData.PlayerParams.m_RaidBosses.Values.Single(b => b.owner_name == "Tester").MonsterData.pSprite + "head";
+            Assert.True(game.Until(() => results.m_RaidBossCutin.spriteName == cutin), game.Screen);
+            for (int i = 0; i < 5 && MainScreenControll.g_Instance.m_NowWnd == results; i++) game.Click("CalculationWnd(Clone)");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd != results), game.Screen);
+        }
+    }
+
     [Fact]
     public void QuittingTheBattleFromItsMenuGivesNoReward()
     {

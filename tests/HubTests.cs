@@ -73,6 +73,26 @@ public class HubTests
         }
     }
 
+    // The table holds 30 days a month: a 31st stamp is kept and pays nothing, and the server runs on.
+    [Fact]
+    public void TheThirtyFirstStampOfAMonthPaysNothing()
+    {
+        using (var game = Game.AtMainScreen(calendar: true))
+        {
+            object record = typeof(GameServerStandIn.GameServer).GetField("player", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.Server);
+            var sign = (DB_AWARD_RECORD)record.GetType().GetField("LoginSign").GetValue(record);
+            lock (game.Server) { sign.Count = 30; sign.UpdateTime = DateTime.Now.AddDays(DateTime.Now.Day == 1 ? 1 : -1).Ticks; }
+            Tap(game, "Vestiges");
+            var records = GData.PlayerParams.m_AwardRecords;
+            Assert.True(game.Until(() => records.ContainsKey((byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN) && records[(byte)DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN].Count == 31), game.Screen);
+            Assert.Equal("3000", game.Label("m_MainCystal"));
+            Assert.Equal("70", game.Label("m_MainPoint"));
+            Tap(game, "Back");
+            Tap(game, "Quest");
+            Assert.True(Shows(game, "Greenfield"), game.Screen);
+        }
+    }
+
     [Fact]
     public void LogoutReturnsToTheTitleAndTheAccountLogsInAgain()
     {

@@ -53,8 +53,10 @@ namespace GameServerStandIn
                 if (last.Year != now.Year || last.Month != now.Month) player.LoginSign.Count = 0;
                 player.LoginSign.Count++;
                 player.LoginSign.UpdateTime = now.Ticks;
-                var row = _GAMEDATA_<uint, _LOGINSIGNDATA_>.GetData((uint)(player.LoginSign.Count + (now.Month % 2 == 1 ? 0 : 30)));
                 var reply = new M2C_LoginSign { record = player.LoginSign };
+                // The table holds 30 days a month: a 31st stamp is kept and pays nothing.
+                if (player.LoginSign.Count > 30) { client.SendProtocol(reply); return; }
+                var row = _GAMEDATA_<uint, _LOGINSIGNDATA_>.GetData((uint)(player.LoginSign.Count + (now.Month % 2 == 1 ? 0 : 30)));
                 if (row.uReputation != 0) player.Reputation += reply.reputation = row.uReputation;
                 else if (row.uMoney != 0) player.Money += reply.money = row.uMoney;
                 else if (row.uPoint != 0) player.FreePoints += reply.freePoint = row.uPoint;

@@ -137,6 +137,8 @@ public class UITexture : UIWidget
         set { mShader = value; if (mMat != null) mMat.shader = value; }
     }
     public override Texture mainTexture { get { return mTexture != null ? mTexture : base.mainTexture; } set { mTexture = value; } }
+    // With no art, the texture draws with a blank material of its shader.
+    public override Material material { get { return mMat ?? (mMat = new Material(mShader)); } set { mMat = value; } }
 }
 
 public class UIAtlas : MonoBehaviour

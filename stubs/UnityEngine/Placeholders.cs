@@ -109,7 +109,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material[] mats = new Material[0];
+        Material[] mats = { new Material((Shader)null) };   // a renderer always carries a material; with no art, a blank one
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
