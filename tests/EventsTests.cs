@@ -104,13 +104,14 @@ public class EventsTests
         }
     }
 
-    // Leaves a battle from its menu (the fight is reported as it stands).
+    // The HP the monsters have lost so far in the battle on screen.
     static long Damage()
     {
         BattleWnd wnd = BattleWnd.g_Instance;
         return Enumerable.Range(wnd.m_CreateBattle.heros.Length, 3).Select(wnd.m_BattleAI.GetCurrentHPResult).Where(r => r != null).Sum(r => r.max - r.now);
     }
 
+    // Leaves a battle from its menu (the fight is reported as it stands).
     static void Quit(Game game)
     {
         game.Tap("Menu");

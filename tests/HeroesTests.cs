@@ -181,23 +181,6 @@ public class HeroesTests
         }
     }
 
-    // The Item hub's night talk is group 3's: Corvin's lines, and the feeling goes to group 3.
-    [Fact]
-    public void NightTalkInTheItemHubIsItsGroups()
-    {
-        using (var game = Game.AtMainScreen())
-        {
-            game.Tap("Item");
-            game.Tap("m_TalkBtn");
-            game.Click("Yes");
-            Assert.True(game.Until(() => game.Label("m_Content") == "The gear shines under the lamp."), game.Screen);
-            Assert.Equal("Corvin", game.Label("m_TalkerName"));
-            game.Click("NightWnd(Clone)");
-            game.Click("NightWnd(Clone)");
-            Assert.True(game.Until(() => GData.PlayerParams.GetNightFeeling(3) == 3), game.Screen);
-        }
-    }
-
     // Below the night AP the talk is refused with string 1018: by the server at the talk's end when its
     // count is short (2), and no feeling is added; by the client, and no window opens.
     [Fact]

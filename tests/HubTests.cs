@@ -112,7 +112,8 @@ public class HubTests
     }
 
     // The continue code takes letters and digits only; a good one comes back with its deadline, and on
-    // another device's title screen the ID shown (digits) with that password, not another, restores the account.
+    // another device's title screen the ID shown (digits) with that password, not another, restores the account;
+    // an unknown ID fails as a code (637), a wrong password as a password (639).
     [Fact]
     public void ContinueCodeChecksThePasswordAndShowsTheDeadline()
     {
@@ -131,6 +132,11 @@ public class HubTests
             Assert.Matches("^[0-9]{1,3}(,[0-9]{3})+$", id);
             game.Restart(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "telrelin-test-" + Guid.NewGuid().ToString("N")));
             Tap(game, "m_ContinueBtn");
+            game.Type("m_ContinueCode", "1");
+            game.Type("m_ContinuePasswd", "ab12");
+            Tap(game, "OK");
+            Assert.True(Shows(game, "Restoring the account failed."), game.Screen);
+            Tap(game, "OK");
             game.Type("m_ContinueCode", id);
             game.Type("m_ContinuePasswd", "ab13");
             Tap(game, "OK");

@@ -46,7 +46,7 @@ public class TutorialTests
             Assert.True(game.Until(() => BattleWnd.g_Instance != null && BattleWnd.g_Instance.m_BattleAI is TutorialBattle2), game.Screen);
             for (int move = 0; move < 40 && !BattleWnd.g_Instance.m_Winning2; move++)
             {
-                Assert.True(game.Until(() => BattleWnd.g_Instance.m_Winning2 || BattleWnd.g_Instance.m_BattleAI.CanEliminate() && Idle(BattleWnd.g_Instance)), game.Screen);
+                Assert.True(game.Until(() => BattleWnd.g_Instance.m_Winning2 || BattleWnd.g_Instance.m_BattleAI.CanEliminate() && BattleTests.Idle(BattleWnd.g_Instance)), game.Screen);
                 if (!BattleWnd.g_Instance.m_Winning2) UICamera.Drag(game.Find("Rune0"), game.Find("m_HeroHead0"));
                 game.Frames(5);
             }
@@ -109,11 +109,6 @@ public class TutorialTests
         Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
         for (int touch = 0; touch < 20 && MainScreenControll.g_Instance.m_NowWnd is CalculationWnd; touch++) game.Click("CalculationWnd(Clone)");
         Assert.False(MainScreenControll.g_Instance.m_NowWnd is CalculationWnd, game.Screen);
-    }
-
-    static bool Idle(BattleWnd wnd)
-    {
-        return !wnd.HasEffect() && !wnd.HasElementEffect() && !SkillOrderSet.g_Eliminating && !SkillOrderSet.g_Changing && !AdventurerControll.Casting;
     }
 
     static void Step(Game game, string text)

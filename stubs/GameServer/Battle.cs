@@ -99,7 +99,7 @@ namespace GameServerStandIn
                     player.RaidBosses[player.Account] = own;
                     result.RaidBoss = new[] { own };
                 }
-                result.resources = new M2C_Resources { level = player.Level, exp = player.Exp, money = player.Money, reputation = player.Reputation, energy = player.Energy, ticket = player.Ticket };
+                result.resources = ShopResources();
                 client.SendProtocol(result);
                 client.SendProtocol(new M2C_Heros { heros = player.Heroes.ToArray() });
             });

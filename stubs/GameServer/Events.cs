@@ -117,7 +117,7 @@ namespace GameServerStandIn
                 player.Energy += band.AP * 600f;
                 AddExp(band.Exp);
                 var heroes = band.Hero.Select(NewHero).ToArray();
-                for (int i = 0; i < heroes.Length; i++) { heroes[i].level = band.HeroLevel[i]; heroes[i].exp = _EXPDATA_.g_HeroExp.GetExp(band.HeroLevel[i]); }
+                for (int i = 0; i < heroes.Length; i++) { heroes[i].level = band.HeroLevel[i]; heroes[i].exp = _EXPDATA_.g_HeroExp.GetExp(band.HeroLevel[i]) * heroes[i].HeroData.Rank; }
                 client.SendProtocol(new M2C_GetWorldBossAward { WorldBoss = wb, Reputation = band.Reputation, Money = band.Money, FreePoint = band.Point, AP = band.AP, Exp = band.Exp,
                     Item = band.Item.Select(NewItem).ToArray(), Hero = heroes });
             });
@@ -229,11 +229,7 @@ namespace GameServerStandIn
                     reply.NewHeros = new[] { won };
                 }
                 if (_EXPLOREDATA_.g_RewardItem.nProbs[map] > 0)
-                {
-                    var item = new DB_ITEM_DATA { UniqID = p.Items.Count == 0 ? 200 : p.Items.Max(x => x.UniqID) + 1, PlayerID = p.Account, ItemID = (uint)_EXPLOREDATA_.g_RewardItem.nProbs[map], Level = 1 };
-                    p.Items.Add(item);
-                    reply.NewItems = new[] { item };
-                }
+                    reply.NewItems = new[] { NewItem((uint)_EXPLOREDATA_.g_RewardItem.nProbs[map]) };
                 hero.Explore = new DB_EXPLORE_DATA();
                 reply.Hero = hero;
                 reply.Money = p.Money;

@@ -78,13 +78,13 @@ namespace GameServerStandIn
                 if (ContinueCodeHolds(req.ContinueID) && req.Password == player.ContinuePassword)
                     client.SendProtocol(new A2C_InputContinueCode { Account = player.Account, ContinueID = req.ContinueID });
                 else
-                    client.SendProtocol(new A2C_Note { uNoteID = 639, Params = new string[0] });
+                    client.SendProtocol(new A2C_Note { uNoteID = ContinueCodeHolds(req.ContinueID) ? 639u : 637u, Params = new string[0] });
             });
             On<C2A_CheckContinueCode>(ProtocolID.C2A_CheckContinueCode, (client, req) =>
             {
                 if (req.Version != (uint)ProtocolID.Version) client.SendProtocol(new A2C_Note { uNoteID = 208, Params = new string[0] });
                 else if (ContinueCodeHolds(req.ContinueID) && req.Account == player.Account) client.SendProtocol(EntryWorld());
-                else client.SendProtocol(new A2C_Note { uNoteID = 639, Params = new string[0] });
+                else client.SendProtocol(new A2C_Note { uNoteID = 637, Params = new string[0] });
             });
             // A serial code gives its rewards once (Result 1); an unknown or used code gives Result 0.
             On<C2M_GetVItemForCardNo>(ProtocolID.C2M_GetVItemForCardNo, (client, req) =>

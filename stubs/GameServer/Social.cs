@@ -162,10 +162,7 @@ namespace GameServerStandIn
             player.FreePoints += data.Point;
             player.Energy += data.AP * 600f;
             foreach (uint i in data.Item)
-            {
-                items.Add(new DB_ITEM_DATA { UniqID = player.Items.Select(x => x.UniqID).DefaultIfEmpty(0).Max() + 1, PlayerID = player.Account, ItemID = i, Level = 1 });
-                player.Items.Add(items[items.Count - 1]);
-            }
+                items.Add(NewItem(i));
             foreach (uint h in data.Hero)
                 heroes.Add(NewHero(h));
             return data;
