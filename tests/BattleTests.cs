@@ -141,13 +141,16 @@ public class BattleTests
         }
     }
 
-    // With this player's raid boss gone, a won stage finds a new one: the results screen's last page shows it.
+    // With this player's raid boss gone, a won stage finds a new one: the results screen's last page shows it,
+    // also when the touches go on while the chests open.
     [Fact]
     public void AWonStageFindsARaidBossThatTheResultsShow()
     {
         using (var game = Game.AtMainScreen())
         {
             game.Frames(60);   // the events arrive just after login
+            // The server's dice, seeded so that the fight drops chests; touches come as the host's, each once the screen settles.
+            typeof(GameServerStandIn.GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Server, new System.Random(1));
             object record = typeof(GameServerStandIn.GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
             lock (game.Server)
                 foreach (var boss in ((Dictionary<string, DB_RAID_BOSS_DATA>)record.GetType().GetField("RaidBosses").GetValue(record)).Values)
@@ -159,7 +162,7 @@ public class BattleTests
             game.Click("m_FinishCollider");
             Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
             var results = (CalculationWnd)MainScreenControll.g_Instance.m_NowWnd;
-            for (int i = 0; i < 20 && !results.m_RaidBossPanel.gameObject.activeSelf; i++) game.Click("CalculationWnd(Clone)");
+            for (int i = 0; i < 20 && !results.m_RaidBossPanel.gameObject.activeSelf; i++) { game.Click("CalculationWnd(Clone)"); Program.Settle(); }
             string cutin = GData.PlayerParams.m_RaidBosses.Values.Single(b => b.owner_name == "Tester").MonsterData.pSprite + "head";
             Assert.True(game.Until(() => results.m_RaidBossCutin.spriteName == cutin), game.Screen);
             for (int i = 0; i < 5 && MainScreenControll.g_Instance.m_NowWnd == results; i++) game.Click("CalculationWnd(Clone)");

@@ -829,7 +829,8 @@ public class CalculationWnd : BaseWnd
         }
         else
         {
-            m_nStep = 6;
+            // A press during the reveal may have moved on already: the last chest never steps back.
+            m_nStep = Mathf.Max(m_nStep, 6);
         }
     }
 
