@@ -126,6 +126,7 @@ public class ItemsTests
             Tap(game, "Player level");
             Tap(game, "Award(Clone)");
             Assert.True(game.Until(() => GData.PlayerParams.m_Items.Count == 7), game.Screen);
+            Tap(game, "OK");
             Tap(game, "Item");
             Tap(game, "Evolve");
             ItemSet blade = null;

@@ -110,6 +110,7 @@ public class ShopTests
             Assert.Equal("Thank you for your purchase.", Dialog(game));
             Assert.Equal("80", game.Label("m_MainPoint"));
             Assert.Equal(10, GData.PlayerParams.GetTotalPoints());
+            game.Click("OK");
             Assert.NotNull(Program.FindActive("$30"));
         }
     }

@@ -95,6 +95,25 @@ public class TutorialTests
         }
     }
 
+    // A tab's tutorial lies over the screen: the shop under it takes no touch until it is closed.
+    [Fact]
+    public void ATouchUnderATutorialsCoverIsRefused()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            GData.gameMainObject.m_bTutorial = true;
+            game.Tap("Shop");
+            Step(game, "The shop: refill energy");
+            game.Click("BuyVIP");
+            Assert.Equal(0, CommonAskWnd.AskCount);
+            Assert.DoesNotContain("BuyVIP", game.Screen);
+            game.Click("TutorialWnd(Clone)");
+            Assert.True(game.Until(() => TutorialWnd.g_Instance == null), game.Screen);
+            game.Click("BuyVIP");
+            Assert.Equal(1, CommonAskWnd.AskCount);
+        }
+    }
+
     // The tutorial's cover takes the touch and hands it to the rune it points at, as a finger on it would.
     static void Drag(Game game, string target)
     {

@@ -50,8 +50,38 @@ public class UICamera : MonoBehaviour
         if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>Whether a touch reaches the object: NGUI's raycast skips an object whose collider is disabled.</summary>
-    public static bool Reaches(GameObject go) { return go != null && (go.collider == null || go.collider.enabled); }
+    /// <summary>Whether a touch reaches the object: NGUI's raycast skips an object whose collider is disabled,
+    /// and gives the touch to the topmost collider. Without geometry, a window (an object on the outermost panel,
+    /// or a screen, BaseWnd, such a window shows) whose root, or whose m_BlackMark, holds an enabled collider
+    /// lies over the whole screen: it takes the touches of every window under it (those before it in the panel's order).</summary>
+    public static bool Reaches(GameObject go) { return Hit(go) && !Covered(go); }
+
+    static bool Hit(GameObject go) { return go != null && (go.collider == null || go.collider.enabled); }
+
+    // Whether a covering window comes after the object (or after a window holding it) in its panel's order.
+    static bool Covered(GameObject go)
+    {
+        Transform panel = null;
+        for (Transform t = go.transform; t != null; t = t.parent) if (t.GetComponent<UIPanel>() != null) panel = t;
+        for (Transform a = go.transform; panel != null && a != panel; a = a.parent)
+            for (int i = a.GetSiblingIndex() + 1; i < a.parent.childCount; i++)
+            {
+                Transform s = a.parent.GetChild(i);
+                if (!s.gameObject.activeSelf) continue;
+                if ((s.parent == panel || s.GetComponent<BaseWnd>() != null) && Covers(s)) return true;
+                if (s.parent == panel)   // the screens that window shows
+                    foreach (Transform c in s) if (c.gameObject.activeSelf && c.GetComponent<BaseWnd>() != null && Covers(c)) return true;
+            }
+        return false;
+    }
+
+    static bool Covers(Transform window)
+    {
+        Transform mark = window.Find("m_BlackMark");
+        return Solid(window) || mark != null && mark.gameObject.activeSelf && Solid(mark);
+    }
+
+    static bool Solid(Transform t) { return t.collider != null && t.collider.enabled; }
 
     /// <summary>A tap on the object: OnPress(true), OnPress(false), OnRelease, then OnClick, as a touch would deliver them.</summary>
     public static void Touch(GameObject target)
@@ -72,10 +102,11 @@ public class UICamera : MonoBehaviour
     }
 
     /// <summary>A drag from source onto target: OnPress(true) on the source, OnDrag(delta) as the touch
-    /// reaches the target, OnDrop(source) on the target, then OnPress(false) on the source.</summary>
+    /// reaches the target, OnDrop(source) on the target, then OnPress(false) on the source. The touch starts
+    /// on what lies on top; it ends on the target named, under a cover or not.</summary>
     public static void Drag(GameObject source, GameObject target)
     {
-        if (!Reaches(source) || !Reaches(target)) return;
+        if (!Reaches(source) || !Hit(target)) return;
         UICamera cam = FindCameraForLayer(source.layer);
         currentCamera = cam != null ? cam.GetComponent<Camera>() : Camera.main;
         Vector2 from = ScreenPos(source), to = ScreenPos(target);
