@@ -71,6 +71,7 @@ public class BattleTests
     {
         using (var game = Game.AtMainScreen())
         {
+            game.Seed(1);
             BattleWnd wnd = Sortie(game, "Meadow Gate");
             Assert.NotNull(DialogWnd.g_Instance);
             Assert.Equal("1/3", game.Label("m_RoundText"));
@@ -115,8 +116,7 @@ public class BattleTests
     {
         using (var game = Game.AtMainScreen())
         {
-            // The server's dice, seeded so that the fight's seed lets a hero fall before the boss.
-            typeof(GameServerStandIn.GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Server, new System.Random(3));
+            game.Seed(3);   // a fight in which a hero falls before the boss
             foreach (string name in new[] { "Vestiges", "Active", "VestigesActive(Clone)", "GoAttack", "Mate(Clone)", "Sortie" }) game.Tap(name);
             Assert.True(game.Until(() => BattleWnd.g_Instance != null), game.Screen);
             BattleWnd wnd = BattleWnd.g_Instance;
@@ -149,8 +149,7 @@ public class BattleTests
         using (var game = Game.AtMainScreen())
         {
             game.Frames(60);   // the events arrive just after login
-            // The server's dice, seeded so that the fight drops chests; touches come as the host's, each once the screen settles.
-            typeof(GameServerStandIn.GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game.Server, new System.Random(1));
+            game.Seed(1);   // a fight that drops chests; touches come as the host's, each once the screen settles
             object record = typeof(GameServerStandIn.GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
             lock (game.Server)
                 foreach (var boss in ((Dictionary<string, DB_RAID_BOSS_DATA>)record.GetType().GetField("RaidBosses").GetValue(record)).Values)

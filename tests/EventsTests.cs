@@ -186,6 +186,7 @@ public class EventsTests
         using (var game = Game.AtMainScreen("Ko"))
         {
             game.Frames(60);
+            game.Seed(1);
             game.Tap("Vestiges");
             game.Tap("m_PVPButton");
             Assert.True(game.Until(() => game.Label("m_BattleCount") == "10/10"), game.Screen);

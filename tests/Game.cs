@@ -115,6 +115,9 @@ public sealed class Game : IDisposable
         return done();
     }
 
+    // Seeds the server's dice: the fights it then makes (their seeds, drops and opponents) are the same each run.
+    public void Seed(int seed) { typeof(GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Server, new System.Random(seed)); }
+
     // The active object of that name, as the host finds it, once it shows up.
     public GameObject Find(string name)
     {
