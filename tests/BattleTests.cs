@@ -150,7 +150,7 @@ public class BattleTests
         {
             game.Frames(60);   // the events arrive just after login
             game.Seed(1);   // a fight that drops chests; touches come as the host's, each once the screen settles
-            object record = typeof(GameServerStandIn.GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+            object record = game.Record;
             lock (game.Server)
                 foreach (var boss in ((Dictionary<string, DB_RAID_BOSS_DATA>)record.GetType().GetField("RaidBosses").GetValue(record)).Values)
                     boss.expire = System.DateTime.Now.AddDays(-1).Ticks;

@@ -115,6 +115,9 @@ public sealed class Game : IDisposable
         return done();
     }
 
+    // The server's record of its one player (a private class: its fields are read by name).
+    public object Record { get { return typeof(GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server); } }
+
     // Seeds the server's dice: the fights it then makes (their seeds, drops and opponents) are the same each run.
     public void Seed(int seed) { typeof(GameServer).GetField("dice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Server, new System.Random(seed)); }
 

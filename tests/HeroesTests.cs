@@ -156,7 +156,7 @@ public class HeroesTests
     // Time passing for the player's record on the server: its energy, counted at its last change, refills by t.
     static void Pass(Game game, TimeSpan t)
     {
-        object record = typeof(GameServer).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+        object record = game.Record;
         FieldInfo at = record.GetType().GetField("energyTime", BindingFlags.NonPublic | BindingFlags.Instance);
         lock (game.Server) at.SetValue(record, (long)at.GetValue(record) - t.Ticks);
     }

@@ -79,7 +79,7 @@ public class HubTests
     {
         using (var game = Game.AtMainScreen(calendar: true))
         {
-            object record = typeof(GameServerStandIn.GameServer).GetField("player", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.Server);
+            object record = game.Record;
             var sign = (DB_AWARD_RECORD)record.GetType().GetField("LoginSign").GetValue(record);
             lock (game.Server) { sign.Count = 30; sign.UpdateTime = DateTime.Now.AddDays(DateTime.Now.Day == 1 ? 1 : -1).Ticks; }
             Tap(game, "Vestiges");

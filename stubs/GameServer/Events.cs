@@ -117,7 +117,7 @@ namespace GameServerStandIn
                 player.Energy += band.AP * 600f;
                 AddExp(band.Exp);
                 var heroes = band.Hero.Select(NewHero).ToArray();
-                for (int i = 0; i < heroes.Length; i++) { heroes[i].level = band.HeroLevel[i]; heroes[i].exp = _EXPDATA_.g_HeroExp.GetExp(band.HeroLevel[i]) * heroes[i].HeroData.Rank; }
+                for (int i = 0; i < heroes.Length; i++) AtLevel(heroes[i], band.HeroLevel[i]);
                 client.SendProtocol(new M2C_GetWorldBossAward { WorldBoss = wb, Reputation = band.Reputation, Money = band.Money, FreePoint = band.Point, AP = band.AP, Exp = band.Exp,
                     Item = band.Item.Select(NewItem).ToArray(), Hero = heroes });
             });

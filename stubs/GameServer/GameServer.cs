@@ -286,11 +286,10 @@ namespace GameServerStandIn
             uint[] heroIds = { 1, 2, 3 };
             for (int i = 0; i < heroIds.Length; i++)
             {
-                // The hero's table row (its skill) at level 3-5, with the exp of that level as FindLevel(exp, rank) reads it.
+                // The hero's table row (its skill) at level 3-5.
                 DB_HERO_DATA hero = DB_HERO_DATA.CreateHero(heroIds[i], p.Account);
                 hero.uniqID = 100 + i;
-                hero.level = (byte)(3 + i);
-                hero.exp = _EXPDATA_.g_HeroExp.GetExp(hero.level) * hero.HeroData.Rank;
+                AtLevel(hero, (byte)(3 + i));
                 p.Heroes.Add(hero);
             }
             MarkTeams(p);
@@ -303,6 +302,13 @@ namespace GameServerStandIn
                     Leader = new DB_HERO_DATA { uniqID = 800 + i, playerID = "friend" + i, heroID = (uint)(1 + i), level = (byte)(4 + i) } });
             foreach (DB_POINT_RECORD r in p.SeedPoints) p.PointRecords.Add(r.point, r);
             return p;
+        }
+
+        // A hero at that level, with the exp of the level as FindLevel(exp, rank) reads it.
+        static void AtLevel(DB_HERO_DATA hero, byte level)
+        {
+            hero.level = level;
+            hero.exp = _EXPDATA_.g_HeroExp.GetExp(level) * hero.HeroData.Rank;
         }
     }
 }

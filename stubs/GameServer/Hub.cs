@@ -77,10 +77,11 @@ namespace GameServerStandIn
             // shows) and password before the deadline give the account, which then logs in with the code.
             On<C2A_InputContinueCode>(ProtocolID.C2A_InputContinueCode, (client, req) =>
             {
-                if (ContinueCodeHolds(req.ContinueID) && req.Password == player.ContinuePassword)
+                bool holds = ContinueCodeHolds(req.ContinueID);
+                if (holds && req.Password == player.ContinuePassword)
                     client.SendProtocol(new A2C_InputContinueCode { Account = player.Account, ContinueID = req.ContinueID });
                 else
-                    client.SendProtocol(new A2C_Note { uNoteID = ContinueCodeHolds(req.ContinueID) ? 639u : 637u, Params = new string[0] });
+                    client.SendProtocol(new A2C_Note { uNoteID = holds ? 639u : 637u, Params = new string[0] });
             });
             On<C2A_CheckContinueCode>(ProtocolID.C2A_CheckContinueCode, (client, req) =>
             {
