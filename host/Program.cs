@@ -26,7 +26,7 @@ public static class Program
     static UIPanel mainPanel;
     static readonly HashSet<GameObject> sceneRoots = new HashSet<GameObject>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
-    static long frames;
+    static double nextFrame;
 
     public static int Main(string[] args)
     {
@@ -119,9 +119,10 @@ public static class Program
         for (int i = 0; i < n && !Application.isQuitting; i++)
         {
             EngineLoop.Step();
-            frames++;
-            long due = (long)(frames * 1000 / 30.0), now = clock.ElapsedMilliseconds;
-            if (due > now) Thread.Sleep((int)(due - now));
+            // A frame is due 1/30 s after the last; time spent waiting for input or on a slow frame is not made up.
+            long now = clock.ElapsedMilliseconds;
+            nextFrame = Math.Max(nextFrame + 1000 / 30.0, now);
+            if (nextFrame > now) Thread.Sleep((int)(nextFrame - now));
         }
     }
 

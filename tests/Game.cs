@@ -96,10 +96,12 @@ public sealed class Game : IDisposable
         for (int i = 0; i < n; i++)
         {
             EngineLoop.Step();
-            // While a request is out (the loading indicator shows), the game's time keeps within a second
+            // While a request is out (the loading indicator shows), the game's time runs at most a second ahead
             // of real time: its network timeouts count frames' time, and a reply takes real time.
             if (NowLoading.g_Instance == null) waiting.Reset();
             else if (!waiting.IsRunning) { waiting.Start(); waitFrom = Time.time; }
+            // Real time lost to slow frames (a cold start's) is not made up later in a burst of fast ones.
+            else waitFrom = Math.Min(waitFrom, Time.time - (float)waiting.Elapsed.TotalSeconds);
             Thread.Sleep(waiting.IsRunning && Time.time - waitFrom > waiting.Elapsed.TotalSeconds + 1 ? 33 : 2);
         }
     }
