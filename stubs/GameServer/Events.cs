@@ -257,8 +257,11 @@ namespace GameServerStandIn
             var heros = Enumerable.Range(1, 4).Select(pos => player.Team[M2C_Team.IndexOf(team, pos)])
                 .Select(id => player.Heroes.Find(h => h.uniqID == id)).Where(h => h != null).ToList();
             var friend = player.Friends.Concat(player.Strangers).FirstOrDefault(f => f.pFriendID == mate);
-            if (friend != null) { var leader = Copy(friend.Leader); leader.SetFriendLeader(); heros.Add(leader); }
-            if (friend != null) friend.ColdTime = DateTime.Now.AddHours(1.0).Ticks;   // the helper's hour of rest, as the client sets it
+            if (friend != null)
+            {
+                var leader = Copy(friend.Leader); leader.SetFriendLeader(); heros.Add(leader);
+                friend.ColdTime = DateTime.Now.AddHours(1.0).Ticks;   // the helper's hour of rest, as the client sets it
+            }
             player.Battle = new M2C_CreateBattle { point = point, seed = dice.Next(1, int.MaxValue), FriendID = mate, heros = heros.ToArray(), param = param,
                 rate_exp = 100, rate_money = 100, rate_drop = 100, Items = player.Items.Where(i => heros.Any(h => h.equip1 == i.UniqID || h.equip2 == i.UniqID)).ToArray() };
             client.SendProtocol(player.Battle);
