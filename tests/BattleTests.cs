@@ -141,8 +141,8 @@ public class BattleTests
         }
     }
 
-    // With this player's raid boss gone, a won stage finds a new one: the results screen's last page shows it,
-    // also when the touches go on while the chests open.
+    // With this player's raid boss gone, a won stage finds a new one: the results screen's last page shows it
+    // (without the helper's card or the first page's labels), also when the touches go on while the chests open.
     [Fact]
     public void AWonStageFindsARaidBossThatTheResultsShow()
     {
@@ -161,9 +161,11 @@ public class BattleTests
             game.Click("m_FinishCollider");
             Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
             var results = (CalculationWnd)MainScreenControll.g_Instance.m_NowWnd;
+            Assert.Null(Program.FindActive("AddFriend"));   // the friend page comes later
             for (int i = 0; i < 20 && !results.m_RaidBossPanel.gameObject.activeSelf; i++) { game.Click("CalculationWnd(Clone)"); Program.Settle(); }
             string cutin = GData.PlayerParams.m_RaidBosses.Values.Single(b => b.owner_name == "Tester").MonsterData.pSprite + "head";
             Assert.True(game.Until(() => results.m_RaidBossCutin.spriteName == cutin), game.Screen);
+            Assert.All(new[] { "m_FriendName", "m_AddFriendLabel", "m_PointName", "m_HeroLevels0", "m_Money" }, n => Assert.Null(game.Label(n)));
             for (int i = 0; i < 5 && MainScreenControll.g_Instance.m_NowWnd == results; i++) game.Click("CalculationWnd(Clone)");
             Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd != results), game.Screen);
         }

@@ -58,7 +58,8 @@ public class EventsTests
         }
     }
 
-    // Ruins > raid boss: the boss this player found; friends are asked to help, and Alice's boss is listed.
+    // Ruins > raid boss: the boss this player found; friends are asked to help (one asked stays ticked), and
+    // Alice's boss is listed.
     [Fact]
     public void RaidBossInvitesFriendsAndListsTheirBosses()
     {
@@ -70,11 +71,15 @@ public class EventsTests
             Assert.True(game.Until(() => game.Label("m_DetailOwner") == "Ko"), game.Screen);
             Assert.Equal("605/605", game.Label("m_DetailHP"));
             game.Tap("m_Inviting");
-            game.Tap("CheckFriend(Clone)");
+            game.Tap("Touch");
             game.Click("Inviting");
             Assert.True(game.Until(() => Program.FindActive("OK") != null), game.Screen);
             Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
             game.Click("OK");
+            game.Tap("Back");
+            game.Tap("m_Inviting");
+            game.Tap("Touch");
+            Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
             game.Tap("Back");
             game.Tap("m_Invited");
             Assert.True(game.Until(() => game.Label("m_HP") == "HP:410/610"), game.Screen);

@@ -73,8 +73,8 @@ namespace GameServerStandIn
                 if (row == null || player.Ticket < row.nPrice) { client.SendProtocol(new M2C_Note { uNoteID = 532, Params = new string[0] }); return; }
                 player.Ticket -= row.nPrice;
                 var reply = new M2C_BuyMarket { resources = ShopResources() };
-                reply.heros.heros = row.uHeros.Select(id => Add(player.Heroes, DB_HERO_DATA.CreateHero(id, player.Account), h => h.uniqID, (h, u) => h.uniqID = u)).ToArray();
-                reply.items.items = row.uItems.Select(id => Add(player.Items, DB_ITEM_DATA.CreateItem(id, player.Account), i => i.UniqID, (i, u) => i.UniqID = u)).ToArray();
+                reply.heros.heros = row.uHeros.Select(NewHero).ToArray();
+                reply.items.items = row.uItems.Select(NewItem).ToArray();
                 client.SendProtocol(reply);
             });
 
@@ -167,13 +167,6 @@ namespace GameServerStandIn
             if (!Pay(client, row.Point)) return false;
             limit = Math.Min(limit + ExpandStep, row.nParam[0]);
             return true;
-        }
-
-        static T Add<T>(List<T> list, T x, Func<T, long> uid, Action<T, long> setUid)
-        {
-            setUid(x, list.Select(uid).DefaultIfEmpty(100).Max() + 1);
-            list.Add(x);
-            return x;
         }
 
         M2C_Resources ShopResources()

@@ -247,7 +247,8 @@ public class UIInput : MonoBehaviour
 
     public UILabel label;
     public int maxChars;
-    public string defaultText = "";
+    [SerializeField] string mDefaultText = "";
+    public string defaultText { get { return mDefaultText; } set { mDefaultText = value; if (mText.Length == 0) text = mText; } }
     public string functionName = "OnSubmit";
     public GameObject eventReceiver { get; set; }
     public System.Action<string> onSubmit;
