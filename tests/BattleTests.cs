@@ -85,7 +85,7 @@ public class BattleTests
             Win(game, wnd);
             game.Click("m_FinishCollider");
             Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is CalculationWnd), game.Screen);
-            Assert.Equal(wnd.m_BattleAI.m_GainMoney.ToString(), game.Label("m_GetMoney"));
+            Assert.Equal(wnd.m_BattleAI.m_GainMoney.ToString(), ((CalculationWnd)MainScreenControll.g_Instance.m_NowWnd).m_GetMoney.text);   // shown with the player's part
             Assert.Equal(2, GData.PlayerParams.m_PointRecords[1].count);
             Assert.Equal(3000 + wnd.m_BattleAI.m_GainMoney, GData.PlayerParams.m_lMoney);
             // The helper's bounty (a friend's 10) joins the reputation; the heroes keep their levels, and the
