@@ -260,6 +260,47 @@ public class BattleTests
         }
     }
 
+    // A battle hides the main screen's tabs: none can leave the fight unfinished.
+    [Fact]
+    public void BattleHidesTheTabs()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Sortie(game, "Windy Hill");
+            game.Find("Rune0");
+            Assert.Null(Program.FindActive("Hero"));
+        }
+    }
+
+    // The battle's menu covers the fight: no rune is reachable under it, and Cancel closes it.
+    [Fact]
+    public void BattleMenuCoversTheFight()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            Sortie(game, "Windy Hill");
+            game.Click("Menu");
+            Assert.DoesNotContain("Rune0", game.Screen);
+            game.Click("Cancel");
+            Assert.Contains("Rune0", game.Screen);
+        }
+    }
+
+    // The story menu goes back to the ruins hub, whose story button opens a new one.
+    [Fact]
+    public void StoryMenuOpensAgainAfterBack()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Tap("Vestiges");
+            game.Tap("m_ButtonStory");
+            game.Click("StoryBack");
+            Assert.True(game.Until(() => Program.FindActive("StoryBack") == null), game.Screen);
+            game.Tap("m_ButtonStory");
+            game.Find("StoryBack");
+        }
+    }
+
     // Ruins > story: the menu's island entry opens the island list (none open yet), its story entry hands
     // the map window to the main screen, where it lists the maps.
     [Fact]

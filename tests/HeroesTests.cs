@@ -58,6 +58,22 @@ public class HeroesTests
         }
     }
 
+    // The sort panel covers the roster and the tabs: Back is the panel's own, and closes it onto the roster.
+    [Fact]
+    public void SortPanelCoversTheRoster()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Tap("Hero");
+            game.Tap("HeroList");
+            game.Tap("Order");
+            Assert.DoesNotContain("Item", game.Screen);
+            game.Tap("Back");
+            Assert.True(game.Until(() => MainScreenControll.g_Instance.m_NowWnd is HeroListControl && !MainScreenControll.g_Lock), game.Screen);
+            Assert.Contains("Item", game.Screen);
+        }
+    }
+
     // The team's level 5 Corvin is marked and cannot be picked; a summoned hero sells for its price
     // (rank * 50 * level * price / 1000), shown before and paid after.
     [Fact]

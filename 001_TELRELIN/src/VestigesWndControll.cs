@@ -465,6 +465,14 @@ public class VestigesWndControll : BaseWnd
         Leave(Wnd);
     }
 
+    private void Story()
+    {
+        StoryWndControll Wnd = (Instantiate(Resources.Load("THSGUIEx/VestigesWnd/VES_STORY")) as GameObject).GetComponent<StoryWndControll>();
+        Wnd.transform.parent = this.transform;
+        Wnd.m_VestigesWndControll = this;
+        Wnd.Open();
+    }
+
     private void OnTimeout()
     {
         MainScreenControll.g_Lock = false;

@@ -2,6 +2,7 @@
 // UIButtonScale, UIButtonOffset, UIButtonSound, UIInput). No device is read; a host drives input
 // through UICamera.Touch, UICamera.Drag and UICamera.Type.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]
@@ -52,8 +53,8 @@ public class UICamera : MonoBehaviour
 
     /// <summary>Whether a touch reaches the object: NGUI's raycast skips an object whose collider is disabled,
     /// and gives the touch to the topmost collider. Without geometry, a window (an object on the outermost panel,
-    /// or a screen, BaseWnd, such a window shows) whose root, or whose m_BlackMark, holds an enabled collider
-    /// lies over the whole screen: it takes the touches of every window under it (those before it in the panel's order).</summary>
+    /// or a screen, BaseWnd, such a window shows) whose root, or whose m_BlackMark, holds an enabled collider, or a
+    /// screen over another screen, lies over the whole screen: it takes the touches of every window under it (those before it in the panel's order).</summary>
     public static bool Reaches(GameObject go) { return Hit(go) && !Covered(go); }
 
     static bool Hit(GameObject go) { return go != null && (go.collider == null || go.collider.enabled); }
@@ -78,8 +79,11 @@ public class UICamera : MonoBehaviour
     static bool Covers(Transform window)
     {
         Transform mark = window.Find("m_BlackMark");
-        return Solid(window) || mark != null && mark.gameObject.activeSelf && Solid(mark);
+        return Solid(window) || mark != null && mark.gameObject.activeSelf && Solid(mark) || Stacked(window);
     }
+
+    // A screen that MainScreenControll.LoadNextWnd opened over another screen, which it leaves active under it.
+    static bool Stacked(Transform w) { return w.GetComponent<BaseWnd>() != null && w.parent.Cast<Transform>().Take(w.GetSiblingIndex()).Any(s => s.gameObject.activeSelf && s.GetComponent<BaseWnd>() != null); }
 
     static bool Solid(Transform t) { return t.collider != null && t.collider.enabled; }
 
