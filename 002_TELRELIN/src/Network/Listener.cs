@@ -114,10 +114,10 @@ namespace TELRELIN.Network
 
       public void Think()
       {
-         // Think reads and removes from EndPointList without syncClients, while accepts add under
-         // it.
          if( EndPointList.Count <= 0 ) return;
 
+         // Think reads and removes from EndPointList under syncClients, as accepts add under it.
+         lock( syncClients )
          for( int i = 0 ; i < EndPointList.Count ; ++i )
          {
             if( EndPointList.Values.ElementAt( i ) == null || !EndPointList.Values.ElementAt( i ).Think() )
