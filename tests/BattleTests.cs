@@ -262,25 +262,16 @@ public class BattleTests
         }
     }
 
-    // A battle hides the main screen's tabs: none can leave the fight unfinished.
+    // A battle hides the main screen's tabs, so none can leave the fight unfinished; its menu covers the
+    // fight: no rune is reachable under it, and Cancel closes it.
     [Fact]
-    public void BattleHidesTheTabs()
+    public void BattleHidesTheTabsAndItsMenuCoversTheFight()
     {
         using (var game = Game.AtMainScreen())
         {
             Sortie(game, "Windy Hill");
             game.Find("Rune0");
             Assert.Null(Program.FindActive("Hero"));
-        }
-    }
-
-    // The battle's menu covers the fight: no rune is reachable under it, and Cancel closes it.
-    [Fact]
-    public void BattleMenuCoversTheFight()
-    {
-        using (var game = Game.AtMainScreen())
-        {
-            Sortie(game, "Windy Hill");
             game.Click("Menu");
             Assert.DoesNotContain("Rune0", game.Screen);
             game.Click("Cancel");
@@ -288,9 +279,10 @@ public class BattleTests
         }
     }
 
-    // The story menu goes back to the ruins hub, whose story button opens a new one.
+    // Ruins > story: the menu goes back to the hub, whose story button opens a new one; its island entry opens
+    // the island list (none open yet), its story entry hands the map window to the main screen, which lists the maps.
     [Fact]
-    public void StoryMenuOpensAgainAfterBack()
+    public void StoryMenuLeadsToItsMap()
     {
         using (var game = Game.AtMainScreen())
         {
@@ -298,19 +290,6 @@ public class BattleTests
             game.Tap("m_ButtonStory");
             game.Click("StoryBack");
             Assert.True(game.Until(() => Program.FindActive("StoryBack") == null), game.Screen);
-            game.Tap("m_ButtonStory");
-            game.Find("StoryBack");
-        }
-    }
-
-    // Ruins > story: the menu's island entry opens the island list (none open yet), its story entry hands
-    // the map window to the main screen, where it lists the maps.
-    [Fact]
-    public void StoryMenuLeadsToItsMap()
-    {
-        using (var game = Game.AtMainScreen())
-        {
-            game.Tap("Vestiges");
             game.Tap("m_ButtonStory");
             game.Click("IslandStory");
             Assert.True(game.Until(() => game.Label("m_NoIslandText") == "No island is open yet."), game.Screen);
