@@ -92,6 +92,7 @@ public class BattleTests
             // results screen compares the raised ones with those held before (Aldric: 200 exp, then 230).
             Assert.Equal("160", game.Label("m_MainReputation"));
             Assert.True(game.Until(() => game.Label("m_HeroLevels0") == "LV.3"), game.Screen);
+            Assert.Null(game.Label("m_HeroExps3"));   // three heroes and the helper: the fourth slot is hidden
             var held = (List<DB_HERO_DATA>)typeof(CalculationWnd).GetField("m_OldHeros", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(MainScreenControll.g_Instance.m_NowWnd);
             Assert.Equal(new long[] { 200, 230 }, new[] { held[0].exp, GData.PlayerParams.m_Heros[100].exp });
@@ -262,18 +263,25 @@ public class BattleTests
         }
     }
 
-    // A battle hides the main screen's tabs, so none can leave the fight unfinished; its menu covers the
-    // fight: no rune is reachable under it, and Cancel closes it.
+    // A battle hides the main screen's tabs, so none can leave the fight unfinished; the stage's dialog, the
+    // battle's menu and its System window each cover the fight: no rune is reachable under them until they close.
     [Fact]
-    public void BattleHidesTheTabsAndItsMenuCoversTheFight()
+    public void BattleHidesTheTabsAndItsWindowsCoverTheFight()
     {
         using (var game = Game.AtMainScreen())
         {
-            Sortie(game, "Windy Hill");
-            game.Find("Rune0");
+            Sortie(game, "Meadow Gate");
+            Assert.True(game.Until(() => game.Label("m_Content") == "The road ahead is quiet. Too quiet."), game.Screen);
+            Assert.DoesNotContain("Rune0", game.Screen);
+            game.Click("DialogWnd(Clone)");
+            game.Click("Next");
+            Assert.True(game.Until(() => DialogWnd.g_Instance == null), game.Screen);
             Assert.Null(Program.FindActive("Hero"));
             game.Click("Menu");
             Assert.DoesNotContain("Rune0", game.Screen);
+            game.Click("System");
+            Assert.DoesNotContain("Rune0", game.Screen);
+            game.Click("Back");
             game.Click("Cancel");
             Assert.Contains("Rune0", game.Screen);
         }

@@ -42,7 +42,7 @@ namespace GameServerStandIn
             public string Account;
             public string Name;
             public byte Type = 1, Servant = 1, Level = 5;
-            public long Exp = 2000, Money = 3000, Reputation = 150, Ticket = 0, Points = 50, FreePoints = 20;
+            public long Exp = 2000, Money = 3000, Reputation = 150, Ticket = 25, Points = 50, FreePoints = 20;
             // Seconds of refill (one point per 600 s, as PlayerParams counts them): 30 points at energyTime, the
             // time of the last change; read, they have gone on refilling since, up to the level's limit.
             float energy = 30 * 600f;
