@@ -108,6 +108,7 @@ public class AutoEquipTipControl : BaseWnd {
     // 自动装备主流程：按当前类型排序 → 区分"单英雄"/"全体"两种装备模式 → 回写装备位 → 提交请求/返回
     private void AutoEquip(int type) {
         m_Type = type;
+        RemoveEquip(); //删除上次分配的装备
         Sort();
         if (m_Hero != null) {
             EquipSolo();
