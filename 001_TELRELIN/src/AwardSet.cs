@@ -50,6 +50,7 @@ public class AwardSet : MonoBehaviour
 		for (int i = 0; i < 5; i++)
 		{
 			m_hasAward[i] = false;
+			m_AwardPhotos[i].gameObject.SetActive(false);
 			m_AwardCounts[i].gameObject.SetActive(false);
 		}
 		if (data.Reputation > 0)
