@@ -27,9 +27,8 @@ public class ButtonSway : MonoBehaviour
     private void Start()
     {
         m_fStartTime = Time.time;
-        // The start is stored in world space but applied as localPosition, so this only matches
-        // when the parent adds no offset.
-        m_StartPos = m_Button.transform.position;
+        // The start is stored in local space, the same space it is applied in as localPosition.
+        m_StartPos = m_Button.transform.localPosition;
     }
 
     private void Update()
