@@ -74,7 +74,7 @@ public class CommonList : MonoBehaviour
                 m_PageBtnList.Add(temp);
             }
             // This centers the row of dots. Example: 4 dots 30 apart shifts the row by -45.
-            m_Page.transform.position += new Vector3(-(m_PageBtnSpacing / 2f) * (m_PageBtnList.Count - 1), 0, 0);
+            m_Page.transform.localPosition += new Vector3(-(m_PageBtnSpacing / 2f) * (m_PageBtnList.Count - 1), 0, 0);
         }
 
         m_DragList.m_DragFunc = Drag;
@@ -110,11 +110,11 @@ public class CommonList : MonoBehaviour
             }
             else
             {
-                if (m_ListPanel.gameObject.transform.localPosition.x <= m_nNowPage * -m_ListSpacing - m_ListSpacing * 0.5f)
+                if (m_ListPanel.gameObject.transform.localPosition.x <= m_nNowPage * -m_ListSpacing - m_ListSpacing * 0.5f && m_nNowPage < MAX_PAGES - 1)
                 {
                     StartCoroutine(ListDrageEffect(new Vector3((m_nNowPage + 1) * -m_ListSpacing, 0, 0), +1));
                 }
-                if (m_ListPanel.gameObject.transform.localPosition.x >= m_nNowPage * -m_ListSpacing + m_ListSpacing * 0.5f)
+                if (m_ListPanel.gameObject.transform.localPosition.x >= m_nNowPage * -m_ListSpacing + m_ListSpacing * 0.5f && m_nNowPage > 0)
                 {
                     StartCoroutine(ListDrageEffect(new Vector3((m_nNowPage - 1) * -m_ListSpacing, 0, 0), -1));
                 }
