@@ -34,6 +34,7 @@ public class DialogWnd : MonoBehaviour
     protected string m_NameLeft = string.Empty; // 当前在左侧显示的人形名称
     protected string m_NameRight = string.Empty; // 当前在右侧显示的人形名称
     public float m_Mini = 100f; // 缩放%
+    private int m_SplashSerial = 0; // Serial of the newest splash transition
 
     public static void CreateDialogWnd( uint dialog , bool skippable )
     {
@@ -379,7 +380,8 @@ public class DialogWnd : MonoBehaviour
             sprite.color = Color.Lerp( m_FocusColor , m_UnfocusColor , t );
             yield return null;
         }
-        sprite.color = m_UnfocusColor;
+        if( m_Index < m_DialogDatas.Count && m_DialogDatas[m_Index] == dialogdata )
+            sprite.color = m_UnfocusColor;
     }
 
     // 头像开始获得焦点
@@ -429,15 +431,19 @@ public class DialogWnd : MonoBehaviour
             sprite.transform.localPosition = pos + Vector3.right*1024*Mathf.Sign(sprite.transform.localScale.x)*(Time.realtimeSinceStartup-time)/0.15f;
             yield return null;
         }
-        // The position is restored after the sprite is hidden, so the next Enter starts from the
-        // base spot.
-        sprite.gameObject.SetActive( false );
-        sprite.transform.localPosition = pos;
+        // The position is restored after the sprite leaves, so the next Enter starts from the
+        // base spot. The sprite is kept only when a later line has already made this side its speaker.
+        _DIALOGDATA_ now = m_Index < m_DialogDatas.Count ? m_DialogDatas[m_Index] : null;
+        if( now == null || now == dialogdata || now.pAtlas == string.Empty
+            || now.pName != ( sprite == m_Left ? m_NameLeft : m_NameRight ) )
+            sprite.gameObject.SetActive( false );
+        sprite.transform.localPosition = new Vector3( pos.x , pos.y , sprite.transform.localPosition.z );
     }
 
     // 情节开始分割
     private IEnumerator SetDialogWithSplash( UnityEngine.Color c , _DIALOGDATA_ dialogdata , bool start )
     {
+        int serial = ++m_SplashSerial;
         if( m_Splash.material == null )
         {
             m_Splash.material = new Material( m_Splash.shader );
@@ -466,12 +472,13 @@ public class DialogWnd : MonoBehaviour
         SetDialog( dialogdata ); // 设置当前的对话
         // 过渡的后半部分
         time = Time.realtimeSinceStartup;
-        while( Time.realtimeSinceStartup - time < 0.5f )
+        while( Time.realtimeSinceStartup - time < 0.5f && serial == m_SplashSerial )
         {
             m_Splash.alpha = 1-(Time.realtimeSinceStartup-time)/0.5f;
             yield return null;
         }
-        m_Splash.gameObject.SetActive( false );
+        if( serial == m_SplashSerial )
+            m_Splash.gameObject.SetActive( false );
     }
 
     // 显示下一句对话(通过点击遮罩/按钮或者长按等方式响应)
