@@ -57,14 +57,14 @@ public class EffectAttackerAnimation : EffectBase
             yield break;
         }
 
-        // Clamped to 1 because a non-looping clip never passes normalizedTime 1, so the wait below
-        // would never end.
+        // Clamped to 1 because a non-looping clip never passes normalizedTime 1; the wait below
+        // also ends once the clip stops playing.
         float end = m_EffectData.nParam[3] / 30.0f / m_Adventure.m_Model[anim].length;
         if (end > 1.0f)
         {
             end = 1.0f;
         }
-        while (m_Adventure.m_Model[anim].normalizedTime < end)
+        while (m_Adventure.m_Model[anim].normalizedTime < end && m_Adventure.m_Model.IsPlaying(anim))
         {
             yield return null;
         }
