@@ -146,6 +146,7 @@ public class EffectAttackerBlur : EffectBase
                 bone.transform.parent = go.transform;
                 bone.transform.position = mr.transform.position;
                 bone.transform.rotation = mr.transform.rotation;
+                bone.transform.localScale = mr.transform.lossyScale;
                 Mesh mesh = Instantiate(mr.GetComponent<MeshFilter>().mesh) as Mesh;
                 mesh.hideFlags = HideFlags.DontSave;
                 mesh.MarkDynamic();
