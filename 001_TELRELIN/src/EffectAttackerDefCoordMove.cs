@@ -17,6 +17,7 @@ public class EffectAttackerDefCoordMove : EffectBase
 
         if (ar == null || defender == null)
         {
+            m_Target = transform.position;
             Destroy(this);
             yield break;
         }
