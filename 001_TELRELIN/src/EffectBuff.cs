@@ -13,6 +13,8 @@ public class EffectBuff : EffectBase
     private UISprite m_DefIcon;
     private UISprite m_ArrowDef;
     private UILabel m_DefRound;
+    private bool m_AtkUp;
+    private bool m_DefUp;
     private ParticleSystem m_Heal;
     private ParticleSystem m_Poison;
     private ParticleSystem m_Seal;
@@ -147,7 +149,13 @@ public class EffectBuff : EffectBase
         else if(m_AtkRound!=null && u.Atk==0)
             Destroy(m_AtkRound.gameObject);
 
-        // An existing arrow is kept when the value changes sign, so it keeps its first direction.
+        // An existing arrow is replaced when the value changes sign, so it follows the current direction.
+        if(m_ArrowAtk != null && u.Atk != 0 && m_AtkUp != (u.Atk > 0))
+        {
+            Destroy(m_ArrowAtk.gameObject);
+            m_ArrowAtk = null;
+        }
+        m_AtkUp = u.Atk > 0;
         if(m_ArrowAtk == null && u.Atk>0)
             m_ArrowAtk = (UISprite)Instantiate(m_BattleWnd.m_CachedUpArrow);
         else if(m_ArrowAtk == null && u.Atk<0)
@@ -166,6 +174,12 @@ public class EffectBuff : EffectBase
         else if(m_DefRound!=null && u.Def==0)
             Destroy(m_DefRound.gameObject);
 
+        if(m_ArrowDef != null && u.Def != 0 && m_DefUp != (u.Def > 0))
+        {
+            Destroy(m_ArrowDef.gameObject);
+            m_ArrowDef = null;
+        }
+        m_DefUp = u.Def > 0;
         if(m_ArrowDef == null && u.Def>0)
             m_ArrowDef = (UISprite)Instantiate(m_BattleWnd.m_CachedUpArrow);
         else if(m_ArrowDef == null && u.Def<0)
