@@ -6,6 +6,7 @@ public class EffectDefenderScaleEx : EffectBase
     private Vector3 m_Origin;
     private Vector3 m_From;
     private Vector3 m_To;
+    private bool m_bHold;
 
     protected void Awake()
     {
@@ -44,6 +45,7 @@ public class EffectDefenderScaleEx : EffectBase
             // Past nParam[0] ms the model holds the target scale, which stays after this component
             // is gone.
             m_Adventure.m_Model.transform.localScale = m_To;
+            m_bHold = true;
             Destroy(this);
         }
         else
@@ -57,9 +59,9 @@ public class EffectDefenderScaleEx : EffectBase
         System.Collections.Generic.List<EffectBase> effectList = new System.Collections.Generic.List<EffectBase>();
         effectList.AddRange(m_Adventure.GetComponents<EffectDefenderScale>());
         effectList.AddRange(m_Adventure.GetComponents<EffectDefenderScaleEx>());
-        // The first listed component returns the origin scale; any other leaves its target as the
-        // base for the next.
-        if (effectList.Count <= 0 || effectList[0] == this)
+        // The first listed component returns the origin scale unless it has reached its hold; any
+        // other leaves its target as the base for the next.
+        if (!m_bHold && (effectList.Count <= 0 || effectList[0] == this))
             m_Adventure.m_Model.transform.localScale = m_Origin;
         else
             m_Adventure.m_Model.transform.localScale = m_To;
