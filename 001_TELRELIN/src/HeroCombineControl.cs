@@ -864,7 +864,7 @@ public class HeroCombineControl : BaseWnd
 				bonusParticle = bonusEffect.GetComponent<ParticleSystem>();
 			}
 			// The bonus effect is waited on only for its first 0.33 seconds.
-			while (bonusParticle.isPlaying && bonusParticle.time < 0.33f && this.m_Step == 2)
+			while (bonusParticle != null && bonusParticle.isPlaying && bonusParticle.time < 0.33f && this.m_Step == 2)
 			{
 				yield return null;
 			}
