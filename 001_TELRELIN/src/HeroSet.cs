@@ -471,7 +471,7 @@ public class HeroSet : MonoBehaviour
             if (!m_Mark && m_SelectNumber == 0)
             {
                 m_Mark = true;
-                if (base.enabled)
+                if (base.enabled && m_MarkMsg != null)
                     m_MarkMsg.text = string.Empty;
             }
         }
