@@ -230,8 +230,8 @@ public class IDSearchControll : BaseWnd
 			float fFactor = (Time.time - fStartTime)/m_MoveSpeed;
 			yield return new WaitForEndOfFrame();
 		}
-		// This sets the world position from a saved local position.
-		m_IDSearchMenu.transform.position = m_IDSearchMenuStartPos;
+		// This restores the saved local position.
+		m_IDSearchMenu.transform.localPosition = m_IDSearchMenuStartPos;
 		
 		MainScreenControll.g_Lock = false;
 		yield break;
