@@ -11,9 +11,9 @@ public class IconAnime : MonoBehaviour
     public float m_fAddScale = 1.2f;
 
     /// <summary>
-    /// The value is set again in Start; only the one in Start is used for timing.
+    /// The value is set in Start; only the one in Start is used for timing.
     /// </summary>
-    private float m_fStartTime = Time.time;
+    private float m_fStartTime;
     #endregion
     #region Unity Lifecycle
     void Start()
