@@ -942,7 +942,11 @@ public class ItemEatControl : BaseWnd {
             yield return null;
         }
 
-        StartCoroutine(Step2());
+        // Step2 is started here only when the stage was moved on by ItemEatFood. A Next button
+        // press starts Step2 itself and clears the button's function name.
+        if (m_Next.functionName == "Step2") {
+            StartCoroutine(Step2());
+        }
     }
 
     private IEnumerator Step2() {
@@ -970,7 +974,7 @@ public class ItemEatControl : BaseWnd {
             successType = 2;
         }
 
-        successType = m_SType;
+        m_SType = successType;
 
         string lightClosePath = string.Empty;
         string successPath = string.Empty;
