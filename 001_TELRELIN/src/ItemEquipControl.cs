@@ -306,12 +306,13 @@ public class ItemEquipControl : BaseWnd
 	}
 	
 	/// <summary>
-	/// Removal is sent as item 0 with type + 2; m_Type stays raised after this.
+	/// Removal is sent as item 0 with type + 2; m_Type is restored after this.
 	/// </summary>
 	void UnsetItem()
 	{
 		m_Type += 2;
 		Submit(0);
+		m_Type -= 2;
 	}
 
 	void Press(ItemSet nowItem)
