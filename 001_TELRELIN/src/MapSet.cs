@@ -17,7 +17,7 @@ public class MapSet : MonoBehaviour
 
     uint m_MapID = 0;
     /// <summary>
-    /// Nothing here assigns m_Activty, so Refresh always takes the SetData branch.
+    /// Set by SetActiveData so that Refresh redraws the tile as an event map.
     /// </summary>
     TELRELIN.Network.Protocols.GameClient.GameServer.DB_ACTIVITY_DATA m_Activty = null;
 
@@ -79,6 +79,7 @@ public class MapSet : MonoBehaviour
         }
 
         m_MapID = Activity.target;
+        m_Activty = Activity;
         m_MapName.text = Data.MapName;
 
         bool IsNewPoint = false;
