@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Singleton loading overlay; only one instance exists at a time, held in g_Instance until
+/// Singleton loading overlay; only one active instance exists at a time, held in g_Instance until
 /// DestroyNowLoading clears it.
 /// </summary>
 public class NowLoading : MonoBehaviour
@@ -32,6 +32,11 @@ public class NowLoading : MonoBehaviour
     /// <returns>Loading对象</returns>
     public static NowLoading CreateNowLoading(float maxTime, MonoBehaviour target)
     {
+        if (NowLoading.g_Instance != null && !NowLoading.g_Instance.gameObject.activeSelf)
+        {
+            NowLoading.g_Instance = null;
+        }
+
         if (NowLoading.g_Instance == null)
         {
             GameObject obj = GameObject.Instantiate(GData.dataLoadManager.LoadObject("THSGUIEx/Common/NowLoading")) as GameObject;
@@ -142,7 +147,10 @@ public class NowLoading : MonoBehaviour
         }
         
 		m_Target = null;
-        NowLoading.DestroyNowLoading();
+        if (NowLoading.g_Instance == this)
+            NowLoading.DestroyNowLoading();
+        else
+            GameObject.Destroy(gameObject);
         return true;
     }
 }
