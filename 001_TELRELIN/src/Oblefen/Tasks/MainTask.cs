@@ -236,8 +236,10 @@ namespace Oblefen.Tasks
                 GData.PlayerParams.m_Heros.Remove(pRecvHero.uniqID);
             }
 
-            // The equip-to-hero map is cleared and rebuilt only from the heroes in this message.
-            GData.PlayerParams.m_HeroItems.Clear();
+            // The equip-to-hero entries of the heroes in this message are dropped and rebuilt from
+            // this message; entries of other heroes are kept.
+            foreach (var key in GData.PlayerParams.m_HeroItems.Where(x => recvparam.heros.Any(h => h.uniqID == x.Value)).Select(x => x.Key).ToList())
+                GData.PlayerParams.m_HeroItems.Remove(key);
             DB_ITEM_DATA pEquipAttr = null;
             foreach (DB_HERO_DATA pRecvHero in recvparam.heros)
             {
@@ -245,9 +247,9 @@ namespace Oblefen.Tasks
 
                 // For Equip
                 if (pRecvHero.equip1 != 0)
-                    GData.PlayerParams.m_HeroItems.Add(pRecvHero.equip1, pRecvHero.uniqID);
+                    GData.PlayerParams.m_HeroItems[pRecvHero.equip1] = pRecvHero.uniqID;
                 if (pRecvHero.equip2 != 0)
-                    GData.PlayerParams.m_HeroItems.Add(pRecvHero.equip2, pRecvHero.uniqID);
+                    GData.PlayerParams.m_HeroItems[pRecvHero.equip2] = pRecvHero.uniqID;
 
                 // Equipment attributes are copied from the item cache only when items have already
                 // arrived; if heroes come first, M2C_Items fills these attributes in later.
@@ -492,7 +494,7 @@ namespace Oblefen.Tasks
             // In PVP the battle window is left through the ruins screen when the top of the window
             // stack is the PVP fight tip; otherwise a plain battle window is destroyed and the
             // next window on the stack is loaded.
-            if (GData.PlayerParams.m_PVP != null)
+            if (GData.PlayerParams.m_PVP != null && m_MainScreenControll.m_WndStack.Peek() is PVPFightTipControl)
             {
                 if (m_MainScreenControll.m_WndStack.Peek() is PVPFightTipControl)
                 {
