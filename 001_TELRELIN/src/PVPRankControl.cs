@@ -112,6 +112,7 @@ public class PVPRankControl : BaseWnd
         }
 
         m_Grid.DetachChildren();
+        m_AllBlocks.Clear();
         UnityEngine.Object original = Resources.Load("THSGUIEx/PVPWnd/PlayerData");
 
         // Rows are split into 10 groups by index modulo 10. Each group after the first and last
