@@ -163,6 +163,8 @@ public class PVPSet : MonoBehaviour
 
 			if (m_WinLose)
 			{
+				m_WinLose.gameObject.SetActive(true);
+
 				// When an attacker shows up several times, the last matching entry sets the
 				// sprite. A result other than 0 or 1 leaves the sprite as it was.
 				for (int i = 0; i < GData.PlayerParams.m_PVP.defend.Length; i++)
