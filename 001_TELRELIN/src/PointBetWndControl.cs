@@ -139,18 +139,19 @@ public class PointBetWndControl : BaseWnd
         }
         else if (result.cError == 1)
         {
-            // Errors 1 and 2 leave m_Step at WaitResponse, so the dialog's Back callback does
-            // nothing because Back requires ReadyBet or WaitConfirm.
+            // Errors 1 and 2 return to ReadyBet so the dialog's Back callback can close the window.
+            m_Step = PointBetWndControl.Step.ReadyBet;
             DialogTimeout();
         }
         else if (result.cError == 2)
         {
+            m_Step = PointBetWndControl.Step.ReadyBet;
             DialogOverTimes();
         }
         else if (result.cError == 3)
         {
             DialogPointNotEnough();
-            // Only the not-enough-points error returns to ReadyBet, so the player can bet again.
+            // The not-enough-points error returns to ReadyBet without closing, so the player can bet again.
             m_Step = PointBetWndControl.Step.ReadyBet;
         }
     }
