@@ -169,10 +169,32 @@ public class RaidBossInvitingControll : BaseWnd
         if (Datas.Count == m_Friends.Count)
         {
             m_OrderType.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(GData.PlayerParams.GetFriendOrderType()).pString;
+            HashSet<string> Ticked = new HashSet<string>();
+            foreach (CheckFriend Friend in m_Friends)
+            {
+                if (Friend != null && Friend.m_Friend != null && Friend.m_Check.gameObject.activeSelf)
+                {
+                    Ticked.Add(Friend.m_Friend.pFriendID);
+                }
+            }
+            DB_RAID_BOSS_DATA Boss;
+            bool HasBoss = GData.PlayerParams.m_RaidBosses.TryGetValue(GData.PlayerParams.m_pInviteId, out Boss);
             for (int i = 0; i < Datas.Count; ++i)
             {
                 m_Friends[i].SetData(Datas[i]);
+                bool Joined = false;
+                for (int j = 0; HasBoss && j < Boss.damage_records.Length; ++j)
+                {
+                    if (Boss.damage_records[j].invite == Datas[i].pFriendID)
+                    {
+                        Joined = true;
+                        break;
+                    }
+                }
+                m_Friends[i].SetCheckable(!Joined);
+                m_Friends[i].m_Check.gameObject.SetActive(Joined || Ticked.Contains(Datas[i].pFriendID));
             }
+            UpdateFriendNumber();
         }
     }
 
