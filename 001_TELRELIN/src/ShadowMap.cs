@@ -15,9 +15,9 @@ public class ShadowMap : MonoBehaviour
     {
         if (m_RT == null)
         {
-            // 16-bit colour with no depth buffer; point filtering keeps packed values from
+            // 16-bit colour with a 16-bit depth buffer; point filtering keeps packed values from
             // blending between texels.
-            m_RT = new RenderTexture(1024, 1024, 0, RenderTextureFormat.RGB565);
+            m_RT = new RenderTexture(1024, 1024, 16, RenderTextureFormat.RGB565);
             m_RT.wrapMode = TextureWrapMode.Clamp;
             m_RT.filterMode = FilterMode.Point;
             m_RT.Create();
