@@ -219,7 +219,7 @@ public class SkillOrderSet : MonoBehaviour
 			NGUITools.SetLayer(go, GData.m_CameraForeground.gameObject.layer);
 			pars.Add(Instantiate(go.GetComponent<ParticleSystem>()) as ParticleSystem);
 			pars[pars.Count - 1].transform.parent = g_Runes[0].transform.parent;
-			pars[pars.Count - 1].transform.position = g_Pos[ar.targets[i]] + Vector3.back * 10;
+			pars[pars.Count - 1].transform.localPosition = g_Pos[ar.targets[i]] + Vector3.back * 10;
 		}
 		
 		float time = Time.realtimeSinceStartup;
