@@ -336,8 +336,11 @@ namespace TELRELIN.NetworkTasks
                 global::GData.PostMessage(TaskType.NetworkTask, MessageHandle_Reconnect, m_MapConnectionMsg);
                 // This acts on the current net. If MessageHandle_Reconnect replaces the endpoint,
                 // the new one is wired with OnConnect only.
-                this.net.Connected -= OnConnect;
-                this.net.Connected += OnReconnect;
+                if (this.net != null)
+                {
+                    this.net.Connected -= OnConnect;
+                    this.net.Connected += OnReconnect;
+                }
             }
 
             // ローディング表示
