@@ -172,16 +172,28 @@ public class TownMapControl : BaseWnd
 			m_MainScreenControll.SetOnClick();
 			break;
 		case "ExploreWnd":
-			GoExploreWnd();
+			if (!MainScreenControll.g_Lock)
+			{
+				GoExploreWnd();
+			}
 			break;
 		case "FriendWnd":
-			GoNextWnd(FriendWndControll.Create());
+			if (!MainScreenControll.g_Lock)
+			{
+				GoNextWnd(FriendWndControll.Create());
+			}
 			break;
 		case "PVPWnd":
-			GoNextWnd(PVPWndControl.Create());
+			if (!MainScreenControll.g_Lock)
+			{
+				GoNextWnd(PVPWndControl.Create());
+			}
 			break;
 		case "RankWnd":
-			GoNextWnd(RankWndControl.Create());
+			if (!MainScreenControll.g_Lock)
+			{
+				GoNextWnd(RankWndControl.Create());
+			}
 			break;
 		}
 	}
