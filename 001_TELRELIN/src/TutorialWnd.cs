@@ -2137,6 +2137,9 @@ public class TutorialWnd : MonoBehaviour
             MainScreenControll.g_Instance.LoadNextWnd(w);
             MainScreenControll.g_Instance.StackClear();
         }
+
+        GData.PlayerParams.m_Heros = heros;
+        GData.PlayerParams.m_Team = team;
     }
     void OpenCombineTip()
     {
