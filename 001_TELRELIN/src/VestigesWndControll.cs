@@ -371,6 +371,7 @@ public class VestigesWndControll : BaseWnd
         // Activity is checked again because it may have ended since the button was shown.
         if (activity == null || !activity.IsActive(GData.ServerTime))
         {
+            MainScreenControll.g_Lock = false;
             return;
         }
 
