@@ -121,6 +121,9 @@ public class WorldBossAwardSet : MonoBehaviour
             }
         }
 
+        for (int i = 0; i < nCount; i++)
+            m_AwardPic[i].gameObject.SetActive(true);
+
         // 显示卡片
         if (nCount < AWARD_COUNT)
         {
