@@ -1274,7 +1274,10 @@ public class BattleAI : C
         // that selects nothing is rejected.
         for (int i = 0; i < m_ElementResult.elements.Length && i < 12; i++)
             if (m_ElementResult.elements[i] != 0 && (order & (1 << i)) != 0)
+            {
                 elements.Add(m_ElementResult.elements[i]);
+                m_ElementResult.elements[i] = 0;
+            }
         if (elements.Count == 0)
             return false;
         m_ElementBalls.AddRange(elements);
