@@ -72,6 +72,10 @@ namespace TELRELIN.Coroutine
             // coroutine added in this pass first runs on the next pass.
             foreach (KeyValuePair<UInt32, Coroutine> pair in new SortedDictionary<uint, Coroutine>(m_Dict))
             {
+                if (!m_Dict.ContainsKey(pair.Key))
+                {
+                    continue;
+                }
                 m_uCurrentCoroutine = pair.Key;
                 try
                 {
@@ -80,8 +84,9 @@ namespace TELRELIN.Coroutine
                         m_Dict.Remove(pair.Key);
                     }
                 }
-                catch
+                catch (Exception e)
                 {
+                    UnityEngine.Debug.LogException(e);
                     m_Dict.Remove(pair.Key);
                 }
             }
