@@ -133,7 +133,7 @@ namespace TELRELIN.Debug.Loggers
 
       private string CreateFormat( string format, params object[] args )
       {
-         for( int i = 0; i < args.Length; i++ ) format = format.Replace( "{" + i.ToString() + "}", args[i].ToString() );
+         for( int i = 0; i < args.Length; i++ ) format = format.Replace( "{" + i.ToString() + "}", Convert.ToString( args[i] ) );
 
          return format;
       }
