@@ -179,26 +179,26 @@ namespace TELRELIN.GameData
                 SortedList<uint, _MDIALOGDATA_> dialogs = new SortedList<uint, _MDIALOGDATA_>();
                 for (int i = 0; i < WitchFeelingDialog.Count; i++)
                 {
-                    // Groups whose threshold is below cLevel are collected into levelRange, but
-                    // the random pick below ranges over every affection scene, not just this list.
+                    // Groups whose threshold is below cLevel are collected into levelRange, and
+                    // the random pick below ranges over this list only.
                     if (WitchFeelingDialog.ElementAt(i).Value < cLevel)
                     {
                         levelRange.Add(WitchFeelingDialog.ElementAt(i).Key);
                     }
                 }
                 //选取一段对话
-                int random = Utility.GetRandomInt(WitchFeelingDialog.Count);
+                int random = Utility.GetRandomInt(levelRange.Count);
                 // This guards against a random value at or past the count, which includes the case
-                // of an empty table where the count is 0.
-                if (random < WitchFeelingDialog.Count)
+                // of an empty list where the count is 0.
+                if (random < levelRange.Count)
                 {
-                    if (WitchDialog.ContainsKey(WitchFeelingDialog.ElementAt(random).Key))
+                    if (WitchDialog.ContainsKey(levelRange[random]))
                     {                        
-                        for (int i = 0; i < WitchDialog[WitchFeelingDialog.ElementAt(random).Key].Count; i++)
+                        for (int i = 0; i < WitchDialog[levelRange[random]].Count; i++)
                         {
                             // The lines are copied into a new list, so callers can change the
                             // result without touching the shared table.
-                            dialogs.Add(WitchDialog[WitchFeelingDialog.ElementAt(random).Key].ElementAt(i).Key, WitchDialog[WitchFeelingDialog.ElementAt(random).Key].ElementAt(i).Value);
+                            dialogs.Add(WitchDialog[levelRange[random]].ElementAt(i).Key, WitchDialog[levelRange[random]].ElementAt(i).Value);
                         }                        
                         return dialogs;
                     }
@@ -217,14 +217,14 @@ namespace TELRELIN.GameData
                     }
                 }
                 //选取一段对话
-                int random = Utility.GetRandomInt(MaidFeelingDialog.Count);
-                if (random < MaidFeelingDialog.Count)
+                int random = Utility.GetRandomInt(levelRange.Count);
+                if (random < levelRange.Count)
                 {
-                    if (MaidDialog.ContainsKey(MaidFeelingDialog.ElementAt(random).Key))
+                    if (MaidDialog.ContainsKey(levelRange[random]))
                     {                        
-                        for (int i = 0; i < MaidDialog[MaidFeelingDialog.ElementAt(random).Key].Count; i++)
+                        for (int i = 0; i < MaidDialog[levelRange[random]].Count; i++)
                         {
-                            dialogs.Add(MaidDialog[MaidFeelingDialog.ElementAt(random).Key].ElementAt(i).Key, MaidDialog[MaidFeelingDialog.ElementAt(random).Key].ElementAt(i).Value);
+                            dialogs.Add(MaidDialog[levelRange[random]].ElementAt(i).Key, MaidDialog[levelRange[random]].ElementAt(i).Value);
                         }                       
                         return dialogs;
                     }
