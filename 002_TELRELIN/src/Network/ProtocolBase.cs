@@ -213,12 +213,11 @@ namespace TELRELIN.Network
         }
         public static string ArrayToString(float[] values, int start, int count)
         {
-            // Floats are printed in decimal with the current culture. Where the culture uses a
-            // comma as decimal separator, the extra comma splits the value and the text can no
-            // longer be parsed back.
+            // Floats are printed in decimal with the invariant culture, so the decimal separator
+            // is always a point and never splits the value.
             var result = "[";
             for (int i = start; i < values.Length && i < start + count; ++i)
-                result = result + values[i].ToString() + ",";
+                result = result + values[i].ToString(CultureInfo.InvariantCulture) + ",";
             return result + "]";
         }
         public static string ArrayToString(double[] values)
@@ -229,7 +228,7 @@ namespace TELRELIN.Network
         {
             var result = "[";
             for (int i = start; i < values.Length && i < start + count; ++i)
-                result = result + values[i].ToString() + ",";
+                result = result + values[i].ToString(CultureInfo.InvariantCulture) + ",";
             return result + "]";
         }
         public static string ArrayToString(string[] values)
@@ -307,9 +306,8 @@ namespace TELRELIN.Network
             if (ind < 1)
                 return false;
 
-            // This parses with the current culture, mirroring the culture-dependent output in
-            // ArrayToString.
-            if (!float.TryParse(p.Substring(0, ind), out value))
+            // This parses with the invariant culture, mirroring the output in ArrayToString.
+            if (!float.TryParse(p.Substring(0, ind), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 return false;
 
             p = p.Substring(ind + 1);
@@ -324,7 +322,7 @@ namespace TELRELIN.Network
             if (ind < 1)
                 return false;
 
-            if (!double.TryParse(p.Substring(0, ind), out value))
+            if (!double.TryParse(p.Substring(0, ind), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 return false;
 
             p = p.Substring(ind + 1);
@@ -516,6 +514,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 // Bools are parsed as hex integers, and any nonzero value is true.
                 if (!ParseLong(ref p, ref temp))
                     return false;
@@ -554,6 +554,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 string temp = string.Empty;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseString(ref p, ref temp))
                     return false;
                 list.Add(temp);
@@ -585,6 +587,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 float temp = 0.0f;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseFloat(ref p, ref temp))
                     return false;
                 list.Add(temp);
@@ -616,6 +620,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 double temp = 0.0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseDouble(ref p, ref temp))
                     return false;
                 list.Add(temp);
@@ -649,6 +655,8 @@ namespace TELRELIN.Network
                 long temp = 0;
                 // Byte values go through a long and are cut to the low 8 bits without checking
                 // range.
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((byte)temp);
@@ -679,6 +687,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((sbyte)temp);
@@ -710,6 +720,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((ushort)temp);
@@ -740,6 +752,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((short)temp);
@@ -771,6 +785,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((uint)temp);
@@ -802,6 +818,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add((int)temp);
@@ -834,6 +852,8 @@ namespace TELRELIN.Network
             {
                 ulong temp = 0;
                 // ulong elements use ParseULong so that values above long.MaxValue parse.
+                if (p[0] == '}')
+                    return false;
                 if (!ParseULong(ref p, ref temp))
                     return false;
                 list.Add(temp);
@@ -865,6 +885,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 long temp = 0;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseLong(ref p, ref temp))
                     return false;
                 list.Add(temp);
@@ -901,6 +923,8 @@ namespace TELRELIN.Network
             while (p != string.Empty && p[0] != ']')
             {
                 T temp;
+                if (p[0] == '}')
+                    return false;
                 if (!ParseProtocol<T>(ref p, out temp))
                     return false;
                 list.Add(temp);
