@@ -447,7 +447,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			}
 			get {
 				// The rebuild check reads the itemdata field directly, not the ItemData property.
-				if( attr == null || !itemdata.Valid ) 
+				if( attr == null || itemdata == null || !itemdata.Valid ) 
 				{
 					attr = GetAttr(ItemData, Level);
 				}
