@@ -1071,11 +1071,11 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             if (m_APTime == DateTime.MinValue)
                 m_APTime = new DateTime(ap);
-            int used = (int)(now - m_APTime).TotalSeconds;
+            double used = (now - m_APTime).TotalSeconds;
             // The cap is applied before the division so the result never exceeds MAX_AP, however
             // long ago the base time was.
             if (used >= MAX_AP * AP_INTERVAL) return MAX_AP;
-            return used / AP_INTERVAL;
+            return (int)used / AP_INTERVAL;
         }
 
         /// <summary>
@@ -1088,7 +1088,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             if (m_APTime == DateTime.MinValue)
                 m_APTime = new DateTime(ap);
-            int used = (int)(now - m_APTime).TotalSeconds;
+            double used = (now - m_APTime).TotalSeconds;
             // When already full, the base time is first rebased to exactly the cap. This stops
             // unused time beyond the cap from covering a spend. For example, when full with add =
             // -1, the base becomes now - 5400 + 1800 = now - 3600, which leaves GetAP at 2 and
@@ -1109,8 +1109,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             if (m_APTime == DateTime.MinValue)
                 m_APTime = new DateTime(ap);
-            int used = (int)(now - m_APTime).TotalSeconds;
-            if (used >= MAX_AP * AP_INTERVAL) return 0;
+            double elapsed = (now - m_APTime).TotalSeconds;
+            if (elapsed >= MAX_AP * AP_INTERVAL) return 0;
+            int used = (int)elapsed;
             // On an exact interval boundary the modulo is 0, but a whole interval is still needed.
             // At 3600 or 0 elapsed seconds this returns 1800 rather than 0, so 0 keeps meaning
             // full.
