@@ -128,9 +128,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret += ArrayToString(drop_heros) + ",";
             ret += ArrayToString(drop_items) + ",";
             ret += ArrayToString(uPec) + ",";
-            ret += "{" + resources.ToString() + "},";
+            ret += "{" + resources + "},";
             ret += ArrayToString(map) + ",";
-            ret += "{" + point_record.ToString() + "},";
+            ret += "{" + point_record + "},";
             ret += ArrayToString((ProtocolBase[])UpdateHeros) + ",";
             ret += HeroExp.ToString("x") + ",";
             ret += ArrayToString((ProtocolBase[])RaidBoss) + ",";
