@@ -524,6 +524,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
         TELRELIN.GameData._HERODATA_ herodata;
         TELRELIN.GameData._ATTRIBDATA_ attr;
+        byte attrLevel;
         TELRELIN.GameData._ATTRIBDATA_ equip1Attr;
         TELRELIN.GameData._ATTRIBDATA_ equip2Attr;
         TELRELIN.GameData._MAGICDATA_ magicdata;
@@ -670,10 +671,12 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             get
             {
-                // This only checks herodata.Valid and not whether the cached HeroData field has
-                // been filled, so the stats are rebuilt whenever the hero record changes validity.
-                if (attr == null || !herodata.Valid)
+                // The stats are rebuilt when the level changes or the hero record is not valid.
+                if (attr == null || attrLevel != level || !HeroData.Valid)
+                {
                     attr = GetAttr(HeroData, level);
+                    attrLevel = level;
+                }
 
                 // The stored base stats are kept apart from the equipment bonus; the equipment is
                 // added fresh on every read, and Clamp runs on the total.
@@ -682,6 +685,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             set
             {
                 attr = value;
+                attrLevel = level;
             }
         }
 
@@ -999,8 +1003,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 
         public DB_HERO_DATA Clone()
         {
-            // The constructor gives the copy a fresh Explore record and empty equipment stats and
-            // skill caches; only the stored fields are copied across.
+            // The constructor gives the copy empty equipment stats and skill caches; the stored
+            // fields and the exploration record are copied across.
             DB_HERO_DATA c = new DB_HERO_DATA();
             c.uniqID = this.uniqID;
             c.playerID = this.playerID;
@@ -1012,6 +1016,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             c.flag = this.flag;
             c.equip1 = this.equip1;
             c.equip2 = this.equip2;
+            c.Explore.ExploreID = this.Explore.ExploreID;
+            c.Explore.Award = (uint[])this.Explore.Award.Clone();
+            c.Explore.EndTime = this.Explore.EndTime;
             return c;
         }
     }	
