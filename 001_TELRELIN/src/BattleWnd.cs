@@ -2407,11 +2407,14 @@ public class BattleWnd : BaseWnd
 			injurePar = injureGO.GetComponent<ParticleSystem>();
 		}
 		startTime = Time.time;
-		while (injurePar.isPlaying && Time.time - startTime < 1.5f)
+		while (injurePar != null && injurePar.isPlaying && Time.time - startTime < 1.5f)
 		{
 			yield return null;
 		}
-		injurePar.Pause();
+		if (injurePar != null)
+		{
+			injurePar.Pause();
+		}
 		this.m_YOULOSE[2].transform.localPosition += new Vector3(0f, -80f, 0f);
 		this.m_YOULOSE[2].transform.localRotation = Quaternion.Euler(0f, 0f, 330f);
 		yield return new WaitForSeconds(1f);
