@@ -425,6 +425,8 @@ public class EffectParticleDefCoordMove : EffectBase
         // immediately.
         if (ar == null || defender == null)
         {
+            if (m_CreateParticle != null && m_CreateParticle.GetParticleSystem() != null)
+                m_Target = m_CreateParticle.GetParticleSystem().transform.position;
             Destroy(this);
             yield break;
         }

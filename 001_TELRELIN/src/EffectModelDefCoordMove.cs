@@ -20,6 +20,8 @@ public class EffectModelDefCoordMove : EffectBase
 		
 		if (ar == null || defender == null)
 		{
+			if (m_CreateModel != null && m_CreateModel.GetModel() != null)
+				m_Target = m_CreateModel.GetModel().transform.position;
 			Destroy(this);
 			yield break;
 		}
