@@ -82,8 +82,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         }
 
         /// <summary>
-        /// Integers are written in hex but fRate uses the default ToString. This means its text
-        /// depends on the current culture's decimal separator.
+        /// Integers are written in hex but fRate in decimal with the invariant culture, as
+        /// ParseFloat reads it.
         /// </summary>
         public override string DefaultToString()
         {
@@ -93,7 +93,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             s += ArrayToString(Adventurers) + ",";
             s += lStartTime.ToString("x") + ",";
             s += lEndTime.ToString("x") + ",";
-            s += fRate.ToString() + ",";
+            s += fRate.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             return s;
         }
 

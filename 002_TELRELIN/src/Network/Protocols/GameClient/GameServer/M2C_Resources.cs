@@ -66,8 +66,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         }
 
         /// <summary>
-        /// Integers are written in hex, but energy is written in decimal with the current culture's
-        /// format. For example, level 10 and energy 2.5 give "a,...,2.5,".
+        /// Integers are written in hex, but energy is written in decimal with the invariant culture.
+        /// For example, level 10 and energy 2.5 give "a,...,2.5,".
         /// </summary>
         public override string DefaultToString()
         {
@@ -77,9 +77,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             buff += exp.ToString("x") + ",";
             buff += money.ToString("x") + ",";
             buff += reputation.ToString("x") + ",";
-            // energy uses no hex format because it is a float. In a culture whose decimal
-            // separator is a comma, this output contains an extra comma.
-            buff += energy.ToString() + ",";
+            // energy uses no hex format because it is a float.
+            buff += energy.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
             buff += ticket.ToString("x") + ",";
             return buff;
         }
