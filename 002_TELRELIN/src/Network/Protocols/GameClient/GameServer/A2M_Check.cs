@@ -896,7 +896,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
            	strParse = strParse + cError.ToString("x") + ",";
 			strParse = strParse + lAwardPoint.ToString("x") + ",";
 			// Nested messages are wrapped in braces so ParseProtocol can find where they end.
-			strParse = strParse + "{" + points.ToString() + "},";
+			strParse = strParse + "{" + points + "},";
             return strParse;
         }
 

@@ -60,7 +60,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 str = "{" + str + "},";
             // login_id is written in hexadecimal.
             str += login_id.ToString("x") + ",";
-            str += "{" + notify_token.ToString() + "},";
+            str += "{" + notify_token + "},";
             return str;
         }
 

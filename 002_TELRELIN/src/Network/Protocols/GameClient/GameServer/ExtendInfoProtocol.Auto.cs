@@ -89,9 +89,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             
             if (Out != string.Empty)
                 Out = "{" + Out + "},";
-            // Throws if point is still null, as it is by default, so a reply built locally needs
-            // point set before it is printed.
-            Out += "{" + point.ToString() + "},";
+            // A point still null, as it is by default, is printed as "{}".
+            Out += "{" + point + "},";
             // limit is printed in hex; for example 20 prints as "14,".
             Out += limit.ToString("x" )+ ",";
             
@@ -271,8 +270,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             
             if (Out != string.Empty)
                 Out = "{" + Out + "},";
-            // This throws when point is null, which is its default value.
-            Out += "{" + point.ToString() + "},";
+            // A point still null, its default value, is printed as "{}".
+            Out += "{" + point + "},";
             // limit is written in hex, for example 20 becomes "14,".
             Out += limit.ToString("x" )+ ",";
             
@@ -446,8 +445,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             
             if (Out != string.Empty)
                 Out = "{" + Out + "},";
-            // This throws when point is null, which is its default value.
-            Out += "{" + point.ToString() + "},";
+            // A point still null, its default value, is printed as "{}".
+            Out += "{" + point + "},";
             Out += limit.ToString("x" )+ ",";
             
             return Out;

@@ -76,7 +76,7 @@ public class A2M_UpdataActivityAward: ProtocolBase
 		if (str != string.Empty)
             str = "{" + str + "},";
 		
-		str = str +  "{" + activityAwardData.ToString() + "},";
+		str = str +  "{" + activityAwardData + "},";
 		
 		return str;
 	}
@@ -175,7 +175,7 @@ public class A2M_UpdataAdventurer: ProtocolBase
 		if (str != string.Empty)
             str = "{" + str + "},";
 		
-		str = str +  "{" + adventurerData.ToString() + "},";
+		str = str +  "{" + adventurerData + "},";
 		
 		return str;
 	}
@@ -268,7 +268,7 @@ public class A2M_UpdataDrawUp: ProtocolBase
 		if (str != string.Empty)
             str = "{" + str + "},";
 		
-		str = str +  "{" + drawupData.ToString() + "},";
+		str = str +  "{" + drawupData + "},";
 		
 		return str;
 	}

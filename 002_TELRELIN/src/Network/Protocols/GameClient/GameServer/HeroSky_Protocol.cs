@@ -971,7 +971,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			pre = pre + cType.ToString("x") + ",";			
 			pre = pre + cServant.ToString("x") + ",";			
 			pre = pre + ProtocolBase.ArrayToString(NightFeeling) + ",";			
-			pre = pre + "{" + ResourcesData.ToString() + "},";			
+			pre = pre + "{" + ResourcesData + "},";			
 			pre = pre + pMessage + ",";			
 			pre = pre + lCreateTime.ToString("x") + ",";			
 			pre = pre + cPointBetTimes.ToString("x") + ",";			

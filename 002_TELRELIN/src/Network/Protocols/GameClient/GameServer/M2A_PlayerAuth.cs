@@ -65,8 +65,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			s = s + login_id.ToString("x") + ",";
 			s = s + EndPointID.ToString("x") + ",";
 			// The token's text is wrapped in braces, the form ParseProtocol reads back. A null
-			// notify_token throws here.
-			s = s + "{" + notify_token.ToString() + "},";
+			// notify_token is printed as "{}".
+			s = s + "{" + notify_token + "},";
 			return s;
 		}
 		public override bool DefaultParse(ref String p)
@@ -156,10 +156,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			s += is_succeeded  ? "1," : "0,";
 			s = s + login_id.ToString("x") + ",";
 			s = s + EndPointID.ToString("x") + ",";
-			// Calling ToString on a null playerDBData or notify_token throws, so both need to be
-			// set before this message is printed.
-			s = s + "{" + playerDBData.ToString() + "},";
-			s = s + "{" + notify_token.ToString() + "},";
+			// A null playerDBData or notify_token is printed as "{}".
+			s = s + "{" + playerDBData + "},";
+			s = s + "{" + notify_token + "},";
 			return s;
 		}
 		public override bool DefaultParse(ref String p)

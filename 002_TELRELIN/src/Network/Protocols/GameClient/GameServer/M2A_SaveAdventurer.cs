@@ -67,7 +67,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             string s = base.DefaultToString();
             if (s != string.Empty) s = "{" + s + "},";
-            s += "{" + adventurerData.ToString() + "},";
+            s += "{" + adventurerData + "},";
             return s;
         }
 

@@ -73,8 +73,8 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             string s = base.DefaultToString();
             if (s != string.Empty) s = "{" + s + "},";
-            s += "{" + resources.ToString() + "},";
-            s += "{" + points.ToString() + "},";
+            s += "{" + resources + "},";
+            s += "{" + points + "},";
             return s;
         }
 

@@ -63,7 +63,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         {
             string s = base.DefaultToString();
             if (s != string.Empty) s = "{" + s + "},";
-            s += "{" + SelfData.ToString() + "},";
+            s += "{" + SelfData + "},";
             return s;
         }
 

@@ -86,7 +86,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             if (ret != string.Empty)
                 ret = "{" + ret + "}," ;
             
-            ret += "{" + Eater.ToString() + "},";
+            ret += "{" + Eater + "},";
             ret += ProtocolBase.ArrayToString(MaterialItems) + ",";
 			ret += ProtocolBase.ArrayToString(MaterialHeros) + ",";
 			// Numbers are written in hex, so a Money of 255 appears as "ff,".

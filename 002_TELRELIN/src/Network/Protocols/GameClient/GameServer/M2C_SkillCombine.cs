@@ -77,7 +77,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             if (ret != string.Empty)
                 ret = "{" + ret + "}," ;
             
-            ret += "{" + lEaterData.ToString() + "},";
+            ret += "{" + lEaterData + "},";
             ret += lSacrificeID.ToString("x") + ",";
             // The flag is written as "1" or "0" instead of True/False, and ParseBool reads it back
             // from that form.

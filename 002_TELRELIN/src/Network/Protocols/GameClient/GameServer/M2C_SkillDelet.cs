@@ -67,7 +67,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 ret = "{" + ret + "}," ;
             
             // The nested data is wrapped in braces so that ParseProtocol can find its boundaries.
-            ret += "{" + lEaterData.ToString() + "},";
+            ret += "{" + lEaterData + "},";
             return ret;
         }
 

@@ -1367,9 +1367,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 text = "{" + text + "}" + ",";
             }
             text = text + this.ticket.ToString("x") + ",";
-            // This throws if points is still null, for example on a freshly constructed message
-            // that was never unpacked or parsed.
-            text = text + "{" + this.points.ToString() + "},";
+            // A points still null, as on a freshly constructed message that was never unpacked or
+            // parsed, is printed as "{}".
+            text = text + "{" + this.points + "},";
             return text;
         }
 
