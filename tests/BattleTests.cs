@@ -172,11 +172,15 @@ public class BattleTests
         }
     }
 
+    // A quest battle quit after the arena has been opened once (its PVP data loaded) still leaves the battle screen.
     [Fact]
     public void QuittingTheBattleFromItsMenuGivesNoReward()
     {
         using (var game = Game.AtMainScreen())
         {
+            game.Tap("Vestiges");
+            game.Tap("m_PVPButton");
+            Assert.True(game.Until(() => game.Label("m_BattleCount") == "10/10"), game.Screen);
             BattleWnd wnd = Sortie(game, "Windy Hill");
             game.Click("Menu");
             Assert.Equal("Windy Hill", game.Label("m_PointName"));

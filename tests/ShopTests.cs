@@ -131,6 +131,14 @@ public class ShopTests
             Assert.InRange(points, 70 - 2 + 2, 70 - 2 + ALL_DEFINE.PointBetMaxAward4Times(1));
             Assert.Equal("4", game.Label("m_ReminderBetTimes"));
             Assert.Equal("Bet 10 crystals", game.Label("m_BetCost"));
+            // Bets made meanwhile on another device have used up the limit: the server refuses, and the
+            // dialog's OK closes the window.
+            object record = game.Record;
+            lock (game.Server) record.GetType().GetField("PointBetTimes").SetValue(record, (byte)5);
+            Assert.True(game.Until(() => { UICamera.Touch(Program.FindActive("m_BetCost")); return Program.FindActive("OK") != null; }, 2000), game.Screen);
+            Assert.Equal("You can bet only 5 times.", Dialog(game));
+            Answer(game, "OK");
+            Assert.True(game.Until(() => Program.FindActive("m_BetCost") == null && Program.FindActive("m_PointBet") != null), game.Screen);
         }
     }
 
