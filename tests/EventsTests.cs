@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
@@ -58,8 +59,8 @@ public class EventsTests
         }
     }
 
-    // Ruins > raid boss: the boss this player found; friends are asked to help (one asked stays ticked), and
-    // Alice's boss is listed.
+    // Ruins > raid boss: the boss this player found; friends are asked to help (the one ticked is asked, though
+    // a new sort order moved its row, and stays ticked), and Alice's boss is listed.
     [Fact]
     public void RaidBossInvitesFriendsAndListsTheirBosses()
     {
@@ -71,19 +72,44 @@ public class EventsTests
             Assert.True(game.Until(() => game.Label("m_DetailOwner") == "Ko"), game.Screen);
             Assert.Equal("605/605", game.Label("m_DetailHP"));
             game.Tap("m_Inviting");
+            game.Tap("Order");
+            game.Tap("m_LVSprite");   // by leader level, highest first: Bruno (5), then Alice (4)
+            Assert.Equal("Bruno", game.Label("m_FriendName"));
             game.Tap("Touch");
+            game.Tap("Order");
+            game.Tap("m_LVSprite");   // the same key again: lowest first, so Alice takes the top row
+            Assert.True(game.Until(() => game.Label("m_FriendName") == "Alice"), game.Screen);
             game.Click("Inviting");
             Assert.True(game.Until(() => Program.FindActive("OK") != null), game.Screen);
             Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
+            object record = game.Record;
+            lock (game.Server)
+                Assert.Equal("friend1", Assert.Single(((Dictionary<string, DB_RAID_BOSS_DATA>)record.GetType().GetField("RaidBosses").GetValue(record))[GData.PlayerParams.m_pInviteId].damage_records).invite);
             game.Click("OK");
             game.Tap("Back");
             game.Tap("m_Inviting");
-            game.Tap("Touch");
+            game.Tap("Touch#2");   // Bruno's row, asked: its tick stays
             Assert.Equal("Asked 1/2", game.Label("m_FriendNumber"));
             game.Tap("Back");
             game.Tap("m_Invited");
             Assert.True(game.Until(() => game.Label("m_HP") == "HP:410/610"), game.Screen);
             Assert.Equal("1/2", game.Label("m_FriendNumber"));
+        }
+    }
+
+    // Ruins open while the raid boss event ends: its button, still shown, does nothing, and the tabs still work.
+    [Fact]
+    public void RaidBossButtonAfterTheEventEndedKeepsTheTabsWorking()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            game.Frames(60);   // the events arrive just after login
+            game.Tap("Vestiges");
+            Assert.True(game.Until(() => !Program.Busy() && !MainScreenControll.g_Lock), game.Screen);
+            GData.PlayerParams.GetRaidBossActivity().lEndTime = GData.ServerTime.Ticks;
+            game.Tap("m_ButtonRaidBoss");
+            game.Tap("Town");
+            Assert.True(game.Until(() => Program.FindActive("ExploreWnd") != null), game.Screen);
         }
     }
 

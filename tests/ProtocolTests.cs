@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols.GameClient.GameServer;
 using Xunit;
@@ -29,6 +31,18 @@ public class ProtocolTests
         Assert.Equal("Friend", f.pFriendName);
         Assert.Equal(1001u, f.Leader.heroID);
         Assert.Equal(2999, Assert.Single(got.HeroBook).feeling);
+    }
+
+    // A string starting with '}' is written raw, so its text can't be read back: parsing it stops and fails.
+    [Fact]
+    public void StringArrayTextStartingWithABraceFailsToParse()
+    {
+        string text = ProtocolBase.ArrayToString(new[] { "}a" });
+        string[] values = null;
+        Task<bool> parse = Task.Run(() => ProtocolBase.ParseArray(text, out values));
+        Assert.True(parse.Wait(TimeSpan.FromSeconds(2)), "parsing " + text + " did not finish");
+        Assert.False(parse.Result);
+        Assert.Empty(values);
     }
 
     [Fact]
