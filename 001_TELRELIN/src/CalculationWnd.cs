@@ -680,7 +680,7 @@ public class CalculationWnd : BaseWnd
             Protocol.invite_leader = GData.PlayerParams.m_lLeader;
             Protocol.invite_level = GData.PlayerParams.m_cLevel;
             
-            GData.PostMessage(TaskType.NetworkTask, 20006, Protocol);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, Protocol);
 
             OnPress(true);
         }

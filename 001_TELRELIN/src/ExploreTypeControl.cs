@@ -60,7 +60,7 @@ public class ExploreTypeControl : BaseWnd {
 
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag p = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             p.add = (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, p);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, p);
 
             GData.PlayerParams.m_uFlag |= (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE;
         }

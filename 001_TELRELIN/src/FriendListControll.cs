@@ -111,7 +111,7 @@ public class FriendListControll : BaseWnd
 		{
 			C2M_UpdateFriendNumber send = new C2M_UpdateFriendNumber();
 			send.lFriendNumber = maxid;
-			GData.PostMessage(TaskType.NetworkTask, 20006, send);
+			GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, send);
 		}
         m_FriendNumber.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(309).pString, GData.PlayerParams.m_Friends.Count, GData.PlayerParams.GetFriendLimit());
 	}

@@ -41,7 +41,7 @@ public class FriendWndControll : BaseWnd
 			TutorialWnd.CreateTutorialWnd(7u);
 			C2M_ModifyFlag msg = new C2M_ModifyFlag();
 			msg.add = 16u;
-			GData.PostMessage(TaskType.NetworkTask, 20006, msg);
+			GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, msg);
 			// Set locally as well so the check holds before the server replies.
 			GData.PlayerParams.m_uFlag |= 16u;
 		}

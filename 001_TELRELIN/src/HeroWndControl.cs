@@ -154,7 +154,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(11);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x2000;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, Send);
             GData.PlayerParams.m_uFlag |= 0x2000;
         }
         Leave(Wnd);
@@ -177,7 +177,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(12);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x0400;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, Send);
             GData.PlayerParams.m_uFlag |= 0x0400;
         }
 
@@ -201,7 +201,7 @@ public class HeroWndControl : BaseWnd
             TutorialWnd.CreateTutorialWnd(13);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
             Send.add = 0x0200;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, Send);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, Send);
             GData.PlayerParams.m_uFlag |= 0x0200;
         }
 

@@ -76,14 +76,14 @@ public class ItemWndControl : BaseWnd {
 		//------------------------------------------------------------------------------教學過場
 		bool FirstLogin = ((GData.PlayerParams.m_uFlag & 1) != 0);
 		// The tutorial is shown only once: the check for bit 16384 is followed by setting that bit
-		// both on the server (message 20006) and locally, so a second visit does not show it again
+		// both on the server (MessageHandle_SendPacketBackground) and locally, so a second visit does not show it again
 		// before the server answers.
 		if (GData.PlayerParams.GetItemList().Count > 1 && GData.g_bTutorial && FirstLogin && (GData.PlayerParams.m_uFlag & 16384) == 0) {
 			TutorialWnd.CreateTutorialWnd(15);
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 16384;
 			GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask,
-				20006,
+				TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground,
 				pak);
 			// The local flag is updated at once, not on a server reply, so repeat clicks in the
 			// same session see the bit as already set.
@@ -115,7 +115,7 @@ public class ItemWndControl : BaseWnd {
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 131072;
 			GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask,
-				20006,
+				TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground,
 				pak);
 			GData.PlayerParams.m_uFlag = GData.PlayerParams.m_uFlag | 131072;
 
@@ -148,7 +148,7 @@ public class ItemWndControl : BaseWnd {
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 262144;
 			GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask,
-				20006,
+				TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground,
 				pak);
 			GData.PlayerParams.m_uFlag = GData.PlayerParams.m_uFlag | 262144;
 
@@ -169,7 +169,7 @@ public class ItemWndControl : BaseWnd {
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 128;
 			GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask,
-				20006,
+				TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground,
 				pak);
 			GData.PlayerParams.m_uFlag = GData.PlayerParams.m_uFlag | 128;
 

@@ -20,7 +20,7 @@ public class LibraryWndControll : BaseWnd
 
             C2M_ModifyFlag info = new C2M_ModifyFlag();
             info.add = 65536u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, info);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, info);
             GData.PlayerParams.m_uFlag |= 65536u;
         }
     }

@@ -202,7 +202,7 @@ public class MainScreenControll : MonoBehaviour
         // it. If it is never cleared, the menu stays frozen.
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
             StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = VestigesWndControll.Create();
@@ -216,7 +216,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(2);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 2u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 2u;
         }
 
@@ -263,7 +263,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = HeroWndControl.Create();
@@ -273,7 +273,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(3);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 4u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 4u;
         }
 
@@ -317,7 +317,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ItemWndControl.Create();
@@ -327,7 +327,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(4);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 64u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 64u;
         }
 
@@ -370,7 +370,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = DrawWndControl.Create();
@@ -380,7 +380,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(9);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 2048u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 2048u;
         }
 
@@ -423,7 +423,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ShopWndControll.Create();
@@ -433,7 +433,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(5);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 8u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 8u;
         }
 
@@ -476,7 +476,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = SetWndControll.Create();
@@ -486,7 +486,7 @@ public class MainScreenControll : MonoBehaviour
             TutorialWnd.CreateTutorialWnd(6);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
             _ModifyFlag.add = 32u;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _ModifyFlag);
+            GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, _ModifyFlag);
             GData.PlayerParams.m_uFlag |= 32u;
         }
 
@@ -529,7 +529,7 @@ public class MainScreenControll : MonoBehaviour
         }
         g_Lock = true;
         //network check party lock
-        GData.PostMessage(TaskType.NetworkTask, 20006, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
+        GData.PostMessage(TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_SendPacketBackground, new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_Nothing());
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = TownMapControl.Create();

@@ -73,7 +73,7 @@ public class PartyEdit : BaseWnd
             TutorialWnd.CreateTutorialWnd(10);
             C2M_ModifyFlag _Modify = new C2M_ModifyFlag();
             _Modify.add = 32768;
-            GData.PostMessage(TaskType.NetworkTask, 20006, _Modify);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, _Modify);
             GData.PlayerParams.m_uFlag |= 32768;
         }
     }

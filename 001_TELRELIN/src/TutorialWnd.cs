@@ -872,7 +872,7 @@ public class TutorialWnd : MonoBehaviour
                 //设置新手引导完成
                 C2M_Tutorial pro = new C2M_Tutorial();
                 pro.name = m_Tutorials[m_Index].pName;
-                GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, pro);
+                GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, pro);
             }
             UpdateData();
         }

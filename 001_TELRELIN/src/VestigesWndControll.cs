@@ -256,7 +256,7 @@ public class VestigesWndControll : BaseWnd
             TutorialWnd.CreateTutorialWnd(19);
             C2M_ModifyFlag packetModify = new C2M_ModifyFlag();
             packetModify.add = 4096;
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 20006, packetModify);
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketBackground, packetModify);
             GData.PlayerParams.m_uFlag |= 4096;
         }
         else
