@@ -153,7 +153,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 		if (networktask.ConnectStatus==ConnectStatus.Connected) {
 			C2A_NameRepeat send=new C2A_NameRepeat();
 			send.pName=m_CreateName.text;
-			GData.PostMessage(TaskType.NetworkTask,20005,send);
+			GData.PostMessage(TaskType.NetworkTask,NetworkTask.MessageHandle_SendPacketAccount,send);
 		}
 	}
 
@@ -389,7 +389,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 			send.cServant=(byte)(m_SelectServant+1);
 			send.pAccount=GData.g_pAccount;
 			send.uVersion=2557752265u;
-			GData.PostMessage(TaskType.NetworkTask,20005,send);
+			GData.PostMessage(TaskType.NetworkTask,NetworkTask.MessageHandle_SendPacketAccount,send);
 		}
 	}
 }

@@ -151,7 +151,7 @@ namespace Oblefen.Tasks
                 GData.PostMessage(TaskType.NetworkTask, 20002, null);
                 yield break;
             }
-            GData.PostMessage(TaskType.NetworkTask, 20005, new CMD_Disconnect());
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketAccount, new CMD_Disconnect());
             while (GData.m_PatcherMainObject != null && GData.m_PatcherMainObject.m_LoadSettingThread != null && GData.m_PatcherMainObject.m_LoadSettingThread.IsAlive)
             {
                 yield return null;
@@ -257,7 +257,7 @@ namespace Oblefen.Tasks
 
         /// <summary>
         /// Connects to the title server with a 15 second timeout and waits for the connection
-        /// outcome. On Connected it posts C2A_Login as message 20005. When the patcher reports
+        /// outcome. On Connected it posts C2A_Login as MessageHandle_SendPacketAccount. When the patcher reports
         /// maintenance, string 252 becomes the timeout message.
         /// </summary>
         public static IEnumerator C2A_Login(MonoBehaviour target)
@@ -287,7 +287,7 @@ namespace Oblefen.Tasks
             C2A_Login send = new C2A_Login();
             send.pAccount = GData.g_pAccount;
             send.uVersion = 2557752265u;
-            GData.PostMessage(TaskType.NetworkTask, 20005, send);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketAccount, send);
             yield break;
         }
 
