@@ -141,7 +141,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 		if (p!=null && p.m_nIsMaintain!=0) {
 			NowLoading.g_Instance.m_TimeoutMsg=_STRINGDATA_.GetData(252).pString;
 		}
-		GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP,TitleControll.m_ConnectionData.wPort,15.0f));
+		GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_Reconnect, new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP,TitleControll.m_ConnectionData.wPort,15.0f));
 		NetworkTask networktask=GData.GetTask(TaskType.NetworkTask) as NetworkTask;
 		// This waits for any terminal status. Only Connected sends the request, and other outcomes
 		// are left to the loading window and network task.
@@ -369,7 +369,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 
 	public System.Collections.IEnumerator CreateCharacterEnd() {
 		NowLoading.CreateNowLoading(15.0f,GData.gameMainObject);
-		GData.PostMessage(TaskType.NetworkTask, 20001, 
+		GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_Reconnect, 
 			new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP,TitleControll.m_ConnectionData.wPort,15.0f));
 		PatcherMainObject PatcherObject=GData.m_PatcherMainObject;
 		if (PatcherObject!=null && PatcherObject.m_nIsMaintain!=0) {

@@ -160,7 +160,7 @@ namespace Oblefen.Tasks
             // Kept in a static so it survives after this coroutine ends; OnAddTask and a failed
             // map login clear it.
             NetworkTask.m_MapConnectionMsg = new MessageObject_ConnectServer(protocol.pIP, protocol.wPort, 3f);
-            GData.PostMessage(TaskType.NetworkTask, 20001, NetworkTask.m_MapConnectionMsg);
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_Reconnect, NetworkTask.m_MapConnectionMsg);
             NetworkTask nettask = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
             while (nettask.ConnectStatus != ConnectStatus.Connected && nettask.ConnectStatus != ConnectStatus.FailedConnect && nettask.ConnectStatus != ConnectStatus.DisConnected)
             {
@@ -274,7 +274,7 @@ namespace Oblefen.Tasks
             {
                 NowLoading.g_Instance.m_TimeoutMsg = _GAMEDATA_<uint, _STRINGDATA_>.GetData(252u).pString;
             }
-            GData.PostMessage(TaskType.NetworkTask, 20001, new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP, TitleControll.m_ConnectionData.wPort, 15f));
+            GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_Reconnect, new MessageObject_ConnectServer(TitleControll.m_ConnectionData.pIP, TitleControll.m_ConnectionData.wPort, 15f));
             NetworkTask nettask = (NetworkTask)GData.GetTask(TaskType.NetworkTask);
             while (nettask.ConnectStatus != ConnectStatus.Connected && nettask.ConnectStatus != ConnectStatus.FailedConnect && nettask.ConnectStatus != ConnectStatus.DisConnected)
             {
