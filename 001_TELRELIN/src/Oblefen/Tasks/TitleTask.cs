@@ -139,7 +139,7 @@ namespace Oblefen.Tasks
         }
 
         /// <summary>
-        /// Port 0 means no map server, so 20002 is posted to NetworkTask and the routine ends.
+        /// Port 0 means no map server, so MessageHandle_ResetConnect is posted to NetworkTask and the routine ends.
         /// Otherwise it drops the current connection, waits for the patcher settings thread to
         /// finish, connects, and waits until the state is Connected, FailedConnect or DisConnected.
         /// C2M_MapLogin is sent only on Connected; on failure the routine just ends.
@@ -148,7 +148,7 @@ namespace Oblefen.Tasks
         {
             if (protocol.wPort == 0u)
             {
-                GData.PostMessage(TaskType.NetworkTask, 20002, null);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_ResetConnect, null);
                 yield break;
             }
             GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketAccount, new CMD_Disconnect());
@@ -185,7 +185,7 @@ namespace Oblefen.Tasks
         /// <summary>
         /// On success, if no MainTask exists yet, SendLogin runs as the callback of a MarkSwitching
         /// transition; otherwise it runs immediately. On failure the stored map connection is
-        /// dropped and 20002 is posted.
+        /// dropped and MessageHandle_ResetConnect is posted.
         /// </summary>
         public static void M2C_ResponseMapLogin(M2C_MapLogin protocol)
         {
@@ -203,7 +203,7 @@ namespace Oblefen.Tasks
             else
             {
                 NetworkTask.m_MapConnectionMsg = null;
-                GData.PostMessage(TaskType.NetworkTask, 20002, null);
+                GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_ResetConnect, null);
             }
         }
 
