@@ -100,7 +100,7 @@ public class NowLoading : MonoBehaviour
         {
             gameObject.SetActive(false);
             CommonAskWnd.CreateCommonAskWnd(string.Empty, this.m_TimeoutMsg, Tip, Tip);
-            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, 0x4E24, new object());
+            GData.PostMessage(TELRELIN.Tasks.Base.TaskType.NetworkTask, TELRELIN.NetworkTasks.NetworkTask.MessageHandle_ReconnectTimeout, new object());
         }
 
         // Dots light one per m_PointRunSpeed after a first delay; once all three are lit the cycle
