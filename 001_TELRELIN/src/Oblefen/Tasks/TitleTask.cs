@@ -12,7 +12,7 @@ using TELRELIN.Network;
 namespace Oblefen.Tasks
 {
     /// <summary>
-    /// Title-screen task. Handles message 20000, which carries a ProtocolBase in Param, and 20001,
+    /// Title-screen task. Handles Message_Protocol, which carries a ProtocolBase in Param, and 20001,
     /// which leaves character creation.
     /// </summary>
     public class TitleTask : Task
@@ -46,9 +46,9 @@ namespace Oblefen.Tasks
         {
             switch (msg.ID)
             {
-                case 20000:
+                case Message_Protocol:
                     {
-                        // For 20000, Param must be a ProtocolBase, or this cast throws.
+                        // For Message_Protocol, Param must be a ProtocolBase, or this cast throws.
                         ProtocolBase protocolBase = (ProtocolBase)msg.Param;
                         switch (protocolBase.ID)
                         {
