@@ -105,7 +105,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 			SetPage(1);
 		}
 		else {
-			GData.PostMessage(TaskType.TitleTask,20001,null);
+			GData.PostMessage(TaskType.TitleTask,Oblefen.Tasks.TitleTask.Message_ExitCreateCharacter,null);
 		}
 	}
 

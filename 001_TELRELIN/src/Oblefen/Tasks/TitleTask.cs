@@ -12,7 +12,7 @@ using TELRELIN.Network;
 namespace Oblefen.Tasks
 {
     /// <summary>
-    /// Title-screen task. Handles Message_Protocol, which carries a ProtocolBase in Param, and 20001,
+    /// Title-screen task. Handles Message_Protocol, which carries a ProtocolBase in Param, and Message_ExitCreateCharacter,
     /// which leaves character creation.
     /// </summary>
     public class TitleTask : Task
@@ -129,7 +129,7 @@ namespace Oblefen.Tasks
                         break;
                     }
                 // Destroys the creation window with the old title and shows a new title screen.
-                case 20001:
+                case Message_ExitCreateCharacter:
                     UnityEngine.Object.Destroy(this.m_CreateCharacterControll.gameObject);
                     UnityEngine.Object.Destroy(this.m_TitleControll.gameObject);
                     this.ShowTitle();
