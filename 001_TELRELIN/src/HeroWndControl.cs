@@ -147,7 +147,7 @@ public class HeroWndControl : BaseWnd
         Wnd.gameObject.SetActive(false);
         // Each tutorial shows once. It needs bit 0x1 and more than one hero. The bit is set
         // locally and sent to the server, so it never shows again.
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & 0x1) != 0);
+        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
             && HaveBorn && (GData.PlayerParams.m_uFlag & 0x2000) == 0)
         {
@@ -170,7 +170,7 @@ public class HeroWndControl : BaseWnd
         MainScreenControll.g_Lock = true;
         HeroSellControl Wnd = HeroSellControl.Create();
         Wnd.gameObject.SetActive(false);
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & 0x1) != 0);
+        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
             && HaveBorn && (GData.PlayerParams.m_uFlag & 0x0400) == 0)
         {
@@ -194,7 +194,7 @@ public class HeroWndControl : BaseWnd
         MainScreenControll.g_Lock = true;
         HeroListControl Wnd = HeroListControl.Create();
         Wnd.gameObject.SetActive(false);
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & 0x1) != 0);
+        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
             && HaveBorn && (GData.PlayerParams.m_uFlag & 0x0200) == 0)
         {

@@ -55,9 +55,9 @@ public class MainScreenControll : MonoBehaviour
     {
         GData.ReleaseTask(TaskType.TitleTask);
 
-        // Bit 1 of m_uFlag marks the first tutorial as done. Until it is set, only that tutorial
+        // FLAG_TUTORIAL in m_uFlag marks the first tutorial as done. Until it is set, only that tutorial
         // is created.
-        if ((GData.PlayerParams.m_uFlag & 1u) == 0)
+        if ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0)
         {
             TutorialWnd.CreateTutorialWnd(1);
         }
@@ -210,7 +210,7 @@ public class MainScreenControll : MonoBehaviour
         // Per-screen tutorials run only after bit 1 (the first tutorial) is set. Each screen owns
         // one flag bit: Vestiges 2, Hero 4, Item 64, Shop 8, Set 32, Draw 2048. The bit is set
         // locally and sent to the server, so the tutorial shows once.
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 2u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(2);
@@ -267,7 +267,7 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = HeroWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 4u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(3);
@@ -321,7 +321,7 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ItemWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 64u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(4);
@@ -374,7 +374,7 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = DrawWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 2048u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(9);
@@ -427,7 +427,7 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ShopWndControll.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 8u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(5);
@@ -480,7 +480,7 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = SetWndControll.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & 1u) == 0);
+        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
         if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 32u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(6);

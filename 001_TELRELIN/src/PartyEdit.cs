@@ -64,7 +64,7 @@ public class PartyEdit : BaseWnd
 
     protected override void Start()
     {
-        bool _Flag = (GData.PlayerParams.m_uFlag & 1u) != 0;
+        bool _Flag = (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0;
 
         // The tutorial is shown once. The flag bit is set locally and also posted to the server,
         // so this check fails on the next Start.
