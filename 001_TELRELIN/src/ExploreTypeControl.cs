@@ -53,8 +53,8 @@ public class ExploreTypeControl : BaseWnd {
     {
         // The tutorial is shown once: the flag is set on the server and also locally, so reopening
         // does not show it again.
-        bool IsExpore = (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0;
-        if (GData.g_bTutorial && IsExpore && (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE) == 0)
+        bool tutorialDone = (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0;
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL_EXPLORE) == 0)
         {
             TutorialWnd.CreateTutorialWnd(8);
 

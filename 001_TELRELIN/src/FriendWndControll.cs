@@ -34,8 +34,8 @@ public class FriendWndControll : BaseWnd
 		// The tutorial window is shown once: bit 1 must be set and bit 16 still clear, and bit 16
 		// is then set both locally and on the server so reopening does not show it again.
 		bool bTuts = GData.g_bTutorial;
-		bool bNewbie = (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) > 0;
-		if (bTuts && bNewbie && 
+		bool tutorialDone = (GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) > 0;
+		if (bTuts && tutorialDone && 
 			(GData.PlayerParams.m_uFlag & 16u) == 0)
 		{
 			TutorialWnd.CreateTutorialWnd(7u);

@@ -147,9 +147,9 @@ public class HeroWndControl : BaseWnd
         Wnd.gameObject.SetActive(false);
         // Each tutorial shows once. It needs bit 0x1 and more than one hero. The bit is set
         // locally and sent to the server, so it never shows again.
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
+        bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
-            && HaveBorn && (GData.PlayerParams.m_uFlag & 0x2000) == 0)
+            && tutorialDone && (GData.PlayerParams.m_uFlag & 0x2000) == 0)
         {
             TutorialWnd.CreateTutorialWnd(11);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
@@ -170,9 +170,9 @@ public class HeroWndControl : BaseWnd
         MainScreenControll.g_Lock = true;
         HeroSellControl Wnd = HeroSellControl.Create();
         Wnd.gameObject.SetActive(false);
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
+        bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
-            && HaveBorn && (GData.PlayerParams.m_uFlag & 0x0400) == 0)
+            && tutorialDone && (GData.PlayerParams.m_uFlag & 0x0400) == 0)
         {
             TutorialWnd.CreateTutorialWnd(12);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();
@@ -194,9 +194,9 @@ public class HeroWndControl : BaseWnd
         MainScreenControll.g_Lock = true;
         HeroListControl Wnd = HeroListControl.Create();
         Wnd.gameObject.SetActive(false);
-        bool HaveBorn = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
+        bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
         if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial
-            && HaveBorn && (GData.PlayerParams.m_uFlag & 0x0200) == 0)
+            && tutorialDone && (GData.PlayerParams.m_uFlag & 0x0200) == 0)
         {
             TutorialWnd.CreateTutorialWnd(13);
             C2M_ModifyFlag Send = new C2M_ModifyFlag();

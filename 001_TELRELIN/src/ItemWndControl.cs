@@ -74,11 +74,11 @@ public class ItemWndControl : BaseWnd {
 		ItemListControl itemList = ItemListControl.Create();
 		itemList.gameObject.SetActive(false);
 		//------------------------------------------------------------------------------教學過場
-		bool FirstLogin = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
+		bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
 		// The tutorial is shown only once: the check for bit 16384 is followed by setting that bit
 		// both on the server (MessageHandle_SendPacketBackground) and locally, so a second visit does not show it again
 		// before the server answers.
-		if (GData.PlayerParams.GetItemList().Count > 1 && GData.g_bTutorial && FirstLogin && (GData.PlayerParams.m_uFlag & 16384) == 0) {
+		if (GData.PlayerParams.GetItemList().Count > 1 && GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 16384) == 0) {
 			TutorialWnd.CreateTutorialWnd(15);
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 16384;
@@ -109,8 +109,8 @@ public class ItemWndControl : BaseWnd {
 				CanCombine = true;
 			}
 		}
-		bool FirstLogin = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
-		if (CanCombine && GData.g_bTutorial && FirstLogin && (GData.PlayerParams.m_uFlag & 131072) == 0) {
+		bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
+		if (CanCombine && GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 131072) == 0) {
 			TutorialWnd.CreateTutorialWnd(17);
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 131072;
@@ -142,8 +142,8 @@ public class ItemWndControl : BaseWnd {
 				}
 			}
 		}
-		bool FirstLogin = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
-		if (CanUp && GData.g_bTutorial && FirstLogin && (GData.PlayerParams.m_uFlag & 262144) == 0) {
+		bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
+		if (CanUp && GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 262144) == 0) {
 			TutorialWnd.CreateTutorialWnd(18);
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 262144;
@@ -163,8 +163,8 @@ public class ItemWndControl : BaseWnd {
 		ItemSellControl itemSell = ItemSellControl.Create();
 		itemSell.gameObject.SetActive(false);
 		//------------------------------------------------------------------------------教學過場
-		bool FirstLogin = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
-		if (GData.PlayerParams.GetItemList().Count > 1 && GData.g_bTutorial && FirstLogin && (GData.PlayerParams.m_uFlag & 128) == 0) {
+		bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0);
+		if (GData.PlayerParams.GetItemList().Count > 1 && GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 128) == 0) {
 			TutorialWnd.CreateTutorialWnd(16);
 			TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag pak = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
 			pak.add = 128;

@@ -11,10 +11,10 @@ public class LibraryWndControll : BaseWnd
     {
         // Bit 1 of the player flag must already be set, so this tutorial only runs for players who
         // have passed the earlier step.
-        bool IsPassedOnce = (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0;
+        bool tutorialDone = (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0;
         // Bit 65536 marks this tutorial as shown; it is set locally right after the server request
         // so a reopened window does not show it again before the server replies.
-        if (GData.g_bTutorial && IsPassedOnce && (GData.PlayerParams.m_uFlag & 65536u) == 0)
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 65536u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(14);
 

@@ -64,11 +64,11 @@ public class PartyEdit : BaseWnd
 
     protected override void Start()
     {
-        bool _Flag = (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0;
+        bool tutorialDone = (GData.PlayerParams.m_uFlag & (uint)TELRELIN._FlagDefine.FLAG_TUTORIAL) != 0;
 
         // The tutorial is shown once. The flag bit is set locally and also posted to the server,
         // so this check fails on the next Start.
-        if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial && _Flag && (GData.PlayerParams.m_uFlag & 32768u) == 0)
+        if (GData.PlayerParams.GetHeroList().Count > 1 && GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 32768u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(10);
             C2M_ModifyFlag _Modify = new C2M_ModifyFlag();

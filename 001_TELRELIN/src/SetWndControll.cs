@@ -32,8 +32,8 @@ public class SetWndControll : BaseWnd
     //第一次进入设置界面执行教学Start
     protected override void Start()
     {
-        bool bSignNewPlayer = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && bSignNewPlayer && (GData.PlayerParams.m_uFlag & 0x00000020) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 0x00000020) == 0)
         {
             TutorialWnd.CreateTutorialWnd(6);
             C2M_ModifyFlag flag = new C2M_ModifyFlag();

@@ -250,8 +250,8 @@ public class VestigesWndControll : BaseWnd
 
         // The tutorial shows only once: flag bit 4096 is set locally and on the server, and this
         // click then stays on this screen instead of leaving.
-        bool IsHelpFlag = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
-        if (GData.g_bTutorial && IsHelpFlag && (GData.PlayerParams.m_uFlag & 4096) == 0)
+        bool tutorialDone = ((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) != 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 4096) == 0)
         {
             TutorialWnd.CreateTutorialWnd(19);
             C2M_ModifyFlag packetModify = new C2M_ModifyFlag();
