@@ -388,7 +388,7 @@ public  class CreateCharacterControll:MonoBehaviour {
 			send.cType=(byte)(m_SelectType+1);
 			send.cServant=(byte)(m_SelectServant+1);
 			send.pAccount=GData.g_pAccount;
-			send.uVersion=2557752265u;
+			send.uVersion=(uint)TELRELIN.Network.ProtocolID.Version;
 			GData.PostMessage(TaskType.NetworkTask,NetworkTask.MessageHandle_SendPacketAccount,send);
 		}
 	}

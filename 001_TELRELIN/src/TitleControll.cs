@@ -314,7 +314,7 @@ public class TitleControll : MonoBehaviour
 			
 			send.pName = m_CreateName.text;
 			send.pAccount = GData.g_pAccount;
-			send.uVersion = 2557752265u;
+			send.uVersion = (uint)TELRELIN.Network.ProtocolID.Version;
 			
 			GData.PostMessage(TaskType.NetworkTask, NetworkTaskMessage.SendMessage, send);
 		}
@@ -388,7 +388,7 @@ public class TitleControll : MonoBehaviour
 			
 			send.Account = protocol.Account;
 			send.ContinueID = protocol.ContinueID;
-			send.Version = 2557752265u;
+			send.Version = (uint)TELRELIN.Network.ProtocolID.Version;
 
 			GData.PostMessage(TaskType.NetworkTask, NetworkTaskMessage.SendMessage, send);
 		}

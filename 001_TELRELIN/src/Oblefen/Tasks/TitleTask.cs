@@ -234,7 +234,7 @@ namespace Oblefen.Tasks
             // Compares the hex text of the protocol constant, the same value sent as
             // C2A_Login.uVersion, with the patcher's version. A mismatch shows string 208, and
             // both buttons call OnProtocolVersionOK.
-            if (GData.m_PatcherMainObject != null && 2557752265u.ToString("x") != GData.m_PatcherMainObject.m_ProtocolVersion)
+            if (GData.m_PatcherMainObject != null && ((uint)ProtocolID.Version).ToString("x") != GData.m_PatcherMainObject.m_ProtocolVersion)
             {
                 CommonAskWnd.CreateCommonAskWnd(_GAMEDATA_<uint, _STRINGDATA_>.GetData(1022u).pString, _GAMEDATA_<uint, _STRINGDATA_>.GetData(208u).pString, new CommonAskWnd.Func(this.OnProtocolVersionOK), new CommonAskWnd.Func(this.OnProtocolVersionOK));
             }
@@ -286,7 +286,7 @@ namespace Oblefen.Tasks
             }
             C2A_Login send = new C2A_Login();
             send.pAccount = GData.g_pAccount;
-            send.uVersion = 2557752265u;
+            send.uVersion = (uint)ProtocolID.Version;
             GData.PostMessage(TaskType.NetworkTask, NetworkTask.MessageHandle_SendPacketAccount, send);
             yield break;
         }
