@@ -90,7 +90,7 @@ public class LoginSignControl : BaseWnd
 		else
 		{
 			this.m_Browse = true;
-			if (!GData.PlayerParams.m_AwardRecords.TryGetValue(22, out this.m_Record))
+			if (!GData.PlayerParams.m_AwardRecords.TryGetValue((byte)TELRELIN.Network.Protocols.GameClient.GameServer.DB_AWARD_RECORD.AWARD_TYPE.LOGIN_SIGN, out this.m_Record))
 			{
 				this.Leave(null);
 				return;
