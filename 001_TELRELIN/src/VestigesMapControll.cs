@@ -296,7 +296,7 @@ public class VestigesMapControll : BaseWnd
             {
                 // Only activity types 1 and 4 are listed. Type 1 must also be active at server
                 // time, and every entry needs map data for its target.
-                if (Activities[i].type != 1 && Activities[i].type != 4) { continue; }
+                if (Activities[i].type != 1 && Activities[i].type != (byte)TELRELIN._ActivityType._WORLDBOSS) { continue; }
 
                 if (Activities[i].type == 1 && !Activities[i].IsActive(GData.ServerTime)) { continue; }
 
@@ -312,7 +312,7 @@ public class VestigesMapControll : BaseWnd
 
                 // Type 4 entries open the world boss window; all other entries open the point
                 // window.
-                if (Activities[i].type == 4)
+                if (Activities[i].type == (byte)TELRELIN._ActivityType._WORLDBOSS)
                 {
                     Set.m_ClickFunc = WorldBossClick;
                 }
