@@ -80,7 +80,7 @@ public class PointBetWndControl : BaseWnd
         get
         {
             byte betTimes = GData.PlayerParams.m_cPointBetTimes;
-            return 5 - betTimes;
+            return ALL_DEFINE.MAX_POINT_BET_TIMES - betTimes;
         }
     }
 
@@ -409,7 +409,7 @@ public class PointBetWndControl : BaseWnd
 
     private void DialogOverTimes()
     {
-        string message = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(STR_PATTERN_ERROR_BET_TIMES).pString, (byte)5);
+        string message = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(STR_PATTERN_ERROR_BET_TIMES).pString, ALL_DEFINE.MAX_POINT_BET_TIMES);
         CommonAskWnd.CreateCommonAskWnd(string.Empty, message, new CommonAskWnd.Func(BackAtCommonAskCallback), new CommonAskWnd.Func(BackAtCommonAskCallback));
     }
 
