@@ -140,7 +140,7 @@ public class DrawWndControl : BaseWnd
                 delegate()
                 {
                     MarkSwitching.CreateSwitching(
-                        new MarkSwitching.Switch(NightTalk2), true);
+                        new MarkSwitching.Switch(OpenNightWnd), true);
 
                     return true;
                 },
@@ -155,7 +155,7 @@ public class DrawWndControl : BaseWnd
         }
     }
 
-    void NightTalk2()
+    void OpenNightWnd()
     {
         NightWnd.CreateNightWnd(4);
     }

@@ -205,7 +205,7 @@ public class ExploreTypeControl : BaseWnd {
                 GameData._GAMEDATA_ < uint, GameData._STRINGDATA_>.GetData(1023).pString,
                 new CommonAskWnd.Func(() =>
                 {
-                    MarkSwitching.CreateSwitching(new MarkSwitching.Switch(NightTalk2),true);
+                    MarkSwitching.CreateSwitching(new MarkSwitching.Switch(OpenNightWnd),true);
                     return true;
                 }),
                 new CommonAskWnd.Func(() =>
@@ -216,7 +216,7 @@ public class ExploreTypeControl : BaseWnd {
         }
     }
 
-    private void NightTalk2()
+    private void OpenNightWnd()
     {
         NightWnd.CreateNightWnd(6);
     }

@@ -180,7 +180,7 @@ public class FriendWndControll : BaseWnd
 			CommonAskWnd.CreateCommonYesNoWnd(
 				GameData._GAMEDATA_<uint, _STRINGDATA_>.GetData(1023).pString,
 				delegate{
-					MarkSwitching.CreateSwitching(NightTalk2, true);
+					MarkSwitching.CreateSwitching(OpenNightWnd, true);
 					return true;
 				},
 				delegate{
@@ -192,7 +192,7 @@ public class FriendWndControll : BaseWnd
 		}
 	}
 	
-	private void NightTalk2()
+	private void OpenNightWnd()
 	{
 		NightWnd.CreateNightWnd(2);
 	}

@@ -227,12 +227,12 @@ public class HeroWndControl : BaseWnd
         if (MainScreenControll.g_Lock)
             return;
         MainScreenControll.g_Lock = true;
-        // Asks yes or no. Yes starts the switch to NightTalk2, and No releases the lock.
+        // Asks yes or no. Yes starts the switch to OpenNightWnd, and No releases the lock.
         if (GData.g_bNight)
         {
             CommonAskWnd.CreateCommonYesNoWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1023).pString, delegate()
             {
-                MarkSwitching.CreateSwitching(NightTalk2, true);
+                MarkSwitching.CreateSwitching(OpenNightWnd, true);
                 return true;
             }, delegate()
             {
@@ -243,7 +243,7 @@ public class HeroWndControl : BaseWnd
     }
 
     // 夜談2
-    private void NightTalk2()
+    private void OpenNightWnd()
     {
         NightWnd.CreateNightWnd(1);
     }

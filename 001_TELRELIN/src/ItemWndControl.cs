@@ -185,7 +185,7 @@ public class ItemWndControl : BaseWnd {
 			// Nothing happens and the lock stays set when it is not night; the button is only
 			// shown at night (see OpenEffect).
 			CommonAskWnd.CreateCommonYesNoWnd(TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(1023).pString, delegate() {
-				MarkSwitching.CreateSwitching(new MarkSwitching.Switch(NightTalk2), true);
+				MarkSwitching.CreateSwitching(new MarkSwitching.Switch(OpenNightWnd), true);
 				return true;
 			},
 					delegate() {
@@ -194,7 +194,7 @@ public class ItemWndControl : BaseWnd {
 					});
 		}
 	}
-	void NightTalk2() {
+	void OpenNightWnd() {
 		NightWnd.CreateNightWnd(3);
 	}
 	void OnTimeout() {
