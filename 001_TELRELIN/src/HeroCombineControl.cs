@@ -485,9 +485,9 @@ public class HeroCombineControl : BaseWnd
 		this.m_NextExp = 0L;
 		this.m_IsExceed = false;
 		this.m_ExceedLevel = 0;
-		int num = 0;
+		int copies = 0;
 		// nParam[0] of price entry 101 is used as the highest limit-break count.
-		uint num2 = (uint)TELRELIN.GameData._GAMEDATA_<uint, _PRICEDATA_>.GetData(101u).nParam[0];
+		uint maxExceed = (uint)TELRELIN.GameData._GAMEDATA_<uint, _PRICEDATA_>.GetData(101u).nParam[0];
 		using (List<DB_HERO_DATA>.Enumerator enumerator = this.m_SelectHeros.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -496,35 +496,35 @@ public class HeroCombineControl : BaseWnd
 				this.m_GetExp += current.GetCombineExp(this.m_Eater.HeroData.Element);
 				// Only copies of the same hero count toward limit break, and only while the target
 				// is still under the highest break count.
-				if ((long)((ulong)this.m_Eater.exceed) < (long)((ulong)num2) && (long)current.heroID == (long)this.m_Eater.heroID)
+				if ((long)((ulong)this.m_Eater.exceed) < (long)((ulong)maxExceed) && (long)current.heroID == (long)this.m_Eater.heroID)
 				{
-					num++;
+					copies++;
 				}
 			}
 		}
-		if (num > 0)
+		if (copies > 0)
 		{
 			this.m_IsExceed = true;
 			// The raised cap goes up by 5 per copy: current limit + 5 * copies. For example, limit
 			// 50 with 2 copies gives 60. When the copies would reach or pass the highest break
 			// count, the cap becomes (Rank + 1) * 10 + 5 * max instead.
-			this.m_ExceedLevel = (int)(((ulong)this.m_Eater.exceed + (ulong)((long)num) < (ulong)num2) ? ((ulong)((long)this.m_Eater.GetLevelLimit()) + (ulong)((long)num) * 5uL) : ((ulong)(this.m_Eater.HeroData.Rank + 1) * 10uL + (ulong)num2 * 5uL));
+			this.m_ExceedLevel = (int)(((ulong)this.m_Eater.exceed + (ulong)((long)copies) < (ulong)maxExceed) ? ((ulong)((long)this.m_Eater.GetLevelLimit()) + (ulong)((long)copies) * 5uL) : ((ulong)(this.m_Eater.HeroData.Rank + 1) * 10uL + (ulong)maxExceed * 5uL));
 		}
 		// Experience thresholds are the table value scaled by Rank. The bars show progress within
 		// the current level: from GetExp(level) * Rank to GetExp(level + 1) * Rank.
 		long exp = _EXPDATA_.g_HeroExp.GetExp(this.m_Eater.level) * (long)((ulong)this.m_Eater.HeroData.Rank);
 		long exp2 = _EXPDATA_.g_HeroExp.GetExp((byte)((int)this.m_Eater.level + 1)) * (long)((ulong)this.m_Eater.HeroData.Rank);
 		this.m_NextExp = exp2 - this.m_Eater.exp;
-		long num3 = this.m_Eater.exp + this.m_GetExp;
-		long num4 = exp2 - exp;
-		long num5 = this.m_Eater.exp - exp;
-		long num6 = num3 - exp;
+		long expAfter = this.m_Eater.exp + this.m_GetExp;
+		long levelSpan = exp2 - exp;
+		long expInLevel = this.m_Eater.exp - exp;
+		long expInLevelAfter = expAfter - exp;
 		// Bar fractions guard against a zero-width level band. The projected bar is capped at full
 		// and is empty when nothing is selected.
-		float num7 = (num4 == 0L) ? 0f : ((float)num5 / (float)num4);
-		float num8 = (num4 == 0L) ? 0f : ((float)num6 / (float)num4);
-		num8 = ((num8 > 1f) ? 1f : num8);
-		num8 = ((this.m_GetExp != 0L) ? num8 : 0f);
+		float nowFill = (levelSpan == 0L) ? 0f : ((float)expInLevel / (float)levelSpan);
+		float afterFill = (levelSpan == 0L) ? 0f : ((float)expInLevelAfter / (float)levelSpan);
+		afterFill = ((afterFill > 1f) ? 1f : afterFill);
+		afterFill = ((this.m_GetExp != 0L) ? afterFill : 0f);
 		// At the level cap the current bar is shown full and the projected bar is hidden.
 		if ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit())
 		{
@@ -533,8 +533,8 @@ public class HeroCombineControl : BaseWnd
 		}
 		else
 		{
-			this.m_NowExp.transform.localScale = new Vector3(Mathf.Lerp(0f, this.m_NowExpStartScale.x, num7), this.m_NowExpStartScale.y, this.m_NowExpStartScale.z);
-			this.m_AfterExp.transform.localScale = new Vector3(Mathf.Lerp(0f, this.m_AfterExpStartScale.x, num8), this.m_AfterExpStartScale.y, this.m_AfterExpStartScale.z);
+			this.m_NowExp.transform.localScale = new Vector3(Mathf.Lerp(0f, this.m_NowExpStartScale.x, nowFill), this.m_NowExpStartScale.y, this.m_NowExpStartScale.z);
+			this.m_AfterExp.transform.localScale = new Vector3(Mathf.Lerp(0f, this.m_AfterExpStartScale.x, afterFill), this.m_AfterExpStartScale.y, this.m_AfterExpStartScale.z);
 		}
 		if (this.m_SelectHeros.Count > 0)
 		{
