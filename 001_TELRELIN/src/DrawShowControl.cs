@@ -235,18 +235,18 @@ public class DrawShowControl : BaseWnd
 		// Cards sit 800 units apart along x. The visible window is the clip rect in grid-local
 		// space, widened by 400 on every side. That margin keeps the cards next to the view
 		// enabled and refreshed before they slide in.
-		float num = m_HDGrid.m_ListPanel.clipRange.x - m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x - 400f;
-		float num2 = m_HDGrid.m_ListPanel.clipRange.x + m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x + 400f;
-		float num3 = m_HDGrid.m_ListPanel.clipRange.y - m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y - 400f;
-		float num4 = m_HDGrid.m_ListPanel.clipRange.y + m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y + 400f;
+		float minX = m_HDGrid.m_ListPanel.clipRange.x - m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x - 400f;
+		float maxX = m_HDGrid.m_ListPanel.clipRange.x + m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x + 400f;
+		float minY = m_HDGrid.m_ListPanel.clipRange.y - m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y - 400f;
+		float maxY = m_HDGrid.m_ListPanel.clipRange.y + m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y + 400f;
 		PhotoSet[] componentsInChildren = m_HDGrid.m_Grid.GetComponentsInChildren<PhotoSet>(true);
 		foreach (PhotoSet photoSet in componentsInChildren)
 		{
 			PhotoSet photoSet2 = photoSet;
 			bool flag;
-			if (photoSet.Center.x >= num && photoSet.Center.x <= num2 && photoSet.Center.y >= num3)
+			if (photoSet.Center.x >= minX && photoSet.Center.x <= maxX && photoSet.Center.y >= minY)
 			{
-				flag = (photoSet.Center.y <= num4);
+				flag = (photoSet.Center.y <= maxY);
 			}
 			else
 			{
@@ -257,15 +257,15 @@ public class DrawShowControl : BaseWnd
 			{
 				photoSet.Refresh();
 				photoSet.transform.localPosition = photoSet.Center;
-				// num5 is the card's x offset from the panel origin, where 0 is the centred card.
+				// offsetX is the card's x offset from the panel origin, where 0 is the centred card.
 				// Alpha is (1 - |x|/800)^0.25, so at x = 400 it is 0.5^0.25 ≈ 0.84 and at x = 0 it
 				// is 1. The fade is symmetric for negative x down to -800. At x = 800 and beyond
 				// the card is fully hidden.
-				float num5 = (float)photoSet.Center.x + m_HDGrid.m_ListPanel.transform.localPosition.x;
-				if (num5 < 800f)
+				float offsetX = (float)photoSet.Center.x + m_HDGrid.m_ListPanel.transform.localPosition.x;
+				if (offsetX < 800f)
 				{
-					photoSet.m_Photo.alpha = Mathf.Pow(1f - Mathf.Abs(num5 / 800f), 0.25f);
-					photoSet.m_Shadow.alpha = Mathf.Pow(1f - Mathf.Abs(num5 / 800f), 0.25f);
+					photoSet.m_Photo.alpha = Mathf.Pow(1f - Mathf.Abs(offsetX / 800f), 0.25f);
+					photoSet.m_Shadow.alpha = Mathf.Pow(1f - Mathf.Abs(offsetX / 800f), 0.25f);
 				}
 				else
 				{

@@ -135,16 +135,16 @@ public class HeroCombineControl : BaseWnd
 		// The visible window in grid space is the panel clip centre minus or plus half the clip
 		// size, shifted by the grid offset. It is padded by 55 horizontally and 67 vertically so
 		// cells at the edge activate before they scroll fully into view.
-		float num = this.m_Panel.clipRange.x - this.m_Panel.clipRange.z / 2f - this.m_Grid.transform.localPosition.x - 55f;
-		float num2 = this.m_Panel.clipRange.x + this.m_Panel.clipRange.z / 2f - this.m_Grid.transform.localPosition.x + 55f;
-		float num3 = this.m_Panel.clipRange.y - this.m_Panel.clipRange.w / 2f - this.m_Grid.transform.localPosition.y - 67f;
-		float num4 = this.m_Panel.clipRange.y + this.m_Panel.clipRange.w / 2f - this.m_Grid.transform.localPosition.y + 67f;
+		float minX = this.m_Panel.clipRange.x - this.m_Panel.clipRange.z / 2f - this.m_Grid.transform.localPosition.x - 55f;
+		float maxX = this.m_Panel.clipRange.x + this.m_Panel.clipRange.z / 2f - this.m_Grid.transform.localPosition.x + 55f;
+		float minY = this.m_Panel.clipRange.y - this.m_Panel.clipRange.w / 2f - this.m_Grid.transform.localPosition.y - 67f;
+		float maxY = this.m_Panel.clipRange.y + this.m_Panel.clipRange.w / 2f - this.m_Grid.transform.localPosition.y + 67f;
 		foreach (HeroSet current in this.m_AllBlocks)
 		{
 			bool enabled = current.enabled;
 			// A cell is enabled only while its centre lies inside the padded window. This keeps
 			// the number of live, refreshed cells small.
-			current.enabled = (current.Center.x >= num && current.Center.x <= num2 && current.Center.y >= num3 && current.Center.y <= num4);
+			current.enabled = (current.Center.x >= minX && current.Center.x <= maxX && current.Center.y >= minY && current.Center.y <= maxY);
 			// A cell is refreshed only when it becomes visible again, or when m_ForceRefresh is
 			// set after a reload or reorder. Cells that stay visible are left as they are.
 			if (!enabled || this.m_ForceRefresh)

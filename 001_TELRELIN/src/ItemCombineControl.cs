@@ -66,16 +66,16 @@ public class ItemCombineControl : BaseWnd
 	{
 		// Visible bounds in grid-local space, padded by 55 horizontally and 67 vertically so cells
 		// partly inside the clip area still count as visible.
-		float num = m_Panel.clipRange.x - m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x - 55f;
-		float num2 = m_Panel.clipRange.x + m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x + 55f;
-		float num3 = m_Panel.clipRange.y - m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y - 67f;
-		float num4 = m_Panel.clipRange.y + m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y + 67f;
+		float minX = m_Panel.clipRange.x - m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x - 55f;
+		float maxX = m_Panel.clipRange.x + m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x + 55f;
+		float minY = m_Panel.clipRange.y - m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y - 67f;
+		float maxY = m_Panel.clipRange.y + m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y + 67f;
 		foreach (ItemSet allBlock in m_AllBlocks)
 		{
 			bool enabled = allBlock.enabled;
 			// Cells outside the padded clip rectangle are disabled; only the ones inside stay
 			// enabled.
-			allBlock.enabled = (allBlock.Center.x >= num && allBlock.Center.x <= num2 && allBlock.Center.y >= num3 && allBlock.Center.y <= num4);
+			allBlock.enabled = (allBlock.Center.x >= minX && allBlock.Center.x <= maxX && allBlock.Center.y >= minY && allBlock.Center.y <= maxY);
 			// A cell is refreshed only when it has just become visible, or when a forced pass is
 			// pending, so scrolling does not redraw cells that stay on screen.
 			if (!enabled || m_ForceRefresh)
