@@ -264,50 +264,50 @@ public class HeroCombineControl : BaseWnd
 		List<DB_HERO_DATA> heroList = GData.PlayerParams.GetHeroList();
 		// The grid covers at least the hero limit. If the list is bigger than the limit, every
 		// owned hero still gets a cell.
-		int num = (heroList.Count <= GData.PlayerParams.m_nHeroLimit) ? GData.PlayerParams.m_nHeroLimit : heroList.Count;
+		int cellCount = (heroList.Count <= GData.PlayerParams.m_nHeroLimit) ? GData.PlayerParams.m_nHeroLimit : heroList.Count;
 		this.m_HeroNumber.text = string.Format("{0}/{1}", heroList.Count, GData.PlayerParams.m_nHeroLimit);
-		Object original = Resources.Load("THSGUIEx/HeroWnd/Hero");
-		Object original2 = Resources.Load("THSGUIEx/HeroWnd/NullHero");
-		Object original3 = Resources.Load("THSGUIEx/HeroWnd/NotExpand");
+		Object heroPrefab = Resources.Load("THSGUIEx/HeroWnd/Hero");
+		Object nullPrefab = Resources.Load("THSGUIEx/HeroWnd/NullHero");
+		Object notExpandPrefab = Resources.Load("THSGUIEx/HeroWnd/NotExpand");
 		// Cells are laid out in pages of 35, five columns by seven rows. Index = page * 35 + slot.
 		// For example, index 42 is page 1, slot 7: x = 2*128 = 256, y = -987 - 141 = -1128.
 		for (int j = 0; j < 35; j++)
 		{
 			HeroSet heroSet = null;
-			HeroSet heroSet2 = null;
-			HeroSet heroSet3 = null;
-			for (int k = 0; k * 35 + j < num; k++)
+			HeroSet nullSet = null;
+			HeroSet notExpandSet = null;
+			for (int k = 0; k * 35 + j < cellCount; k++)
 			{
 				Vector3 vector = new Vector3((float)(j % 5 * 128), (float)k * -987f + (float)(j / 5) * -141f, 0f);
-				int num2 = k * 35 + j;
-				if (num2 < heroList.Count)
+				int index = k * 35 + j;
+				if (index < heroList.Count)
 				{
 					// The first and last cells are built straight from the prefab. Other cells of
 					// a slot chain are cloned from the previous cell of the same kind.
-					if (num2 == 0 || num2 == num - 1)
+					if (index == 0 || index == cellCount - 1)
 					{
-						HeroSet component = (UnityEngine.Object.Instantiate(original) as GameObject).GetComponent<HeroSet>();
+						HeroSet component = (UnityEngine.Object.Instantiate(heroPrefab) as GameObject).GetComponent<HeroSet>();
 						component.transform.parent = this.m_Grid;
 						component.transform.localPosition = vector;
 						component.Center = vector;
 						component.m_ClickFunc = new HeroSet.Click(this.HeroClick);
 						component.m_FilterFunc = new HeroSet.Filter(this.HeroSetFilter);
 						component.m_PressFunc = new HeroSet.Press(this.HeroPress);
-						component.SetData(heroList[num2]);
-						this.m_Heros.Add(num2, component);
+						component.SetData(heroList[index]);
+						this.m_Heros.Add(index, component);
 						this.m_AllBlocks.Add(component);
 					}
 					else if (heroSet == null)
 					{
-						heroSet = (UnityEngine.Object.Instantiate(original) as GameObject).GetComponent<HeroSet>();
+						heroSet = (UnityEngine.Object.Instantiate(heroPrefab) as GameObject).GetComponent<HeroSet>();
 						heroSet.transform.parent = this.m_Grid;
 						heroSet.transform.localPosition = vector;
 						heroSet.Center = vector;
 						heroSet.m_ClickFunc = new HeroSet.Click(this.HeroClick);
 						heroSet.m_FilterFunc = new HeroSet.Filter(this.HeroSetFilter);
 						heroSet.m_PressFunc = new HeroSet.Press(this.HeroPress);
-						heroSet.SetData(heroList[num2]);
-						this.m_Heros.Add(num2, heroSet);
+						heroSet.SetData(heroList[index]);
+						this.m_Heros.Add(index, heroSet);
 						this.m_AllBlocks.Add(heroSet);
 					}
 					else
@@ -317,53 +317,53 @@ public class HeroCombineControl : BaseWnd
 						heroSet.m_ClickFunc = new HeroSet.Click(this.HeroClick);
 						heroSet.m_FilterFunc = new HeroSet.Filter(this.HeroSetFilter);
 						heroSet.m_PressFunc = new HeroSet.Press(this.HeroPress);
-						heroSet.ResetData(heroList[num2]);
-						this.m_Heros.Add(num2, heroSet);
+						heroSet.ResetData(heroList[index]);
+						this.m_Heros.Add(index, heroSet);
 						this.m_AllBlocks.Add(heroSet);
 					}
 				}
-				else if (num2 < num)
+				else if (index < cellCount)
 				{
-					if (num2 == 0 || num2 == num - 1)
+					if (index == 0 || index == cellCount - 1)
 					{
-						HeroSet heroSet4 = (UnityEngine.Object.Instantiate(original2) as GameObject).GetComponent<HeroSet>();
-						heroSet4.transform.parent = this.m_Grid;
-						heroSet4.transform.localPosition = vector;
-						heroSet4.Center = vector;
-						this.m_AllBlocks.Add(heroSet4);
+						HeroSet edgeNullSet = (UnityEngine.Object.Instantiate(nullPrefab) as GameObject).GetComponent<HeroSet>();
+						edgeNullSet.transform.parent = this.m_Grid;
+						edgeNullSet.transform.localPosition = vector;
+						edgeNullSet.Center = vector;
+						this.m_AllBlocks.Add(edgeNullSet);
 					}
-					else if (heroSet2 == null)
+					else if (nullSet == null)
 					{
-						heroSet2 = (UnityEngine.Object.Instantiate(original2) as GameObject).GetComponent<HeroSet>();
-						heroSet2.transform.parent = this.m_Grid;
-						heroSet2.transform.localPosition = vector;
-						heroSet2.Center = vector;
-						this.m_AllBlocks.Add(heroSet2);
+						nullSet = (UnityEngine.Object.Instantiate(nullPrefab) as GameObject).GetComponent<HeroSet>();
+						nullSet.transform.parent = this.m_Grid;
+						nullSet.transform.localPosition = vector;
+						nullSet.Center = vector;
+						this.m_AllBlocks.Add(nullSet);
 					}
 					else
 					{
-						heroSet2 = heroSet2.Clone();
-						heroSet2.Center = vector;
-						this.m_AllBlocks.Add(heroSet2);
+						nullSet = nullSet.Clone();
+						nullSet.Center = vector;
+						this.m_AllBlocks.Add(nullSet);
 					}
 				}
 				else
 				{
-					// Indices at or past the limit are not reached, because the loop stops at num,
+					// Indices at or past the limit are not reached, because the loop stops at cellCount,
 					// which is at least the limit.
-					if (heroSet3 == null)
+					if (notExpandSet == null)
 					{
-						heroSet3 = (UnityEngine.Object.Instantiate(original3) as GameObject).GetComponent<HeroSet>();
-						heroSet3.transform.parent = this.m_Grid;
-						heroSet3.transform.localPosition = vector;
-						this.m_AllBlocks.Add(heroSet3);
+						notExpandSet = (UnityEngine.Object.Instantiate(notExpandPrefab) as GameObject).GetComponent<HeroSet>();
+						notExpandSet.transform.parent = this.m_Grid;
+						notExpandSet.transform.localPosition = vector;
+						this.m_AllBlocks.Add(notExpandSet);
 					}
 					else
 					{
-						heroSet3 = heroSet2.Clone();
-						this.m_AllBlocks.Add(heroSet3);
+						notExpandSet = nullSet.Clone();
+						this.m_AllBlocks.Add(notExpandSet);
 					}
-					heroSet3.Center = vector;
+					notExpandSet.Center = vector;
 				}
 			}
 		}

@@ -122,40 +122,40 @@ public class ItemCombineControl : BaseWnd
 		List<DB_ITEM_DATA> itemList = GData.PlayerParams.GetItemList();
 		// Slot count is the larger of item count and limit, so owned items are never hidden when
 		// the player holds more than the limit.
-		int num = (itemList.Count > GData.PlayerParams.m_nItemLimit) ? itemList.Count : GData.PlayerParams.m_nItemLimit;
+		int cellCount = (itemList.Count > GData.PlayerParams.m_nItemLimit) ? itemList.Count : GData.PlayerParams.m_nItemLimit;
 		m_ItemNumber.text = $"{itemList.Count}/{GData.PlayerParams.m_nItemLimit}";
-		UnityEngine.Object original = Resources.Load("THSGUIex/ItemWnd/Item");
-		UnityEngine.Object original2 = Resources.Load("THSGUIex/ItemWnd/NullItem");
-		UnityEngine.Object original3 = Resources.Load("THSGUIex/ItemWnd/NotExpand");
+		UnityEngine.Object itemPrefab = Resources.Load("THSGUIex/ItemWnd/Item");
+		UnityEngine.Object nullPrefab = Resources.Load("THSGUIex/ItemWnd/NullItem");
+		UnityEngine.Object notExpandPrefab = Resources.Load("THSGUIex/ItemWnd/NotExpand");
 		// Slots are laid out in pages of 35: j is the slot within a page, k is the page, and the
 		// item index is k * 35 + j.
 		for (int j = 0; j < 35; j++)
 		{
 			ItemSet itemSet = null;
-			ItemSet itemSet2 = null;
-			ItemSet itemSet3 = null;
-			for (int k = 0; k * 35 + j < num; k++)
+			ItemSet nullSet = null;
+			ItemSet notExpandSet = null;
+			for (int k = 0; k * 35 + j < cellCount; k++)
 			{
-				int num2 = k * 35 + j;
+				int index = k * 35 + j;
 				// Five columns 130 apart centred on x = 0 (-260..260), rows 140 apart from y =
 				// 300, and each page 980 lower. Example: index 41 is j = 6, k = 1, giving (-130,
 				// -820).
 				Vector3 center = new Vector3((float)(j % 5 * 130 - 260), (float)(k * -980 + j / 5 * -140 + 300), 0f);
-				if (num2 < itemList.Count)
+				if (index < itemList.Count)
 				{
 					// The first and last slots are always built from the prefab; every other slot
 					// for this j is cloned from the previous cell in the same column.
-					if (num2 == 0 || num2 == num - 1)
+					if (index == 0 || index == cellCount - 1)
 					{
-						ItemSet component = (UnityEngine.Object.Instantiate(original) as GameObject).GetComponent<ItemSet>();
+						ItemSet component = (UnityEngine.Object.Instantiate(itemPrefab) as GameObject).GetComponent<ItemSet>();
 						component.transform.parent = m_Grid;
 						component.transform.localPosition = center;
 						component.Center = center;
 						component.m_ClickFunc = Click;
 						component.m_PressFunc = Press;
 						component.m_FilterFunc = ItemFilter;
-						component.SetData(itemList[num2]);
-						m_Items.Add(num2, component);
+						component.SetData(itemList[index]);
+						m_Items.Add(index, component);
 						_ATTRIBDATA_ rule = component.m_ItemData.ItemData.Rule;
 						// The tutorial hint only goes on first-page items whose Rule has all four
 						// stats non-zero, the same test that marks an item as mergeable.
@@ -168,15 +168,15 @@ public class ItemCombineControl : BaseWnd
 					}
 					else if (itemSet == null)
 					{
-						itemSet = (UnityEngine.Object.Instantiate(original) as GameObject).GetComponent<ItemSet>();
+						itemSet = (UnityEngine.Object.Instantiate(itemPrefab) as GameObject).GetComponent<ItemSet>();
 						itemSet.transform.parent = m_Grid;
 						itemSet.transform.localPosition = center;
 						itemSet.Center = center;
 						itemSet.m_ClickFunc = Click;
 						itemSet.m_PressFunc = Press;
 						itemSet.m_FilterFunc = ItemFilter;
-						itemSet.SetData(itemList[num2]);
-						m_Items.Add(num2, itemSet);
+						itemSet.SetData(itemList[index]);
+						m_Items.Add(index, itemSet);
 						_ATTRIBDATA_ rule2 = itemSet.m_ItemData.ItemData.Rule;
 						if (k == 0 && rule2.nMaxHP > 0 && rule2.nDEF > 0 && rule2.nATK > 0 && rule2.nResume > 0)
 						{
@@ -194,53 +194,53 @@ public class ItemCombineControl : BaseWnd
 						itemSet.m_ClickFunc = Click;
 						itemSet.m_PressFunc = Press;
 						itemSet.m_FilterFunc = ItemFilter;
-						itemSet.SetData(itemList[num2]);
-						m_Items.Add(num2, itemSet);
+						itemSet.SetData(itemList[index]);
+						m_Items.Add(index, itemSet);
 						m_AllBlocks.Add(itemSet);
 					}
 				}
-				else if (num2 < num)
+				else if (index < cellCount)
 				{
-					if (num2 == 0 || num2 == num - 1)
+					if (index == 0 || index == cellCount - 1)
 					{
-						ItemSet component2 = (UnityEngine.Object.Instantiate(original2) as GameObject).GetComponent<ItemSet>();
+						ItemSet component2 = (UnityEngine.Object.Instantiate(nullPrefab) as GameObject).GetComponent<ItemSet>();
 						component2.transform.parent = m_Grid;
 						component2.transform.localPosition = center;
 						component2.Center = center;
 						m_AllBlocks.Add(component2);
 					}
-					else if (itemSet2 == null)
+					else if (nullSet == null)
 					{
-						itemSet2 = (UnityEngine.Object.Instantiate(original2) as GameObject).GetComponent<ItemSet>();
-						itemSet2.transform.parent = m_Grid;
-						itemSet2.transform.localPosition = center;
-						itemSet2.Center = center;
-						m_AllBlocks.Add(itemSet2);
+						nullSet = (UnityEngine.Object.Instantiate(nullPrefab) as GameObject).GetComponent<ItemSet>();
+						nullSet.transform.parent = m_Grid;
+						nullSet.transform.localPosition = center;
+						nullSet.Center = center;
+						m_AllBlocks.Add(nullSet);
 					}
 					else
 					{
-						itemSet2 = itemSet2.Clone();
-						itemSet2.Center = center;
-						m_AllBlocks.Add(itemSet2);
+						nullSet = nullSet.Clone();
+						nullSet.Center = center;
+						m_AllBlocks.Add(nullSet);
 					}
 				}
 				else
 				{
-					if (itemSet3 == null)
+					if (notExpandSet == null)
 					{
-						itemSet3 = (UnityEngine.Object.Instantiate(original3) as GameObject).GetComponent<ItemSet>();
-						itemSet3.transform.parent = m_Grid;
-						itemSet3.transform.localPosition = center;
-						m_AllBlocks.Add(itemSet3);
+						notExpandSet = (UnityEngine.Object.Instantiate(notExpandPrefab) as GameObject).GetComponent<ItemSet>();
+						notExpandSet.transform.parent = m_Grid;
+						notExpandSet.transform.localPosition = center;
+						m_AllBlocks.Add(notExpandSet);
 					}
 					else
 					{
-						// This clones from itemSet2, not itemSet3, so it depends on an empty-slot
+						// This clones from nullSet, not notExpandSet, so it depends on an empty-slot
 						// cell having already been created in this column.
-						itemSet3 = itemSet2.Clone();
-						m_AllBlocks.Add(itemSet3);
+						notExpandSet = nullSet.Clone();
+						m_AllBlocks.Add(notExpandSet);
 					}
-					itemSet3.Center = center;
+					notExpandSet.Center = center;
 				}
 			}
 		}
