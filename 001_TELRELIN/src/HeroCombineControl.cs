@@ -213,17 +213,17 @@ public class HeroCombineControl : BaseWnd
 	}
 	public override void Leave(BaseWnd Next)
 	{
-		bool flag = false;
+		bool fromHeroList = false;
 		foreach (BaseWnd current in this.m_MainScreenControll.m_WndStack)
 		{
 			if (current is HeroListControl)
 			{
-				flag = true;
+				fromHeroList = true;
 				break;
 			}
-			flag = false;
+			fromHeroList = false;
 		}
-		if (flag)
+		if (fromHeroList)
 		{
 			this.m_MainScreenControll.m_DelWnd = base.gameObject;
 			this.m_MainScreenControll.AddMarkEffect(Next);
