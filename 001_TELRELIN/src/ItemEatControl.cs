@@ -416,9 +416,9 @@ public class ItemEatControl : BaseWnd {
         // be cloned from the block above it in the same slot.
         for (int j = 0; j < 35; ++j) {
             //Create the scroll range.
-            ItemSet preAdd = null;
-            ItemSet preAdd2 = null;
-            ItemSet pNull = null;
+            ItemSet itemBlock = null;
+            ItemSet nullBlock = null;
+            ItemSet notExpandBlock = null;
             for (int i = 0; ; ++i) {
                 int index = i * 35 + j;
                 if (index >= limit) {
@@ -444,26 +444,26 @@ public class ItemEatControl : BaseWnd {
                         itemSet.SetData(items[index]);
                         m_Items.Add(index, itemSet);
                         m_AllBlocks.Add(itemSet);
-                    } else if (preAdd == null) {
-                        preAdd = (Instantiate(preset) as GameObject).GetComponent<ItemSet>();
-                        preAdd.transform.parent = m_Grid;
-                        preAdd.transform.localPosition = pos;
-                        preAdd.Center = pos;
-                        preAdd.m_ClickFunc = this.Click;
-                        preAdd.m_PressFunc = Press;
-                        preAdd.m_FilterFunc = ItemFilter;
-                        preAdd.SetData(items[index]);
-                        m_Items.Add(index, preAdd);
-                        m_AllBlocks.Add(preAdd);
+                    } else if (itemBlock == null) {
+                        itemBlock = (Instantiate(preset) as GameObject).GetComponent<ItemSet>();
+                        itemBlock.transform.parent = m_Grid;
+                        itemBlock.transform.localPosition = pos;
+                        itemBlock.Center = pos;
+                        itemBlock.m_ClickFunc = this.Click;
+                        itemBlock.m_PressFunc = Press;
+                        itemBlock.m_FilterFunc = ItemFilter;
+                        itemBlock.SetData(items[index]);
+                        m_Items.Add(index, itemBlock);
+                        m_AllBlocks.Add(itemBlock);
                     } else {
-                        preAdd = preAdd.Clone();
-                        preAdd.Center = pos;
-                        preAdd.m_ClickFunc = this.Click;
-                        preAdd.m_PressFunc = Press;
-                        preAdd.m_FilterFunc = ItemFilter;
-                        preAdd.SetData(items[index]);
-                        m_Items.Add(index, preAdd);
-                        m_AllBlocks.Add(preAdd);
+                        itemBlock = itemBlock.Clone();
+                        itemBlock.Center = pos;
+                        itemBlock.m_ClickFunc = this.Click;
+                        itemBlock.m_PressFunc = Press;
+                        itemBlock.m_FilterFunc = ItemFilter;
+                        itemBlock.SetData(items[index]);
+                        m_Items.Add(index, itemBlock);
+                        m_AllBlocks.Add(itemBlock);
                     }
                 } else if (index < limit) {
                     if (index == 0 || index == limit - 1) {
@@ -472,28 +472,28 @@ public class ItemEatControl : BaseWnd {
                         itemSet.transform.localPosition = pos;
                         itemSet.Center = pos;
                         m_AllBlocks.Add(itemSet);
-                    } else if (preAdd2 == null) {
-                        preAdd2 = (Instantiate(nullObj) as GameObject).GetComponent<ItemSet>();
-                        preAdd2.transform.parent = m_Grid;
-                        preAdd2.transform.localPosition = pos;
-                        preAdd2.Center = pos;
-                        m_AllBlocks.Add(preAdd2);
+                    } else if (nullBlock == null) {
+                        nullBlock = (Instantiate(nullObj) as GameObject).GetComponent<ItemSet>();
+                        nullBlock.transform.parent = m_Grid;
+                        nullBlock.transform.localPosition = pos;
+                        nullBlock.Center = pos;
+                        m_AllBlocks.Add(nullBlock);
                     } else {
-                        preAdd2 = preAdd2.Clone();
-                        preAdd2.Center = pos;
-                        m_AllBlocks.Add(preAdd2);
+                        nullBlock = nullBlock.Clone();
+                        nullBlock.Center = pos;
+                        m_AllBlocks.Add(nullBlock);
                     }
                 } else {
-                    if (pNull == null) {
-                        pNull = (Instantiate(notExpObj) as GameObject).GetComponent<ItemSet>();
-                        pNull.transform.parent = m_Grid;
-                        pNull.transform.localPosition = pos;
-                        m_AllBlocks.Add(pNull);
+                    if (notExpandBlock == null) {
+                        notExpandBlock = (Instantiate(notExpObj) as GameObject).GetComponent<ItemSet>();
+                        notExpandBlock.transform.parent = m_Grid;
+                        notExpandBlock.transform.localPosition = pos;
+                        m_AllBlocks.Add(notExpandBlock);
                     } else {
-                        pNull = preAdd2.Clone();
-                        m_AllBlocks.Add(pNull);
+                        notExpandBlock = nullBlock.Clone();
+                        m_AllBlocks.Add(notExpandBlock);
                     }
-                    pNull.Center = pos;
+                    notExpandBlock.Center = pos;
                 }
             }
         }
