@@ -594,7 +594,6 @@ public class ItemEatControl : BaseWnd {
 
         Color good = Color.green;
         Color normal = Color.white;
-        bool reachLimit = m_ItemEater.m_ItemData.Level < m_ItemEater.m_ItemData.GetLevelLimit();
 
         // Green marks a value that would rise. A value that stays the same stays white.
         m_Lv.color = nextLevel <= m_ItemEater.m_ItemData.Level ? normal : good;
