@@ -144,25 +144,25 @@ public class ItemDetailControl : BaseWnd
 			int rank = m_Item.m_ItemData.ItemData.Rank;
 			// Experience thresholds scale with rank. Example: with a level threshold of 100, a
 			// next-level threshold of 250 and rank 2, progress runs from 200 to 500 exp.
-			long num = _EXPDATA_.g_ItemExp.GetExp((byte)level) * rank;
-			long num2 = _EXPDATA_.g_ItemExp.GetExp((byte)(level + 1)) * rank;
+			long levelExp = _EXPDATA_.g_ItemExp.GetExp((byte)level) * rank;
+			long nextLevelExp = _EXPDATA_.g_ItemExp.GetExp((byte)(level + 1)) * rank;
 			long exp = m_Item.m_ItemData.Exp;
 			if (level < m_Item.m_ItemData.GetLevelLimit())
 			{
-				float num3 = (float)(exp - num) / (float)(num2 - num);
+				float progress = (float)(exp - levelExp) / (float)(nextLevelExp - levelExp);
 				// Progress is clamped at 0 so exp below the current threshold does not give a
 				// negative bar.
-				if (num3 < 0f)
+				if (progress < 0f)
 				{
-					num3 = 0f;
+					progress = 0f;
 				}
-				m_Exp.text = $"{num3 * 100f:F1}%";
+				m_Exp.text = $"{progress * 100f:F1}%";
 				if ((bool)m_NowEXP)
 				{
 					Vector3 localScale = m_NowEXP.transform.localScale;
 					// This shrinks the bar from its current scale, so it assumes Init runs once on
 					// a fresh instance.
-					m_NowEXP.transform.localScale = new Vector3(Mathf.Lerp(0f, localScale.x, num3), localScale.y, localScale.z);
+					m_NowEXP.transform.localScale = new Vector3(Mathf.Lerp(0f, localScale.x, progress), localScale.y, localScale.z);
 				}
 			}
 			else
@@ -172,7 +172,7 @@ public class ItemDetailControl : BaseWnd
 		}
 		Color32 color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 		Color32 color2 = new Color32(56, 56, 56, 245);
-		bool e = false;
+		bool enable = false;
 		if ((bool)m_LockButtonSprite && (bool)m_LockButtonLabel && (bool)m_LockButtonBoxCollider)
 		{
 			if ((bool)m_Lock)
@@ -187,10 +187,10 @@ public class ItemDetailControl : BaseWnd
 		{
 			_ATTRIBDATA_ rule = m_Item.m_ItemData.ItemData.Rule;
 			// Merge uses the same all-four-stats-non-zero rule as the merge list.
-			e = !(rule.nMaxHP == 0 || rule.nATK == 0 || rule.nResume == 0 || rule.nDEF == 0);
-			m_CombineButtonSprite.color = ((!e) ? color2 : color);
-			m_CombineButtonLabel.color = ((!e) ? color2 : color);
-			m_CombineButtonBoxCollider.enabled = e;
+			enable = !(rule.nMaxHP == 0 || rule.nATK == 0 || rule.nResume == 0 || rule.nDEF == 0);
+			m_CombineButtonSprite.color = ((!enable) ? color2 : color);
+			m_CombineButtonLabel.color = ((!enable) ? color2 : color);
+			m_CombineButtonBoxCollider.enabled = enable;
 		}
 		if ((bool)m_UpgradeButtonSprite && (bool)m_UpgradeButtonLabel && (bool)m_UpgradeButtonBoxCollider)
 		{
@@ -198,10 +198,10 @@ public class ItemDetailControl : BaseWnd
 			_ITEMDATA_ data2 = _GAMEDATA_<uint, _ITEMDATA_>.GetData(m_Item.m_ItemData.ItemID + 1);
 			// An upgrade needs a next item id in the same group, and the current item must have at
 			// least one food entry.
-			e = (data2 != null && data2.Group == itemData.Group && itemData.Foods.Length > 0);
-			m_UpgradeButtonSprite.color = (e ? color : color2);
-			m_UpgradeButtonLabel.color = (e ? color : color2);
-			m_UpgradeButtonBoxCollider.enabled = e;
+			enable = (data2 != null && data2.Group == itemData.Group && itemData.Foods.Length > 0);
+			m_UpgradeButtonSprite.color = (enable ? color : color2);
+			m_UpgradeButtonLabel.color = (enable ? color : color2);
+			m_UpgradeButtonBoxCollider.enabled = enable;
 		}
 		if ((bool)m_Hero)
 		{
