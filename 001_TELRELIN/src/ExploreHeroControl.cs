@@ -108,16 +108,14 @@ public class ExploreHeroControl : BaseWnd
 
         foreach (HeroSet CurHero in currentHeroList)
         {
-            HeroSet Next = CurHero;
-
             if (CurHero.Center.x >= Range.x && CurHero.Center.x <= Range.y
                 && CurHero.Center.y >= Range.z && CurHero.Center.y <= Range.w)
             {
-                Next.enabled = true;
+                CurHero.enabled = true;
             }
             else
             {
-                Next.enabled = false;
+                CurHero.enabled = false;
             }
             
             if (CurHero.enabled == true)
