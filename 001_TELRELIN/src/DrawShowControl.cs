@@ -300,14 +300,14 @@ public class DrawShowControl : BaseWnd
 		StartCoroutine(FingerShake());
 		Vector3 vector = new Vector3(0f, 80f, 0f);
 		m_Door = (UnityEngine.Object.Instantiate(original) as GameObject).GetComponent<DoorSet>();
-		((Component)m_Door).transform.parent = m_Step1.transform;
-		((Component)m_Door).transform.localPosition = vector;
+		m_Door.transform.parent = m_Step1.transform;
+		m_Door.transform.localPosition = vector;
 		m_Door.Center = vector;
 		m_KururuAnime = SetAnime(2052u);
 		if ((bool)m_KururuAnime)
 		{
-			((Component)m_KururuAnime).transform.localScale = new Vector3(-1f, 1f, -0.5f);
-			((Component)m_KururuAnime).transform.localPosition = new Vector3(20f, -25f, 0f);
+			m_KururuAnime.transform.localScale = new Vector3(-1f, 1f, -0.5f);
+			m_KururuAnime.transform.localPosition = new Vector3(20f, -25f, 0f);
 			m_KururuAnime.CrossFade("fp_2", 0.1f);
 			m_KururuAnime.Play("fp_2");
 		}
@@ -323,7 +323,7 @@ public class DrawShowControl : BaseWnd
 		GameObject gameObject = GData.dataLoadManager.LoadObject("Data/icon1/icon1");
 		for (int i = 0; i < 10; i++)
 		{
-			((Component)m_HeroPhoto[i]).gameObject.SetActive(false);
+			m_HeroPhoto[i].gameObject.SetActive(false);
 			if (i < m_Heros.Count)
 			{
 				m_HeroPhoto[i].SetData(m_Heros[i]);
@@ -337,16 +337,16 @@ public class DrawShowControl : BaseWnd
 						component.atlas = gameObject.GetComponent<UIAtlas>();
 						component.spriteName = "1195";
 						component.MakePixelPerfect();
-						((Component)component).transform.parent = ((Component)m_HeroPhoto[i]).gameObject.transform;
-						((Component)component).transform.localPosition = new Vector3(0f, -35f, -11f);
-						NGUITools.SetLayer(((Component)component).gameObject, ((Component)m_HeroPhoto[i]).gameObject.layer);
+						component.transform.parent = m_HeroPhoto[i].gameObject.transform;
+						component.transform.localPosition = new Vector3(0f, -35f, -11f);
+						NGUITools.SetLayer(component.gameObject, m_HeroPhoto[i].gameObject.layer);
 					}
 				}
 				GameObject gameObject2 = GData.dataLoadManager.LoadObject("Data/par10007/par10007");
 				if (gameObject2 != null)
 				{
 					gameObject2 = (UnityEngine.Object.Instantiate(gameObject2) as GameObject);
-					gameObject2.transform.parent = ((Component)m_HeroPhoto[i]).transform;
+					gameObject2.transform.parent = m_HeroPhoto[i].transform;
 					gameObject2.transform.localPosition = new Vector3(0f, 0f, -15f);
 					NGUITools.SetLayer(gameObject2, base.gameObject.layer);
 					gameObject2.AddComponent<ParticleScaler>();
@@ -526,7 +526,7 @@ public class DrawShowControl : BaseWnd
 			{
 				if ((bool)m_Stars[j])
 				{
-					((Component)m_Stars[j]).gameObject.SetActive(j < hero.HeroData.Rank);
+					m_Stars[j].gameObject.SetActive(j < hero.HeroData.Rank);
 				}
 			}
 			if ((bool)m_LeaderSkillName)
@@ -580,7 +580,7 @@ public class DrawShowControl : BaseWnd
 			}
 			foreach (KeyValuePair<long, Animation> heroAnimesUID in m_HeroAnimesUID)
 			{
-				((Component)heroAnimesUID.Value).gameObject.SetActive(heroAnimesUID.Key == hero.uniqID);
+				heroAnimesUID.Value.gameObject.SetActive(heroAnimesUID.Key == hero.uniqID);
 			}
 		}
 		else
@@ -620,7 +620,7 @@ public class DrawShowControl : BaseWnd
 			}
 			if ((bool)m_Element)
 			{
-				((Component)m_Element).gameObject.SetActive(false);
+				m_Element.gameObject.SetActive(false);
 				GameObject[] bGs2 = m_BGs;
 				foreach (GameObject gameObject2 in bGs2)
 				{
@@ -634,7 +634,7 @@ public class DrawShowControl : BaseWnd
 			{
 				if ((bool)m_Stars[k])
 				{
-					((Component)m_Stars[k]).gameObject.SetActive(false);
+					m_Stars[k].gameObject.SetActive(false);
 				}
 			}
 			if ((bool)m_LeaderSkillName)
@@ -663,7 +663,7 @@ public class DrawShowControl : BaseWnd
 			}
 			if ((bool)m_ActiveSkillElement)
 			{
-				((Component)m_ActiveSkillElement).gameObject.SetActive(false);
+				m_ActiveSkillElement.gameObject.SetActive(false);
 			}
 			if ((bool)m_SpecialSkillName1)
 			{
@@ -687,7 +687,7 @@ public class DrawShowControl : BaseWnd
 			}
 			foreach (KeyValuePair<long, Animation> heroAnimesUID2 in m_HeroAnimesUID)
 			{
-				((Component)heroAnimesUID2.Value).gameObject.SetActive(false);
+				heroAnimesUID2.Value.gameObject.SetActive(false);
 			}
 		}
 		Page(m_NowTab);
@@ -740,19 +740,19 @@ public class DrawShowControl : BaseWnd
 		StopAllCoroutines();
 		if ((bool)m_LeaderSkillInfo)
 		{
-			((Component)m_LeaderSkillInfo).gameObject.transform.localPosition = m_LeaderSkillInfoPosition;
+			m_LeaderSkillInfo.gameObject.transform.localPosition = m_LeaderSkillInfoPosition;
 		}
 		if ((bool)m_ActiveSkillInfo)
 		{
-			((Component)m_ActiveSkillInfo).gameObject.transform.localPosition = m_m_ActiveSkillInfoPosition;
+			m_ActiveSkillInfo.gameObject.transform.localPosition = m_m_ActiveSkillInfoPosition;
 		}
 		if ((bool)m_SpecialSkillInfo1)
 		{
-			((Component)m_SpecialSkillInfo1).gameObject.transform.localPosition = m_SpecialSkillInfo1Position;
+			m_SpecialSkillInfo1.gameObject.transform.localPosition = m_SpecialSkillInfo1Position;
 		}
 		if ((bool)m_SpecialSkillInfo2)
 		{
-			((Component)m_SpecialSkillInfo2).gameObject.transform.localPosition = m_SpecialSkillInfo2Position;
+			m_SpecialSkillInfo2.gameObject.transform.localPosition = m_SpecialSkillInfo2Position;
 		}
 		StartCoroutine(LeftRightShake());
 	}
@@ -767,11 +767,11 @@ public class DrawShowControl : BaseWnd
 			// scale. For example, 60 units against a limit of 40 at scale 20 gives (20 × 20) × 0.5
 			// = 200. At 2.5 per frame that takes 80 frames. The loop repeats as long as the text
 			// is longer than the limit.
-			float max = (float)((textLength - length) * ((Component)text).transform.localScale.x) * 0.5f;
+			float max = (float)((textLength - length) * text.transform.localScale.x) * 0.5f;
 			float delta = 0f;
 			while (delta < max)
 			{
-				((Component)text).transform.localPosition = startPos - new Vector3(delta, 0f, 0f);
+				text.transform.localPosition = startPos - new Vector3(delta, 0f, 0f);
 				delta += m_MarqueeSpeed;
 				if (delta > max)
 				{
@@ -779,16 +779,16 @@ public class DrawShowControl : BaseWnd
 				}
 				yield return null;
 			}
-			((Component)text).transform.localPosition = startPos - new Vector3(max, 0f, 0f);
+			text.transform.localPosition = startPos - new Vector3(max, 0f, 0f);
 			yield return new WaitForSeconds(3f);
-			((Component)text).transform.localPosition = resetPos;
+			text.transform.localPosition = resetPos;
 			float startTime = Time.time;
 			while (Time.time - startTime < 1f)
 			{
-				((Component)text).transform.localPosition = Vector3.Lerp(resetPos, startPos, (Time.time - startTime) / 1f);
+				text.transform.localPosition = Vector3.Lerp(resetPos, startPos, (Time.time - startTime) / 1f);
 				yield return null;
 			}
-			((Component)text).transform.localPosition = startPos;
+			text.transform.localPosition = startPos;
 		}
 	}
 
@@ -815,7 +815,7 @@ public class DrawShowControl : BaseWnd
 				if (animation != null)
 				{
 					animation.CrossFade("fp", 0.1f);
-					((Component)animation).gameObject.SetActive(false);
+					animation.gameObject.SetActive(false);
 					m_HeroAnimes.Add(animation);
 					m_HeroAnimesUID.Add(value.uniqID, animation);
 				}
@@ -826,7 +826,7 @@ public class DrawShowControl : BaseWnd
 		// here covers only heroes whose model loaded, not the whole m_Heros list.
 		if (m_HeroAnimes.Count == 1)
 		{
-			((Component)m_HeroAnimes[0]).transform.localPosition = new Vector3(0f, -45f, -75f);
+			m_HeroAnimes[0].transform.localPosition = new Vector3(0f, -45f, -75f);
 		}
 		else
 		{
@@ -843,11 +843,11 @@ public class DrawShowControl : BaseWnd
 			result = (UnityEngine.Object.Instantiate(@object) as GameObject).GetComponent<Animation>();
 			if (result != null)
 			{
-				((Component)result).transform.parent = m_SDGrid;
-				((Component)result).transform.localScale = new Vector3(1f, 1f, -0.5f);
-				NGUITools.SetLayer(((Component)result).gameObject, ((Component)m_SDGrid).gameObject.layer);
+				result.transform.parent = m_SDGrid;
+				result.transform.localScale = new Vector3(1f, 1f, -0.5f);
+				NGUITools.SetLayer(result.gameObject, m_SDGrid.gameObject.layer);
 				result.wrapMode = WrapMode.Loop;
-				SkinnedMeshRenderer[] componentsInChildren = ((Component)result).GetComponentsInChildren<SkinnedMeshRenderer>(true);
+				SkinnedMeshRenderer[] componentsInChildren = result.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 				foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
 				{
 					if (m_OutlineMaterial != null)
@@ -865,8 +865,8 @@ public class DrawShowControl : BaseWnd
 					}
 				}
 				UISprite component = (UnityEngine.Object.Instantiate(m_Shadow) as GameObject).GetComponent<UISprite>();
-				((Component)component).transform.parent = ((Component)result).gameObject.transform;
-				NGUITools.SetLayer(((Component)component).gameObject, ((Component)m_SDGrid).gameObject.layer);
+				component.transform.parent = result.gameObject.transform;
+				NGUITools.SetLayer(component.gameObject, m_SDGrid.gameObject.layer);
 				component.alpha = 0.5f;
 			}
 		}
@@ -905,7 +905,7 @@ public class DrawShowControl : BaseWnd
 
 	private void FBShare()
 	{
-		TELRELIN.Native.FacebookShare(((Component)this).name, "FBShareResponse", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+		TELRELIN.Native.FacebookShare(this.name, "FBShareResponse", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
 	}
 
 	private IEnumerator StartFBShare()
@@ -990,7 +990,7 @@ public class DrawShowControl : BaseWnd
 
 	private void OnStep3()
 	{
-		((Component)m_Finger).gameObject.SetActive(false);
+		m_Finger.gameObject.SetActive(false);
 		m_MainScreenControll.m_NowBG.SetActive(true);
 		m_Step2.gameObject.SetActive(false);
 		m_Step3.gameObject.SetActive(true);
@@ -1002,11 +1002,11 @@ public class DrawShowControl : BaseWnd
 		UnityEngine.Object.Destroy(m_Background);
 		foreach (Animation heroAnime in m_HeroAnimes)
 		{
-			((Component)heroAnime).gameObject.SetActive(false);
-			((Component)heroAnime).transform.parent = m_SDGrid2;
-			((Component)heroAnime).transform.localPosition = Vector3.zero;
-			((Component)heroAnime).transform.localScale = new Vector3(1f, 1f, -1f);
-			NGUITools.SetLayer(((Component)heroAnime).gameObject, ((Component)m_SDGrid2).gameObject.layer);
+			heroAnime.gameObject.SetActive(false);
+			heroAnime.transform.parent = m_SDGrid2;
+			heroAnime.transform.localPosition = Vector3.zero;
+			heroAnime.transform.localScale = new Vector3(1f, 1f, -1f);
+			NGUITools.SetLayer(heroAnime.gameObject, m_SDGrid2.gameObject.layer);
 		}
 		m_MainScreenControll.m_UpInfo.SetActive(true);
 		m_MainScreenControll.m_DownBtn.SetActive(true);
@@ -1040,7 +1040,7 @@ public class DrawShowControl : BaseWnd
 
 	private IEnumerator StartPlayAnime()
 	{
-		((Component)m_Finger).gameObject.SetActive(false);
+		m_Finger.gameObject.SetActive(false);
 		// While the door plays, the Next button calls StopPlay, which lets a tap skip the wait.
 		// Once the animation is over the button is cleared. OnStep2 and Spark rebind it later.
 		m_Next.functionName = "StopPlay";
@@ -1057,7 +1057,7 @@ public class DrawShowControl : BaseWnd
 			ParticleSystem[] componentsInChildren = lightGO.GetComponentsInChildren<ParticleSystem>();
 			foreach (ParticleSystem particleSystem in componentsInChildren)
 			{
-				((Component)particleSystem).gameObject.AddComponent<ParticleScaler>();
+				particleSystem.gameObject.AddComponent<ParticleScaler>();
 			}
 		}
 		m_Play = true;
@@ -1091,11 +1091,11 @@ public class DrawShowControl : BaseWnd
 	{
 		if ((bool)m_KururuAnime)
 		{
-			((Component)m_KururuAnime).gameObject.SetActive(false);
+			m_KururuAnime.gameObject.SetActive(false);
 		}
 		foreach (Animation heroAnime in m_HeroAnimes)
 		{
-			((Component)heroAnime).gameObject.SetActive(true);
+			heroAnime.gameObject.SetActive(true);
 		}
 		OnStep2();
 	}
@@ -1111,11 +1111,11 @@ public class DrawShowControl : BaseWnd
 		{
 			if (m_HeroPhoto[start + i].m_HeroData != null)
 			{
-				((Component)m_HeroPhoto[start + i]).gameObject.SetActive(true);
+				m_HeroPhoto[start + i].gameObject.SetActive(true);
 			}
 			if (m_HeroPhoto[end - i].m_HeroData != null)
 			{
-				((Component)m_HeroPhoto[end - i]).gameObject.SetActive(true);
+				m_HeroPhoto[end - i].gameObject.SetActive(true);
 			}
 			yield return new WaitForSeconds(0.2f);
 		}
@@ -1133,7 +1133,7 @@ public class DrawShowControl : BaseWnd
 			float num2 = TELRELIN.Utility.GetRandomInt(0, 3) + m_Position[i, 1];
 			if (m_HeroAnimes[i] != null)
 			{
-				((Component)m_HeroAnimes[i]).transform.localPosition = new Vector3(num, num2, m_Position[i, 2]);
+				m_HeroAnimes[i].transform.localPosition = new Vector3(num, num2, m_Position[i, 2]);
 			}
 		}
 		// After the jitter, heroes are re-sorted by y, lowest first. The depth is then rewritten
@@ -1144,7 +1144,7 @@ public class DrawShowControl : BaseWnd
 		{
 			if (m_HeroAnimes[j] != null)
 			{
-				((Component)m_HeroAnimes[j]).transform.localPosition = new Vector3((float)((Component)m_HeroAnimes[j]).transform.localPosition.x, (float)((Component)m_HeroAnimes[j]).transform.localPosition.y, -150 + j * 15);
+				m_HeroAnimes[j].transform.localPosition = new Vector3((float)m_HeroAnimes[j].transform.localPosition.x, (float)m_HeroAnimes[j].transform.localPosition.y, -150 + j * 15);
 			}
 		}
 	}
@@ -1159,7 +1159,7 @@ public class DrawShowControl : BaseWnd
 				// The offset is (time % 1) mapped onto a full sine cycle, so it runs from 0 to 30
 				// once per second. The finger moves diagonally, +x and -y together.
 				float num = Mathf.Sin((Time.time - startTime) % 1f * 2f * (float)Math.PI) * 15f + 15f;
-				((Component)m_Finger).transform.localPosition = new Vector3(num, 0f - num, ((Component)m_Finger).transform.localPosition.z);
+				m_Finger.transform.localPosition = new Vector3(num, 0f - num, m_Finger.transform.localPosition.z);
 				yield return null;
 			}
 		}
