@@ -235,10 +235,10 @@ public class DrawShowControl : BaseWnd
 		// Cards sit 800 units apart along x. The visible window is the clip rect in grid-local
 		// space, widened by 400 on every side. That margin keeps the cards next to the view
 		// enabled and refreshed before they slide in.
-		float minX = m_HDGrid.m_ListPanel.clipRange.x - m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x - 400f;
-		float maxX = m_HDGrid.m_ListPanel.clipRange.x + m_HDGrid.m_ListPanel.clipRange.z / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.x + 400f;
-		float minY = m_HDGrid.m_ListPanel.clipRange.y - m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y - 400f;
-		float maxY = m_HDGrid.m_ListPanel.clipRange.y + m_HDGrid.m_ListPanel.clipRange.w / 2f - (float)m_HDGrid.m_Grid.transform.localPosition.y + 400f;
+		float minX = m_HDGrid.m_ListPanel.clipRange.x - m_HDGrid.m_ListPanel.clipRange.z / 2f - m_HDGrid.m_Grid.transform.localPosition.x - 400f;
+		float maxX = m_HDGrid.m_ListPanel.clipRange.x + m_HDGrid.m_ListPanel.clipRange.z / 2f - m_HDGrid.m_Grid.transform.localPosition.x + 400f;
+		float minY = m_HDGrid.m_ListPanel.clipRange.y - m_HDGrid.m_ListPanel.clipRange.w / 2f - m_HDGrid.m_Grid.transform.localPosition.y - 400f;
+		float maxY = m_HDGrid.m_ListPanel.clipRange.y + m_HDGrid.m_ListPanel.clipRange.w / 2f - m_HDGrid.m_Grid.transform.localPosition.y + 400f;
 		PhotoSet[] componentsInChildren = m_HDGrid.m_Grid.GetComponentsInChildren<PhotoSet>(true);
 		foreach (PhotoSet photoSet in componentsInChildren)
 		{
@@ -261,7 +261,7 @@ public class DrawShowControl : BaseWnd
 				// Alpha is (1 - |x|/800)^0.25, so at x = 400 it is 0.5^0.25 ≈ 0.84 and at x = 0 it
 				// is 1. The fade is symmetric for negative x down to -800. At x = 800 and beyond
 				// the card is fully hidden.
-				float offsetX = (float)photoSet.Center.x + m_HDGrid.m_ListPanel.transform.localPosition.x;
+				float offsetX = photoSet.Center.x + m_HDGrid.m_ListPanel.transform.localPosition.x;
 				if (offsetX < 800f)
 				{
 					photoSet.m_Photo.alpha = Mathf.Pow(1f - Mathf.Abs(offsetX / 800f), 0.25f);
@@ -452,7 +452,7 @@ public class DrawShowControl : BaseWnd
 			// Only the card whose x exactly equals the clip centre stays visible after a drag
 			// stops. Every other card is set to alpha 0 until LateUpdate's RefreshData fades them
 			// back in.
-			bool flag = photoSet.transform.localPosition.x == (float)m_HDGrid.m_ListPanel.clipRange.x;
+			bool flag = photoSet.transform.localPosition.x == m_HDGrid.m_ListPanel.clipRange.x;
 			photoSet.m_Photo.alpha = ((!flag) ? 0f : 1f);
 			photoSet.m_Shadow.alpha = ((!flag) ? 0f : 1f);
 		}
@@ -767,7 +767,7 @@ public class DrawShowControl : BaseWnd
 			// scale. For example, 60 units against a limit of 40 at scale 20 gives (20 × 20) × 0.5
 			// = 200. At 2.5 per frame that takes 80 frames. The loop repeats as long as the text
 			// is longer than the limit.
-			float max = (float)((textLength - length) * text.transform.localScale.x) * 0.5f;
+			float max = (textLength - length) * text.transform.localScale.x * 0.5f;
 			float delta = 0f;
 			while (delta < max)
 			{
@@ -1144,7 +1144,7 @@ public class DrawShowControl : BaseWnd
 		{
 			if (m_HeroAnimes[j] != null)
 			{
-				m_HeroAnimes[j].transform.localPosition = new Vector3((float)m_HeroAnimes[j].transform.localPosition.x, (float)m_HeroAnimes[j].transform.localPosition.y, -150 + j * 15);
+				m_HeroAnimes[j].transform.localPosition = new Vector3(m_HeroAnimes[j].transform.localPosition.x, m_HeroAnimes[j].transform.localPosition.y, -150 + j * 15);
 			}
 		}
 	}

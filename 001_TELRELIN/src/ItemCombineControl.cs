@@ -66,10 +66,10 @@ public class ItemCombineControl : BaseWnd
 	{
 		// Visible bounds in grid-local space, padded by 55 horizontally and 67 vertically so cells
 		// partly inside the clip area still count as visible.
-		float minX = m_Panel.clipRange.x - m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x - 55f;
-		float maxX = m_Panel.clipRange.x + m_Panel.clipRange.z / 2f - (float)m_Grid.transform.localPosition.x + 55f;
-		float minY = m_Panel.clipRange.y - m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y - 67f;
-		float maxY = m_Panel.clipRange.y + m_Panel.clipRange.w / 2f - (float)m_Grid.transform.localPosition.y + 67f;
+		float minX = m_Panel.clipRange.x - m_Panel.clipRange.z / 2f - m_Grid.transform.localPosition.x - 55f;
+		float maxX = m_Panel.clipRange.x + m_Panel.clipRange.z / 2f - m_Grid.transform.localPosition.x + 55f;
+		float minY = m_Panel.clipRange.y - m_Panel.clipRange.w / 2f - m_Grid.transform.localPosition.y - 67f;
+		float maxY = m_Panel.clipRange.y + m_Panel.clipRange.w / 2f - m_Grid.transform.localPosition.y + 67f;
 		foreach (ItemSet allBlock in m_AllBlocks)
 		{
 			bool enabled = allBlock.enabled;
