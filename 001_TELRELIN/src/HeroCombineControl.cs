@@ -100,18 +100,18 @@ public class HeroCombineControl : BaseWnd
 			this.m_NextExpLabel.color = color;
 			if (num > 0f)
 			{
-				this.m_LV.text = ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_Eater.level.ToString(), this.m_Eater.GetLevelLimit());
+				this.m_LV.text = (this.m_Eater.level >= this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_Eater.level.ToString(), this.m_Eater.GetLevelLimit());
 				this.m_HP.text = this.m_Eater.Attr.nMaxHP.ToString();
 				this.m_ATK.text = this.m_Eater.Attr.nATK.ToString();
 				this.m_DEF.text = this.m_Eater.Attr.nDEF.ToString();
 				this.m_Resume.text = this.m_Eater.Attr.nResume.ToString();
 				this.m_SP.text = this.m_Eater.MaxSP().ToString();
-				this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit()) ? 0L : this.m_NextExp);
+				this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, (this.m_Eater.level >= this.m_Eater.GetLevelLimit()) ? 0L : this.m_NextExp);
 				return;
 			}
 			// Past a limit break the preview divides by the raised cap in m_ExceedLevel, not by
 			// the current limit. m_UpLevel is already clamped to the current limit in CalAddExp.
-			this.m_LV.text = (((int)this.m_UpLevel >= (int)this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_UpLevel.ToString(), this.m_IsExceed ? ((long)this.m_ExceedLevel) : ((long)this.m_Eater.GetLevelLimit())));
+			this.m_LV.text = ((this.m_UpLevel >= this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_UpLevel.ToString(), this.m_IsExceed ? ((long)this.m_ExceedLevel) : ((long)this.m_Eater.GetLevelLimit())));
 			this.m_HP.text = this.m_AfterAttr.nMaxHP.ToString();
 			this.m_ATK.text = this.m_AfterAttr.nATK.ToString();
 			this.m_DEF.text = this.m_AfterAttr.nDEF.ToString();
@@ -119,7 +119,7 @@ public class HeroCombineControl : BaseWnd
 			this.m_SP.text = this.m_Eater.MaxSP(this.m_UpLevel).ToString();
 			// Remaining experience is floored at 0 so an overshoot never shows a negative number.
 			// It is also forced to 0 at the level cap.
-			this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, (this.m_NextExp - this.m_GetExp > 0L && (int)this.m_Eater.level < (int)this.m_Eater.GetLevelLimit()) ? (this.m_NextExp - this.m_GetExp) : 0L);
+			this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, (this.m_NextExp - this.m_GetExp > 0L && this.m_Eater.level < this.m_Eater.GetLevelLimit()) ? (this.m_NextExp - this.m_GetExp) : 0L);
 		}
 	}
 	private void LateUpdate()
@@ -373,7 +373,7 @@ public class HeroCombineControl : BaseWnd
 	private bool HeroSetFilter(DB_HERO_DATA Hero, HeroSet NowHero)
 	{
 		// The target hero itself cannot be chosen as fodder.
-		if ((long)Hero.uniqID == (long)this.m_Eater.uniqID)
+		if (Hero.uniqID == this.m_Eater.uniqID)
 		{
 			NowHero.m_MarkMsg.text = _GAMEDATA_<uint, _STRINGDATA_>.GetData(140u).pString;
 			return true;
@@ -466,7 +466,7 @@ public class HeroCombineControl : BaseWnd
 		this.m_SP.color = new Color(1f, 1f, 1f, 1f);
 		this.m_NextExpLabel.color = new Color(1f, 1f, 1f, 1f);
 		this.m_HeroPhoto.SetData(this.m_Eater);
-		this.m_LV.text = ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_Eater.level.ToString(), this.m_Eater.GetLevelLimit());
+		this.m_LV.text = (this.m_Eater.level >= this.m_Eater.GetLevelLimit()) ? "MAX" : string.Format("{0}/{1}", this.m_Eater.level.ToString(), this.m_Eater.GetLevelLimit());
 		this.m_HP.text = this.m_Eater.Attr.nMaxHP.ToString();
 		this.m_ATK.text = this.m_Eater.Attr.nATK.ToString();
 		this.m_DEF.text = this.m_Eater.Attr.nDEF.ToString();
@@ -496,7 +496,7 @@ public class HeroCombineControl : BaseWnd
 				this.m_GetExp += current.GetCombineExp(this.m_Eater.HeroData.Element);
 				// Only copies of the same hero count toward limit break, and only while the target
 				// is still under the highest break count.
-				if ((long)((ulong)this.m_Eater.exceed) < (long)((ulong)maxExceed) && (long)current.heroID == (long)this.m_Eater.heroID)
+				if (this.m_Eater.exceed < maxExceed && current.heroID == this.m_Eater.heroID)
 				{
 					copies++;
 				}
@@ -512,8 +512,8 @@ public class HeroCombineControl : BaseWnd
 		}
 		// Experience thresholds are the table value scaled by Rank. The bars show progress within
 		// the current level: from GetExp(level) * Rank to GetExp(level + 1) * Rank.
-		long exp = _EXPDATA_.g_HeroExp.GetExp(this.m_Eater.level) * (long)((ulong)this.m_Eater.HeroData.Rank);
-		long exp2 = _EXPDATA_.g_HeroExp.GetExp((byte)((int)this.m_Eater.level + 1)) * (long)((ulong)this.m_Eater.HeroData.Rank);
+		long exp = _EXPDATA_.g_HeroExp.GetExp(this.m_Eater.level) * this.m_Eater.HeroData.Rank;
+		long exp2 = _EXPDATA_.g_HeroExp.GetExp((byte)(this.m_Eater.level + 1)) * this.m_Eater.HeroData.Rank;
 		this.m_NextExp = exp2 - this.m_Eater.exp;
 		long expAfter = this.m_Eater.exp + this.m_GetExp;
 		long levelSpan = exp2 - exp;
@@ -526,7 +526,7 @@ public class HeroCombineControl : BaseWnd
 		afterFill = ((afterFill > 1f) ? 1f : afterFill);
 		afterFill = ((this.m_GetExp != 0L) ? afterFill : 0f);
 		// At the level cap the current bar is shown full and the projected bar is hidden.
-		if ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit())
+		if (this.m_Eater.level >= this.m_Eater.GetLevelLimit())
 		{
 			this.m_NowExp.transform.localScale = this.m_NowExpStartScale;
 			this.m_AfterExp.transform.localScale = new Vector3(0f, this.m_AfterExpStartScale.y, this.m_AfterExpStartScale.z);
@@ -544,18 +544,18 @@ public class HeroCombineControl : BaseWnd
 		{
 			this.m_SelectNumber.text = string.Format("{0}/{1}", this.m_SelectHeros.Count, 10);
 		}
-		this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, ((int)this.m_Eater.level >= (int)this.m_Eater.GetLevelLimit()) ? 0L : this.m_NextExp);
+		this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, (this.m_Eater.level >= this.m_Eater.GetLevelLimit()) ? 0L : this.m_NextExp);
 		this.m_NeedMoney.text = this.m_Eater.GetNeedMoney(this.m_SelectHeros.Count).ToString();
 		// The projected level is computed only when the gain reaches the next level. It is clamped
 		// to the current limit, so a limit break in the same feed is not included.
 		if (this.m_GetExp != 0L && this.m_GetExp >= this.m_NextExp)
 		{
 			this.m_UpLevel = _EXPDATA_.g_HeroExp.FindLevel(this.m_Eater.exp + this.m_GetExp, this.m_Eater.HeroData.Rank);
-			if ((int)this.m_UpLevel > (int)this.m_Eater.GetLevelLimit())
+			if (this.m_UpLevel > this.m_Eater.GetLevelLimit())
 			{
 				this.m_UpLevel = this.m_Eater.GetLevelLimit();
 			}
-			this.m_AfterAttr = DB_HERO_DATA.GetAttr(this.m_Eater.HeroData, (int)this.m_UpLevel);
+			this.m_AfterAttr = DB_HERO_DATA.GetAttr(this.m_Eater.HeroData, this.m_UpLevel);
 		}
 		// The confirm button is left alone while a result animation runs, where m_Step is above 0.
 		if (this.m_Step <= 0)
@@ -1229,7 +1229,7 @@ public class HeroCombineControl : BaseWnd
 		long startExp = this.m_OldHero.exp;
 		byte level = this.m_OldHero.level;
 		_EXPDATA_ heroExp = _EXPDATA_.g_HeroExp;
-		float duration = ((int)level < (int)this.m_Eater.GetLevelLimit()) ? 5f : 0f;
+		float duration = (level < this.m_Eater.GetLevelLimit()) ? 5f : 0f;
 		float startTime = Time.time;
 		while (Time.time - startTime < duration && this.m_Step == 2)
 		{
@@ -1237,8 +1237,8 @@ public class HeroCombineControl : BaseWnd
 			long exp = (long)Mathf.Lerp((float)startExp, (float)this.m_Eater.exp, t);
 			level = heroExp.FindLevel(exp, this.m_Eater.HeroData.Rank);
 			this.m_NowExp.transform.localScale = Vector3.Scale(this.m_NowExpStartScale, new Vector3(heroExp.GetExpRate(level, exp, this.m_Eater.HeroData.Rank), 1f, 1f));
-			_ATTRIBDATA_ attr = DB_HERO_DATA.GetAttr(this.m_Eater.HeroData, (int)level);
-			if ((int)level >= (int)this.m_Eater.GetLevelLimit())
+			_ATTRIBDATA_ attr = DB_HERO_DATA.GetAttr(this.m_Eater.HeroData, level);
+			if (level >= this.m_Eater.GetLevelLimit())
 			{
 				this.m_LV.text = "MAX/" + this.m_Eater.GetLevelLimit().ToString();
 			}
@@ -1251,7 +1251,7 @@ public class HeroCombineControl : BaseWnd
 			this.m_DEF.text = attr.nDEF.ToString();
 			this.m_Resume.text = attr.nResume.ToString();
 			this.m_SP.text = this.m_Eater.MaxSP(level).ToString();
-			this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, heroExp.GetExp((byte)((int)level + 1)) * (long)((ulong)this.m_Eater.HeroData.Rank) - exp);
+			this.m_NextExpLabel.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(131u).pString, heroExp.GetExp((byte)(level + 1)) * this.m_Eater.HeroData.Rank - exp);
 			yield return null;
 		}
 		// The selection is cleared and the preview recomputed so the bars show the new state
