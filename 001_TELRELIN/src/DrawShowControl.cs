@@ -514,11 +514,11 @@ public class DrawShowControl : BaseWnd
 					m_BGs[element - 1].transform.localPosition = new Vector3(0f, 0f, -1f);
 				}
 				GameObject[] bGs = m_BGs;
-				foreach (GameObject gameObject in bGs)
+				foreach (GameObject bg in bGs)
 				{
-					if (gameObject != null)
+					if (bg != null)
 					{
-						gameObject.SetActive(gameObject == m_BGs[element - 1]);
+						bg.SetActive(bg == m_BGs[element - 1]);
 					}
 				}
 			}
@@ -622,11 +622,11 @@ public class DrawShowControl : BaseWnd
 			{
 				m_Element.gameObject.SetActive(false);
 				GameObject[] bGs2 = m_BGs;
-				foreach (GameObject gameObject2 in bGs2)
+				foreach (GameObject bg in bGs2)
 				{
-					if (gameObject2 != null)
+					if (bg != null)
 					{
-						gameObject2.SetActive(false);
+						bg.SetActive(false);
 					}
 				}
 			}
