@@ -78,7 +78,7 @@ public class DrawShowControl : BaseWnd
 
 	public UILabel m_ActiveSkillInfo;
 
-	private Vector3 m_m_ActiveSkillInfoPosition = default(Vector3);
+	private Vector3 m_ActiveSkillInfoPosition = default(Vector3);
 
 	public UILabel m_ActiveSkillLevel;
 
@@ -367,7 +367,7 @@ public class DrawShowControl : BaseWnd
 		// Start positions are captured once, here. The marquee and shake routines return to these
 		// positions, so the labels must not have moved before Init runs.
 		m_LeaderSkillInfoPosition = m_LeaderSkillInfo.transform.localPosition;
-		m_m_ActiveSkillInfoPosition = m_ActiveSkillInfo.transform.localPosition;
+		m_ActiveSkillInfoPosition = m_ActiveSkillInfo.transform.localPosition;
 		m_SpecialSkillInfo1Position = m_SpecialSkillInfo1.transform.localPosition;
 		m_SpecialSkillInfo2Position = m_SpecialSkillInfo2.transform.localPosition;
 		m_leftStartPosition = m_Left.transform.localPosition;
@@ -723,7 +723,7 @@ public class DrawShowControl : BaseWnd
 		{
 		case 0:
 			StartCoroutine(TextMarquee(m_LeaderSkillInfo, 40, m_LeaderSkillInfoPosition, m_LeaderSkillInfoPosition + new Vector3(520f, 0f, 0f)));
-			StartCoroutine(TextMarquee(m_ActiveSkillInfo, 32, m_m_ActiveSkillInfoPosition, m_m_ActiveSkillInfoPosition + new Vector3(416f, 0f, 0f)));
+			StartCoroutine(TextMarquee(m_ActiveSkillInfo, 32, m_ActiveSkillInfoPosition, m_ActiveSkillInfoPosition + new Vector3(416f, 0f, 0f)));
 			break;
 		case 1:
 			StartCoroutine(TextMarquee(m_SpecialSkillInfo1, 40, m_SpecialSkillInfo1Position, m_SpecialSkillInfo1Position + new Vector3(520f, 0f, 0f)));
@@ -744,7 +744,7 @@ public class DrawShowControl : BaseWnd
 		}
 		if ((bool)m_ActiveSkillInfo)
 		{
-			m_ActiveSkillInfo.gameObject.transform.localPosition = m_m_ActiveSkillInfoPosition;
+			m_ActiveSkillInfo.gameObject.transform.localPosition = m_ActiveSkillInfoPosition;
 		}
 		if ((bool)m_SpecialSkillInfo1)
 		{
