@@ -2125,12 +2125,12 @@ namespace	TELRELIN
 				}
 			}
 			/// <summary>
-			/// Returns government entries that are banners and pass IsOverTime at the current
+			/// Returns government entries that are banners and pass IsInTime at the current
 			/// server ticks.
 			/// </summary>
 			public List<M2C_DB_GOVERNMENT_DATA> LoadBanners()
 			{
-				return m_GovernmentList.Values.ToList().FindAll(x=> x.IsBanner() && x.IsOverTime(GData.ServerTime.Ticks));
+				return m_GovernmentList.Values.ToList().FindAll(x=> x.IsBanner() && x.IsInTime(GData.ServerTime.Ticks));
 			}
 			/// <summary>
 			/// Counts ASCII characters as 1 and any other UTF-16 unit as 2, so "ab中" gives 4.

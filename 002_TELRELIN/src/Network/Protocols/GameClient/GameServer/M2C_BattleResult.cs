@@ -427,7 +427,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         /// Both ends are inclusive. With lStartTime 100 and lEndTime 200, nowTime 100 and 200 give
         /// true, while 99 and 201 give false. The result is true inside the window.
         /// </summary>
-        public bool IsOverTime(long nowTime)
+        public bool IsInTime(long nowTime)
         {
             return (nowTime >= lStartTime && nowTime <= lEndTime);
         }
