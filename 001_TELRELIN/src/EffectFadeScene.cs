@@ -25,27 +25,27 @@ public class EffectFadeScene : EffectBase
 	
 	private void BackupMaterial(AdventurerControll adventurer)
 	{
-		foreach (Renderer mat in adventurer.GetComponentsInChildren<Renderer>())
+		foreach (Renderer rend in adventurer.GetComponentsInChildren<Renderer>())
 		{
 			// The original shared materials are kept and put back in OnDestroy.
-			Material[] bak = mat.sharedMaterials;
-			m_BackupMats.Add(mat, bak);
+			Material[] bak = rend.sharedMaterials;
+			m_BackupMats.Add(rend, bak);
 			
 			List<Material> lis = new List<Material>();
-			for (int i = 0; i < mat.sharedMaterials.Length; i++)
+			for (int i = 0; i < rend.sharedMaterials.Length; i++)
 			{
 				// Outline materials are dropped from the faded set, so bystanders lose their
 				// outline until restored.
-				if (mat.sharedMaterials[i].name.StartsWith("FY/NpcOutline"))
+				if (rend.sharedMaterials[i].name.StartsWith("FY/NpcOutline"))
 					continue;
 				
 				// Works on transparent copies so the fade does not touch the shared originals.
-				lis.Add(m_BattleWnd.CreateTransparencyMaterial(mat.sharedMaterials[i]));
+				lis.Add(m_BattleWnd.CreateTransparencyMaterial(rend.sharedMaterials[i]));
 				//人物特效控制在自己的shader中实现，此处关闭掉相关keyword
 				lis[lis.Count - 1].DisableKeyword("VERTEX_COLOR");
 			}
 			
-			mat.sharedMaterials = lis.ToArray();
+			rend.sharedMaterials = lis.ToArray();
 		}
 		
 		m_UIs.Add(adventurer.m_UITransform.gameObject);
@@ -83,9 +83,9 @@ public class EffectFadeScene : EffectBase
 			// Only the alpha drives the fade; the grey color above is overwritten.
 			col = new Color(1, 1, 1, 1 - t);
 
-			foreach (Renderer mat in m_BackupMats.Keys)
+			foreach (Renderer rend in m_BackupMats.Keys)
 			{
-				foreach (Material material in mat.sharedMaterials)
+				foreach (Material material in rend.sharedMaterials)
 				{
 					//特效mat不修改，控制在自己的shader中实现
 					if (material.name.StartsWith("FY/NpcOutline"))
@@ -105,9 +105,9 @@ public class EffectFadeScene : EffectBase
 		}
 		
 		//隐藏
-		foreach (Renderer mat in m_BackupMats.Keys)
+		foreach (Renderer rend in m_BackupMats.Keys)
 		{
-			mat.enabled = false;
+			rend.enabled = false;
 		}
 		
 		//关闭UI层阴影
@@ -126,9 +126,9 @@ public class EffectFadeScene : EffectBase
 		}
 		
 		//显示
-		foreach (Renderer mat in m_BackupMats.Keys)
+		foreach (Renderer rend in m_BackupMats.Keys)
 		{
-			mat.enabled = true;
+			rend.enabled = true;
 		}
 		
 		//开启UI层阴影
@@ -142,9 +142,9 @@ public class EffectFadeScene : EffectBase
 			Color col = new Color(t, t, t, 1f);
 			col = new Color(1, 1, 1, t);
 			
-			foreach (Renderer mat in m_BackupMats.Keys)
+			foreach (Renderer rend in m_BackupMats.Keys)
 			{
-				foreach (Material material in mat.sharedMaterials)
+				foreach (Material material in rend.sharedMaterials)
 				{
 					//特效mat不修改，控制在自己的shader中实现
 					if (material.name.StartsWith("FY/NpcOutline"))
