@@ -12,7 +12,7 @@ public class EffectFadeScene : EffectBase
 	/// Orders renderers by instance id so SortedList can key on them; adding the same renderer
 	/// twice throws.
 	/// </summary>
-	class ComponentComparer : IComparer<Renderer>
+	class RendererComparer : IComparer<Renderer>
 	{
 		public int Compare(Renderer x, Renderer y)
 		{
@@ -20,7 +20,7 @@ public class EffectFadeScene : EffectBase
 		}
 	}
 	
-	SortedList<Renderer, Material[]> m_BackupMats = new SortedList<Renderer, Material[]>(new ComponentComparer());
+	SortedList<Renderer, Material[]> m_BackupMats = new SortedList<Renderer, Material[]>(new RendererComparer());
 	List<GameObject> m_UIs = new List<GameObject>();
 	
 	private void BackupMaterial(AdventurerControll adventurer)
