@@ -332,8 +332,8 @@ public class Order : BaseWnd
     public void SetButtonSprite()
     {
 
-        Color ReferenceColor = new Color32(128, 128, 128, 255);
-        Color DefinitePainting = new Color32(255, 255, 255, 255);
+        Color unselectedColor = new Color32(128, 128, 128, 255);
+        Color selectedColor = new Color32(255, 255, 255, 255);
 
 
 
@@ -342,57 +342,57 @@ public class Order : BaseWnd
 
         if (m_GetSprite != null)
         {
-            m_GetSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 1 ? DefinitePainting : ReferenceColor);
-            m_GetLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 1 ? DefinitePainting : ReferenceColor);
+            m_GetSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 1 ? selectedColor : unselectedColor);
+            m_GetLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 1 ? selectedColor : unselectedColor);
         }
 
         if (m_RankSprite != null)
         {
-            m_RankSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 2 ? DefinitePainting : ReferenceColor);
-            m_RankLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 2 ? DefinitePainting : ReferenceColor);
+            m_RankSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 2 ? selectedColor : unselectedColor);
+            m_RankLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 2 ? selectedColor : unselectedColor);
         }
 
         if(m_ElementSprite != null)
         {
-            m_ElementSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 3 ? DefinitePainting : ReferenceColor);
-            m_ElementLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 3 ? DefinitePainting : ReferenceColor);
+            m_ElementSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 3 ? selectedColor : unselectedColor);
+            m_ElementLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 3 ? selectedColor : unselectedColor);
         }
 
         if (m_LVSprite != null)
         {
-            m_LVSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 4 ? DefinitePainting : ReferenceColor);
-            m_LVLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 4 ? DefinitePainting : ReferenceColor);
+            m_LVSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 4 ? selectedColor : unselectedColor);
+            m_LVLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 4 ? selectedColor : unselectedColor);
         }
 
         if (m_HPSprite != null)
         {
-            m_HPSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 5 ? DefinitePainting : ReferenceColor);
-            m_HPLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 5 ? DefinitePainting : ReferenceColor);
+            m_HPSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 5 ? selectedColor : unselectedColor);
+            m_HPLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 5 ? selectedColor : unselectedColor);
         }
 
         if (m_ATKSprite != null)
         {
 
-            m_ATKSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 6 ? DefinitePainting : ReferenceColor);
-            m_ATKLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 6 ? DefinitePainting : ReferenceColor);
+            m_ATKSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 6 ? selectedColor : unselectedColor);
+            m_ATKLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 6 ? selectedColor : unselectedColor);
         }
 
         if (m_ResumeSprite != null)
         {
-            m_ResumeSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 7 ? DefinitePainting : ReferenceColor);
-            m_ResumeLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 7 ? DefinitePainting : ReferenceColor);
+            m_ResumeSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 7 ? selectedColor : unselectedColor);
+            m_ResumeLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 7 ? selectedColor : unselectedColor);
         }
 
         if (m_DefSprite != null)
         {
-            m_DefSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 8 ? DefinitePainting : ReferenceColor);
-            m_DefLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 8 ? DefinitePainting : ReferenceColor);
+            m_DefSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 8 ? selectedColor : unselectedColor);
+            m_DefLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 8 ? selectedColor : unselectedColor);
         }
 
         if (m_CostSprite != null)
         {
-            m_CostSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 9 ? DefinitePainting : ReferenceColor);
-            m_CostLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 9 ? DefinitePainting : ReferenceColor);
+            m_CostSprite.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 9 ? selectedColor : unselectedColor);
+            m_CostLabel.color = (PlayerPrefs.GetInt(OrderIndex, 1) == 9 ? selectedColor : unselectedColor);
         }
 
 
