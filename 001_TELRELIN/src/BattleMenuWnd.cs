@@ -116,14 +116,14 @@ public class BattleMenuWnd : MonoBehaviour
         }
     }
 
-    public static void OnOff(bool NFF)
+    public static void OnOff(bool active)
     {
         // Throws if the list is empty; the check only covers a destroyed first entry.
         if (g_Asks[0] == null)
         { 
             return;
         }
-        g_Asks[0].gameObject.SetActive(NFF);
+        g_Asks[0].gameObject.SetActive(active);
     }
 
     void SystemClick()
