@@ -250,18 +250,18 @@ public class SendMailControl : BaseWnd
         }
         MainScreenControll.g_Lock = true;
         
-        HeroDetail MLP = HeroDetail.Create();
-        MLP.CanCombine = false;
-        MLP.CanAutoEquip = false;
-        MLP.CanLock = false;
-        MLP.EquipFlag = false;
+        HeroDetail detail = HeroDetail.Create();
+        detail.CanCombine = false;
+        detail.CanAutoEquip = false;
+        detail.CanLock = false;
+        detail.EquipFlag = false;
         // The detail view is built inactive and read-only. Hiding this window lets the main screen
         // show it and then come back here.
-        MLP.SetSoloHero(Hero);
-        MLP.gameObject.SetActive(false);
+        detail.SetSoloHero(Hero);
+        detail.gameObject.SetActive(false);
 
         m_MainScreenControll.m_HiddenWnd = gameObject;
-        m_MainScreenControll.AddMarkEffect(MLP);
+        m_MainScreenControll.AddMarkEffect(detail);
     }
 
     private bool SendIsSuccess()
