@@ -68,9 +68,9 @@ public class CombineEaterControl : BaseWnd
     public static CombineEaterControl Create()
     {
         // Each call loads and instantiates a new copy of the prefab.
-        CombineEaterControl CEC = (Instantiate(Resources.Load(m_Path)) as GameObject).GetComponent<CombineEaterControl>();
-        CEC.m_Instance = CEC.gameObject;
-        return CEC;
+        CombineEaterControl control = (Instantiate(Resources.Load(m_Path)) as GameObject).GetComponent<CombineEaterControl>();
+        control.m_Instance = control.gameObject;
+        return control;
     }
 
     public override BaseWnd Resume()
@@ -80,9 +80,9 @@ public class CombineEaterControl : BaseWnd
             // If the window object was destroyed, a new one is built from the prefab.
             m_Instance = Instantiate(Resources.Load(m_Path)) as GameObject;
         }
-        CombineEaterControl CEC = m_Instance.GetComponent<CombineEaterControl>();
-        CEC.m_Instance = m_Instance;
-        return CEC;
+        CombineEaterControl control = m_Instance.GetComponent<CombineEaterControl>();
+        control.m_Instance = m_Instance;
+        return control;
     }
 
     protected override void Init()
@@ -344,9 +344,9 @@ public class CombineEaterControl : BaseWnd
         if (MainScreenControll.g_Lock) return;
         MainScreenControll.g_Lock = true;
 
-        AutoEquipTipControl AET = AutoEquipTipControl.Create();
-        AET.gameObject.SetActive(false);
-        m_MainScreenControll.LoadNextWnd(AET);
+        AutoEquipTipControl autoEquipTip = AutoEquipTipControl.Create();
+        autoEquipTip.gameObject.SetActive(false);
+        m_MainScreenControll.LoadNextWnd(autoEquipTip);
     }
 
     IEnumerator OpenEffect()

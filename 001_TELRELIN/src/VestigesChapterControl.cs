@@ -144,10 +144,10 @@ public class VestigesChapterControl : BaseWnd
         {
             MainScreenControll.g_Lock = true;
         }
-        VestigesPointControll VPC = VestigesPointControll.Create();
-        VPC.SetData(Group, ChapterName);
-        VPC.gameObject.SetActive(false);
-        Leave(VPC);
+        VestigesPointControll pointControl = VestigesPointControll.Create();
+        pointControl.SetData(Group, ChapterName);
+        pointControl.gameObject.SetActive(false);
+        Leave(pointControl);
     }
 
     public override void Leave(BaseWnd Next)
