@@ -25,10 +25,10 @@ public class MarkSwitching : MonoBehaviour
         g_Instance = ((GameObject)Instantiate( GData.dataLoadManager.LoadObject( "THSGUIEx/Common/MarkSwitching" ) )).GetComponent<MarkSwitching>();
         g_Instance.transform.parent = GData.m_MainPanel.transform;
         g_Instance.m_SwitchFunc = SwitchFunc;
-        g_Instance.StartCoroutine( g_Instance.Co( IsBack ) );
+        g_Instance.StartCoroutine( g_Instance.FadeIn( IsBack ) );
     }
 
-    public IEnumerator Co( bool IsBack )
+    public IEnumerator FadeIn( bool IsBack )
     {
         m_Mark.Reset();
         m_Mark.from = 0f;
@@ -59,11 +59,11 @@ public class MarkSwitching : MonoBehaviour
     {
         if( g_Instance != null )
         {
-            g_Instance.StartCoroutine( g_Instance.Co2() );
+            g_Instance.StartCoroutine( g_Instance.FadeBack() );
         }
     }
 
-    public IEnumerator Co2()
+    public IEnumerator FadeBack()
     {
         // 开启黑幕返回
         m_Mark.from = 1f;
