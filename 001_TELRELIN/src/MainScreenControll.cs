@@ -84,7 +84,7 @@ public class MainScreenControll : MonoBehaviour
         }
         if (Switching.g_Instance != null)
         {
-            Switching.g_Instance.StartCoroutine(Switching.g_Instance.Co());
+            Switching.g_Instance.StartCoroutine(Switching.g_Instance.TurnPage());
         }
         m_RsLastUpdateTime = Time.realtimeSinceStartup;
 
@@ -96,7 +96,7 @@ public class MainScreenControll : MonoBehaviour
         TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_AwardRecord());
         if (Switching.g_Instance != null)
         {
-            Switching.g_Instance.StartCoroutine(Switching.g_Instance.Co());
+            Switching.g_Instance.StartCoroutine(Switching.g_Instance.TurnPage());
         }
         OnMusic();
     }

@@ -17,7 +17,7 @@ public class Switching : MonoBehaviour
         CreateSwitching(true);
     }
 
-    public static void CreateSwitching(bool startco)
+    public static void CreateSwitching(bool turnPage)
     {
         // Only one transition runs at a time; further calls are ignored while it exists.
         if (g_Instance != null)
@@ -28,9 +28,9 @@ public class Switching : MonoBehaviour
 
         g_Instance.transform.parent = GData.m_MainPanel.transform;
         
-        if (startco)
+        if (turnPage)
         {
-            g_Instance.StartCoroutine(g_Instance.Co());
+            g_Instance.StartCoroutine(g_Instance.TurnPage());
         }
     }
 
@@ -63,7 +63,7 @@ public class Switching : MonoBehaviour
         {            
             GData.m_CameraClear.targetTexture = m_RT;
             GData.m_CameraClear.Render();
-            // Clearing is turned off here and put back to Skybox in Co one frame later.
+            // Clearing is turned off here and put back to Skybox in TurnPage one frame later.
             GData.m_CameraClear.clearFlags = CameraClearFlags.Nothing;
             GData.m_CameraClear.targetTexture = null;
         }
@@ -127,7 +127,7 @@ public class Switching : MonoBehaviour
     /// The first yield lets one frame pass. The page then bends from 1 to 0 over 0.6 real seconds,
     /// so it is not affected by timeScale, and the object is destroyed.
     /// </summary>
-    public IEnumerator Co()
+    public IEnumerator TurnPage()
     {
         yield return null;
         GData.m_CameraClear.clearFlags = CameraClearFlags.Skybox;
