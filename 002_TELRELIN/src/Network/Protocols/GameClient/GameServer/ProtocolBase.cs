@@ -143,10 +143,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			// then p jumps past the first "}," found. If the parent parse fails, p is left as it
 			// was and the field parsers below start at the '{'.
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// Fields are read in the same order DefaultToString writes them. Each Parse call
@@ -231,10 +231,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseUInt(ref p, ref night)) return false;
@@ -325,10 +325,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// The array text must come first, then the resources group, matching DefaultToString.
@@ -409,10 +409,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseUInt(ref p, ref uBookID)) return false;
@@ -499,10 +499,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseProtocol <DB_HEROBOOK_DATA> (ref p, out dbBookData)) return false;
@@ -577,10 +577,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// With no fields, any text is accepted once the optional parent group is handled.
@@ -661,10 +661,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseArray <DB_HEROBOOK_DATA> (ref p, out dbBookData)) return false;
@@ -760,10 +760,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// The parse order must match DefaultToString: id, level, time type.
@@ -845,10 +845,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseProtocol <DB_HERO_DATA> (ref p, out Hero)) return false;
@@ -936,10 +936,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseLong(ref p, ref HeroID)) return false;
@@ -1081,10 +1081,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// These eight parses stop at the first failure, and fields parsed before it keep their
@@ -1173,10 +1173,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			if (!ParseLong(ref p, ref lAdventurerID)) return false;
@@ -1266,10 +1266,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// The text order is also adventurer data first, matching DefaultToString.
@@ -1351,10 +1351,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			if (p == String.Empty)
 				return true;
 			if (p[0] == '{') {
-				string ptrbf = p.Substring (1) ;
-				if (base.DefaultParse (ref ptrbf)) {
-					int end = ptrbf.IndexOf("},");
-					if (end >= 0) p = ptrbf.Substring(end+2);
+				string baseText = p.Substring (1) ;
+				if (base.DefaultParse (ref baseText)) {
+					int end = baseText.IndexOf("},");
+					if (end >= 0) p = baseText.Substring(end+2);
 				}
 			}
 			// A single hex long is expected, for example "2a," for id 42.
