@@ -124,52 +124,52 @@ public class LoginSignControl : BaseWnd
 
 	private void SetBlock()
 	{
-		int item;
+		int row;
 		// Odd months read table rows 1-30 and even months rows 31-60. For a March record the loop
-		// covers rows 1-30, and for an April record rows 31-60. Either way "item % 30" maps the
+		// covers rows 1-30, and for an April record rows 31-60. Either way "row % 30" maps the
 		// row back onto blocks 0-29.
-		int num = ((this.m_RecordDate.Month % 2 == 1 ? 0 : 1) == 0 ? 0 : 30);
-		int num1 = num + 30;
-		item = num;
-		while (item < num1)
+		int firstRow = ((this.m_RecordDate.Month % 2 == 1 ? 0 : 1) == 0 ? 0 : 30);
+		int endRow = firstRow + 30;
+		row = firstRow;
+		while (row < endRow)
 		{
 			// The priority order of these checks must stay the same as in SetAward and
 			// CheckLoginSign. Otherwise the icon on a day and the text in its popup can describe
 			// different rewards.
-			_LOGINSIGNDATA_ data = _GAMEDATA_<uint, _LOGINSIGNDATA_>.GetData((uint)(item + 1));
+			_LOGINSIGNDATA_ data = _GAMEDATA_<uint, _LOGINSIGNDATA_>.GetData((uint)(row + 1));
 			if (data.uReputation != 0)
 			{
-				this.SetBlockData(item % 30, data, 0);
+				this.SetBlockData(row % 30, data, 0);
 			}
 			else if (data.uMoney != 0)
 			{
-				this.SetBlockData(item % 30, data, 1);
+				this.SetBlockData(row % 30, data, 1);
 			}
 			else if (data.uPoint != 0)
 			{
-				this.SetBlockData(item % 30, data, 2);
+				this.SetBlockData(row % 30, data, 2);
 			}
 			else if (data.uAP != 0)
 			{
-				this.SetBlockData(item % 30, data, 3);
+				this.SetBlockData(row % 30, data, 3);
 			}
 			else if (data.uExp != 0)
 			{
-				this.SetBlockData(item % 30, data, 4);
+				this.SetBlockData(row % 30, data, 4);
 			}
 			else if (data.uItem != 0)
 			{
-				this.SetBlockData(item % 30, data, 5);
+				this.SetBlockData(row % 30, data, 5);
 			}
 			else if (data.uHero == 0)
 			{
-				this.SetBlockData(item % 30, data, 7);
+				this.SetBlockData(row % 30, data, 7);
 			}
 			else
 			{
-				this.SetBlockData(item % 30, data, 6);
+				this.SetBlockData(row % 30, data, 6);
 			}
-			item++;
+			row++;
 		}
 	}
 
