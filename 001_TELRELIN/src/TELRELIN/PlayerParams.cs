@@ -2138,19 +2138,19 @@ namespace	TELRELIN
 			public int GetTextLength(string Text)
 			{
 				char[] Chars = Text.ToCharArray();
-				int Lenth = 0;
-				foreach(char Str in Chars)
+				int length = 0;
+				foreach(char ch in Chars)
 				{
-					if(Str <= 127)
+					if(ch <= 127)
 					{
-						++Lenth;
+						++length;
 					}
 					else
 					{
-						Lenth += 2;
+						length += 2;
 					}
 				}
-				return Lenth;
+				return length;
 			}
 			/// <summary>
 			/// Returns only month-card activities.
