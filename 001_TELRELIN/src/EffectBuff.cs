@@ -25,7 +25,7 @@ public class EffectBuff : EffectBase
     /// they must be tracked here and destroyed by hand.
     /// </summary>
     public HashSet<BattleAI.ActionResult> m_AttackResults = new HashSet<BattleAI.ActionResult>();
-    private List<ParticleSystem> m_GC = new List<ParticleSystem>();
+    private List<ParticleSystem> m_FadingOut = new List<ParticleSystem>();
 
     /// <summary>
     /// The effect stays alive while any icon, label or particle it owns still exists.
@@ -84,12 +84,12 @@ public class EffectBuff : EffectBase
         // OnEnable.
         if(time > 0.8f)
         {
-            for(int i=0; i<m_GC.Count; ++i)
+            for(int i=0; i<m_FadingOut.Count; ++i)
             {
-                if(m_GC[i] != null)
-                    Destroy(m_GC[i].gameObject);
+                if(m_FadingOut[i] != null)
+                    Destroy(m_FadingOut[i].gameObject);
             }
-            m_GC.Clear();
+            m_FadingOut.Clear();
             enabled = false;
 
             // On a dead fighter the component removes itself once the fade ends, and OnDestroy
@@ -102,7 +102,7 @@ public class EffectBuff : EffectBase
         else
         {
             // Particles whose buff was removed fade from full to zero over the same 0.8s.
-            foreach(ParticleSystem effect in m_GC)
+            foreach(ParticleSystem effect in m_FadingOut)
             {
                 if (effect == null)
                     continue;
@@ -244,10 +244,10 @@ public class EffectBuff : EffectBase
         }
         else if(!u.Heal && m_Heal != null)
         {
-            // Emission stops and the system goes to m_GC, so existing particles fade out instead
+            // Emission stops and the system goes to m_FadingOut, so existing particles fade out instead
             // of vanishing at once.
             m_Heal.enableEmission = false;
-            m_GC.Add(m_Heal);
+            m_FadingOut.Add(m_Heal);
             m_Heal = null;
         }
 
@@ -263,7 +263,7 @@ public class EffectBuff : EffectBase
         else if(!u.Poison && m_Poison != null)
         {
             m_Poison.enableEmission = false;
-            m_GC.Add(m_Poison);
+            m_FadingOut.Add(m_Poison);
             m_Poison = null;
         }
 
@@ -279,7 +279,7 @@ public class EffectBuff : EffectBase
         else if(!u.Seal && m_Seal != null)
         {
             m_Seal.enableEmission = false;
-            m_GC.Add(m_Seal);
+            m_FadingOut.Add(m_Seal);
             m_Seal = null;
 
         }
@@ -296,7 +296,7 @@ public class EffectBuff : EffectBase
         else if(!u.Reduce && m_Reduce != null)
         {
             m_Reduce.enableEmission = false;
-            m_GC.Add(m_Reduce);
+            m_FadingOut.Add(m_Reduce);
             m_Reduce = null;
         }
     }
@@ -354,7 +354,7 @@ public class EffectBuff : EffectBase
             Destroy(m_Reduce.gameObject);
         }
 
-        foreach(ParticleSystem effect in m_GC)
+        foreach(ParticleSystem effect in m_FadingOut)
         {
             if(effect != null)
                 Destroy(effect.gameObject);
