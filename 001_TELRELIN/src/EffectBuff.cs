@@ -134,57 +134,57 @@ public class EffectBuff : EffectBase
         if(m_Adventure == null)
             m_Adventure = GetComponent<AdventurerControll>();
 
-        BattleAI.BuffResult u=m_Ar as BattleAI.BuffResult;
-        if(u == null)
+        BattleAI.BuffResult buff=m_Ar as BattleAI.BuffResult;
+        if(buff == null)
             return;
 
         // Icons and round labels show for any nonzero value; the arrow direction follows its sign.
-        if(m_AtkIcon == null && u.Atk!=0)
+        if(m_AtkIcon == null && buff.Atk!=0)
             m_AtkIcon = (UISprite)Instantiate(m_BattleWnd.m_CachedAtkIcon);
-        else if(m_AtkIcon!=null && u.Atk==0)
+        else if(m_AtkIcon!=null && buff.Atk==0)
             Destroy(m_AtkIcon.gameObject);
 
-        if(m_AtkRound == null && u.Atk!=0)
+        if(m_AtkRound == null && buff.Atk!=0)
             m_AtkRound = (UILabel)Instantiate(m_BattleWnd.m_CachedBuffLabel);
-        else if(m_AtkRound!=null && u.Atk==0)
+        else if(m_AtkRound!=null && buff.Atk==0)
             Destroy(m_AtkRound.gameObject);
 
         // An existing arrow is replaced when the value changes sign, so it follows the current direction.
-        if(m_ArrowAtk != null && u.Atk != 0 && m_AtkUp != (u.Atk > 0))
+        if(m_ArrowAtk != null && buff.Atk != 0 && m_AtkUp != (buff.Atk > 0))
         {
             Destroy(m_ArrowAtk.gameObject);
             m_ArrowAtk = null;
         }
-        m_AtkUp = u.Atk > 0;
-        if(m_ArrowAtk == null && u.Atk>0)
+        m_AtkUp = buff.Atk > 0;
+        if(m_ArrowAtk == null && buff.Atk>0)
             m_ArrowAtk = (UISprite)Instantiate(m_BattleWnd.m_CachedUpArrow);
-        else if(m_ArrowAtk == null && u.Atk<0)
+        else if(m_ArrowAtk == null && buff.Atk<0)
             m_ArrowAtk = (UISprite)Instantiate(m_BattleWnd.m_CachedDownArrow);
-        else if(m_ArrowAtk!=null && u.Atk==0)
+        else if(m_ArrowAtk!=null && buff.Atk==0)
             Destroy(m_ArrowAtk.gameObject);
 
 
-        if(m_DefIcon == null && u.Def!=0)
+        if(m_DefIcon == null && buff.Def!=0)
             m_DefIcon = (UISprite)Instantiate(m_BattleWnd.m_CachedDefIcon);
-        else if(m_DefIcon!=null && u.Def==0)
+        else if(m_DefIcon!=null && buff.Def==0)
             Destroy(m_DefIcon.gameObject);
 
-        if(m_DefRound == null && u.Def!=0)
+        if(m_DefRound == null && buff.Def!=0)
             m_DefRound = (UILabel)Instantiate(m_BattleWnd.m_CachedBuffLabel);
-        else if(m_DefRound!=null && u.Def==0)
+        else if(m_DefRound!=null && buff.Def==0)
             Destroy(m_DefRound.gameObject);
 
-        if(m_ArrowDef != null && u.Def != 0 && m_DefUp != (u.Def > 0))
+        if(m_ArrowDef != null && buff.Def != 0 && m_DefUp != (buff.Def > 0))
         {
             Destroy(m_ArrowDef.gameObject);
             m_ArrowDef = null;
         }
-        m_DefUp = u.Def > 0;
-        if(m_ArrowDef == null && u.Def>0)
+        m_DefUp = buff.Def > 0;
+        if(m_ArrowDef == null && buff.Def>0)
             m_ArrowDef = (UISprite)Instantiate(m_BattleWnd.m_CachedUpArrow);
-        else if(m_ArrowDef == null && u.Def<0)
+        else if(m_ArrowDef == null && buff.Def<0)
             m_ArrowDef = (UISprite)Instantiate(m_BattleWnd.m_CachedDownArrow);
-        else if(m_ArrowDef!=null && u.Def==0)
+        else if(m_ArrowDef!=null && buff.Def==0)
             Destroy(m_ArrowDef.gameObject);
         
         // Parenting to the UI transform makes the icons follow the fighter's health bar and share
@@ -201,7 +201,7 @@ public class EffectBuff : EffectBase
             m_AtkRound.transform.parent = m_Adventure.m_UITransform;
             m_AtkRound.transform.localPosition = new Vector3(-40, 105, -2);
             m_AtkRound.gameObject.SetActive(true);
-            m_AtkRound.text = u.AtkRound.ToString();
+            m_AtkRound.text = buff.AtkRound.ToString();
         }
         if(m_ArrowAtk != null)
         {
@@ -222,7 +222,7 @@ public class EffectBuff : EffectBase
             m_DefRound.transform.parent = m_Adventure.m_UITransform;
             m_DefRound.transform.localPosition = new Vector3(30, 105, -2);
             m_DefRound.gameObject.SetActive(true);
-            m_DefRound.text = u.DefRound.ToString();
+            m_DefRound.text = buff.DefRound.ToString();
         }
         if(m_ArrowDef != null)
         {
@@ -231,7 +231,7 @@ public class EffectBuff : EffectBase
             m_ArrowDef.transform.localScale = new Vector3(25, 12, 1);
             m_ArrowDef.gameObject.SetActive(true);
         }
-        if(u.Heal && m_Heal == null)
+        if(buff.Heal && m_Heal == null)
         {
             m_Heal = ((GameObject)Instantiate(GData.dataLoadManager.LoadObject("Data/par1001/par1001"))).GetComponent<ParticleSystem>();
             // Starts transparent so the OnUpdate fade-in is the first thing seen.
@@ -242,7 +242,7 @@ public class EffectBuff : EffectBase
             NGUITools.SetLayer(m_Heal.gameObject, GData.m_CameraMap.gameObject.layer);
             m_Heal.gameObject.SetActive(true);
         }
-        else if(!u.Heal && m_Heal != null)
+        else if(!buff.Heal && m_Heal != null)
         {
             // Emission stops and the system goes to m_FadingOut, so existing particles fade out instead
             // of vanishing at once.
@@ -251,7 +251,7 @@ public class EffectBuff : EffectBase
             m_Heal = null;
         }
 
-        if(u.Poison && m_Poison == null)
+        if(buff.Poison && m_Poison == null)
         {
             m_Poison = ((GameObject)Instantiate(GData.dataLoadManager.LoadObject("Data/par1002/par1002"))).GetComponent<ParticleSystem>();
             m_Poison.renderer.material.color = new Color(1,1,1,0);
@@ -260,14 +260,14 @@ public class EffectBuff : EffectBase
             NGUITools.SetLayer(m_Poison.gameObject, GData.m_CameraMap.gameObject.layer);
             m_Poison.gameObject.SetActive(true);
         }
-        else if(!u.Poison && m_Poison != null)
+        else if(!buff.Poison && m_Poison != null)
         {
             m_Poison.enableEmission = false;
             m_FadingOut.Add(m_Poison);
             m_Poison = null;
         }
 
-        if(u.Seal && m_Seal == null)
+        if(buff.Seal && m_Seal == null)
         {
             m_Seal = ((GameObject)Instantiate(GData.dataLoadManager.LoadObject("Data/par1004/par1004"))).GetComponent<ParticleSystem>();
             m_Seal.renderer.material.color = new Color(1,1,1,0);
@@ -276,7 +276,7 @@ public class EffectBuff : EffectBase
             NGUITools.SetLayer(m_Seal.gameObject, GData.m_CameraMap.gameObject.layer);
             m_Seal.gameObject.SetActive(true);
         }
-        else if(!u.Seal && m_Seal != null)
+        else if(!buff.Seal && m_Seal != null)
         {
             m_Seal.enableEmission = false;
             m_FadingOut.Add(m_Seal);
@@ -284,7 +284,7 @@ public class EffectBuff : EffectBase
 
         }
 
-        if(u.Reduce && m_Reduce == null)
+        if(buff.Reduce && m_Reduce == null)
         {
             m_Reduce = ((GameObject)Instantiate(GData.dataLoadManager.LoadObject("Data/par1007/par1007"))).GetComponent<ParticleSystem>();
             m_Reduce.renderer.material.color = new Color(1,1,1,0);
@@ -293,7 +293,7 @@ public class EffectBuff : EffectBase
             NGUITools.SetLayer(m_Reduce.gameObject, GData.m_CameraMap.gameObject.layer);
             m_Reduce.gameObject.SetActive(true);
         }
-        else if(!u.Reduce && m_Reduce != null)
+        else if(!buff.Reduce && m_Reduce != null)
         {
             m_Reduce.enableEmission = false;
             m_FadingOut.Add(m_Reduce);
