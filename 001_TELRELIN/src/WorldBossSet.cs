@@ -24,13 +24,13 @@ public class WorldBossSet : BaseWnd
 
     public delegate void UpdateData();             // 设置文本
 
-    public delegate void Attakc(DB_ACTIVITY_DATA WorldBoss);            // 攻击
+    public delegate void Attack(DB_ACTIVITY_DATA WorldBoss);            // 攻击
 
     public delegate void Rank(DB_ACTIVITY_DATA WorldBoss);              // 排名
 
     public UpdateData m_UpdateFunc;
 
-    public Attakc m_AttackFunc;
+    public Attack m_AttackFunc;
 
     public Rank m_RankFunc;
 
