@@ -38,7 +38,7 @@ public class PointBetWndControl : BaseWnd
     private float m_LastUpdateSecond;
     private float m_ResponseTime;
     private bool m_MachineAnimate;
-    private PointBetWndControl.Digital[] m_Digitals;
+    private PointBetWndControl.DigitReel[] m_Reels;
     private GameObject m_Particle0;
     private GameObject m_Particle1;
     private PointBetWndControl.Step m_Step = PointBetWndControl.Step.None;
@@ -131,9 +131,9 @@ public class PointBetWndControl : BaseWnd
             rate -= second;
             rate *= 10f;
             int third = (int)rate;
-            m_Digitals[0].Value = first;
-            m_Digitals[1].Value = second;
-            m_Digitals[2].Value = third;
+            m_Reels[0].Value = first;
+            m_Reels[1].Value = second;
+            m_Reels[2].Value = third;
             m_ResultText.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(STR_PATTERN_SUCCESS).pString, result.lAwardPoint);
             m_Step = PointBetWndControl.Step.WaitAnimation;
         }
@@ -179,9 +179,9 @@ public class PointBetWndControl : BaseWnd
             if (RemainderBetTimes > 0)
             {
                 // Snaps the digits to zero so the next spin starts from a known position.
-                m_Digitals[0].ValueAtPosition = 0f;
-                m_Digitals[1].ValueAtPosition = 0f;
-                m_Digitals[2].ValueAtPosition = 0f;
+                m_Reels[0].ValueAtPosition = 0f;
+                m_Reels[1].ValueAtPosition = 0f;
+                m_Reels[2].ValueAtPosition = 0f;
                 m_Step = PointBetWndControl.Step.ReadyBet;
             }
             else
@@ -218,9 +218,9 @@ public class PointBetWndControl : BaseWnd
             // pending.
             m_Step = PointBetWndControl.Step.WaitResponse;
             NetworkTask.PostPacket(new C2M_PointBet(), this);
-            for (int i = 0; i < m_Digitals.Length; i++)
+            for (int i = 0; i < m_Reels.Length; i++)
             {
-                m_Digitals[i].Animate = true;
+                m_Reels[i].Animate = true;
             }
         }
     }
@@ -244,10 +244,10 @@ public class PointBetWndControl : BaseWnd
     protected override void Init()
     {
         base.Init();
-        m_Digitals = new PointBetWndControl.Digital[m_RateDigital.Length];
+        m_Reels = new PointBetWndControl.DigitReel[m_RateDigital.Length];
         for (int i = 0; i < m_RateDigital.Length; i++)
         {
-            m_Digitals[i] = new PointBetWndControl.Digital() { Label = m_RateDigital[i] };
+            m_Reels[i] = new PointBetWndControl.DigitReel() { Label = m_RateDigital[i] };
         }
         m_ResultLabel.transform.localScale = new Vector3(1f, 0f, 1f);
         m_ConfirmButton.SetActive(false);
@@ -300,9 +300,9 @@ public class PointBetWndControl : BaseWnd
         }
         if (m_Step == PointBetWndControl.Step.WaitResponse || m_Step == PointBetWndControl.Step.WaitAnimation || m_Step == PointBetWndControl.Step.WaitConfirm)
         {
-            for (int i = 0; i < m_Digitals.Length; i++)
+            for (int i = 0; i < m_Reels.Length; i++)
             {
-                m_Digitals[i].Update();
+                m_Reels[i].Update();
             }
         }
         // Digits keep spinning for at least 2 s after the reply, then settle on their values and
@@ -310,9 +310,9 @@ public class PointBetWndControl : BaseWnd
         if (m_Step == PointBetWndControl.Step.WaitAnimation && Time.realtimeSinceStartup - m_ResponseTime > ANIMATION_SHOW_TIME)
         {
             m_Step = PointBetWndControl.Step.WaitConfirm;
-            m_Digitals[0].Animate = false;
-            m_Digitals[1].Animate = false;
-            m_Digitals[2].Animate = false;
+            m_Reels[0].Animate = false;
+            m_Reels[1].Animate = false;
+            m_Reels[2].Animate = false;
             StartCoroutine(AnimateScaleShowResultLabel());
             m_ConfirmButton.SetActive(true);
         }
@@ -422,7 +422,7 @@ public class PointBetWndControl : BaseWnd
     /// <summary>
     /// One spinning digit strip. Position n means the label has moved down by n times 90 units.
     /// </summary>
-    private class Digital
+    private class DigitReel
     {
         private const float ItemHeight = 90f;
         private bool animate;
