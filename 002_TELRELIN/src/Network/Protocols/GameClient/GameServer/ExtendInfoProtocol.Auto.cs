@@ -19,7 +19,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public M2C_UpdatePoint point = null;
         // 已扩充格数
         [SerializeField]
-        public int limit = (int)(false ? 0 : 0);
+        public int limit = 0;
         
         public M2C_FenceExpand() {
             ID = ProtocolID.M2C_FenceExpand;
@@ -222,7 +222,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public M2C_UpdatePoint point = null;
         // 已扩充格数
         [SerializeField]
-        public int limit = (int)(false ? 0 : 0);
+        public int limit = 0;
         
         public M2C_ItemExpand() {
             ID = ProtocolID.M2C_ItemExpand;
@@ -397,7 +397,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public M2C_UpdatePoint point = null;
         // 已扩充格数
         [SerializeField]
-        public int limit = (int)(false ? 0 : 0);
+        public int limit = 0;
         
         public M2C_FriendExpand() {
             ID = ProtocolID.M2C_FriendExpand;

@@ -17,10 +17,10 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public string pName = string.Empty;
     // 角色类型 
         [SerializeField]
-        public byte cType = (byte)(false ? 0 : 0);
+        public byte cType = 0;
     // 角色类型 
         [SerializeField]
-        public byte cServant = (byte)(false ? 0 : 0);
+        public byte cServant = 0;
     // 角色类型 
 public const uint SERVANT_HERO1 = 1018;
     // 角色类型 
@@ -30,7 +30,7 @@ public const uint SERVANT_HERO2 = 1019;
         public string pAccount = string.Empty;
     // 协议版本号，该值目前为1
         [SerializeField]
-        public uint uVersion = (uint)(false ? 0 : 0);
+        public uint uVersion = 0;
         
         public C2A_CreateCharacter() {
             ID = ProtocolID.C2A_CreateCharacter;

@@ -16,7 +16,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         //  编队中需包含指定武将
         // 指定参战武将
         [SerializeField]
-        public long leader = (long)(false ? 0 : 0);
+        public long leader = 0;
         // 另外5个武将 
         [SerializeField]
         public long[] heros = new long[0];
@@ -407,7 +407,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
     {
         // 玩家请求清空编队
         [SerializeField]
-        public byte team = (byte)(false ? 0 : 0);
+        public byte team = 0;
         
         public C2M_ClearTeam() {
             ID = ProtocolID.C2M_ClearTeam;
