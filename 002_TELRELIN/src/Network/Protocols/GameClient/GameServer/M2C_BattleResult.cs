@@ -131,9 +131,9 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             ret += "{" + resources + "},";
             ret += ArrayToString(map) + ",";
             ret += "{" + point_record + "},";
-            ret += ArrayToString((ProtocolBase[])UpdateHeros) + ",";
+            ret += ArrayToString(UpdateHeros) + ",";
             ret += HeroExp.ToString("x") + ",";
-            ret += ArrayToString((ProtocolBase[])RaidBoss) + ",";
+            ret += ArrayToString(RaidBoss) + ",";
             return ret;
         }
         public override bool DefaultParse(ref string p)
@@ -543,7 +543,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
                 ret = "{" + ret + "},";
             // Each entry is printed through its own ToString and joined by ArrayToString, followed
             // by one trailing comma for the whole list.
-            ret += ArrayToString((ProtocolBase[])governmentlist) + ",";
+            ret += ArrayToString(governmentlist) + ",";
             return ret;
         }
         public override bool DefaultParse(ref string p)

@@ -44,14 +44,14 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
 			// Field order must match UnpackMembers and DefaultParse exactly, because neither the
 			// binary nor the text form names its fields.
 			packer.Pack_uint64(success1_crc63);
-			packer.PackArray((ProtocolBase[])new_friends);
-			packer.PackArray((ProtocolBase[])new_check_friends);
-			packer.PackArray((String[])del_friends);
-			packer.PackArray((ProtocolBase[])new_mails);
-			packer.PackArray((ProtocolBase[])new_governments);
-			packer.PackArray((ProtocolBase[])new_activities);
-			packer.PackArray((ProtocolBase[])new_activityAwards);
-			packer.PackArray((ProtocolBase[])new_raid_boss);
+			packer.PackArray(new_friends);
+			packer.PackArray(new_check_friends);
+			packer.PackArray(del_friends);
+			packer.PackArray(new_mails);
+			packer.PackArray(new_governments);
+			packer.PackArray(new_activities);
+			packer.PackArray(new_activityAwards);
+			packer.PackArray(new_raid_boss);
 		}
 		#endregion
 		public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
