@@ -96,8 +96,8 @@ public class BookDataSet : MonoBehaviour
                 // The inner rect starts 30 units inside the padded left edge but never before
                 // outer.xMin, and is 100 wide. This edits the atlas sprite itself, so every user
                 // of that sprite sees the change.
-                sp.inner.xMin = Mathf.Max(sp.outer.xMin, sp.outer.xMin - Mathf.RoundToInt(sp.paddingLeft * sp.outer.width) + (float)30);
-                sp.inner.xMax = sp.inner.xMin + (float)100;
+                sp.inner.xMin = Mathf.Max(sp.outer.xMin, sp.outer.xMin - Mathf.RoundToInt(sp.paddingLeft * sp.outer.width) + 30f);
+                sp.inner.xMax = sp.inner.xMin + 100f;
             }
 
             m_Photo.spriteName = m_HeroData.HeroData.pSprite;

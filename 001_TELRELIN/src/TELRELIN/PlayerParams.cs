@@ -1577,7 +1577,7 @@ namespace	TELRELIN
 							// today, counting by date.
 							if(m_AwardRecords.TryGetValue((byte)_AwardType.AWARD_NORMAL_UNSIGN, out SignRec2))
 							{
-								return (DateTime.Now.Date - new DateTime(SignRec2.UpdateTime).Date).TotalDays <= (double)30;
+								return (DateTime.Now.Date - new DateTime(SignRec2.UpdateTime).Date).TotalDays <= 30d;
 							}
 							else
 								return false;
