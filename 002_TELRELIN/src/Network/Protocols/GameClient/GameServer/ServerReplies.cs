@@ -1,4 +1,4 @@
-// Server replies, written from the fields their handlers read.
+// Replies the game server sends to the client (the M2C_ messages).
 using System;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer

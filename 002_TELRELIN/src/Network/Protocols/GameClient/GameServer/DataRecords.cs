@@ -1,5 +1,5 @@
 // Data records, the points reply, the notify token, the base of the to-client messages and the
-// award enums, written from what their callers read.
+// award enums.
 using System;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer

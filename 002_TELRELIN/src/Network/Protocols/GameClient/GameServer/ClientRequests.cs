@@ -1,4 +1,4 @@
-// Client requests, written from the fields their senders set.
+// Requests the client sends: the account login, the disconnect command and the C2M_ messages.
 using System;
 
 namespace TELRELIN.Network.Protocols.GameClient.GameServer
