@@ -210,8 +210,8 @@ public class MainScreenControll : MonoBehaviour
         // Per-screen tutorials run only after bit 1 (the first tutorial) is set. Each screen owns
         // one flag bit: Vestiges 2, Hero 4, Item 64, Shop 8, Set 32, Draw 2048. The bit is set
         // locally and sent to the server, so the tutorial shows once.
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 2u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 2u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(2);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
@@ -267,8 +267,8 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = HeroWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 4u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 4u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(3);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
@@ -321,8 +321,8 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ItemWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 64u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 64u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(4);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
@@ -374,8 +374,8 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = DrawWndControl.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 2048u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 2048u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(9);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
@@ -427,8 +427,8 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = ShopWndControll.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 8u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 8u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(5);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
@@ -480,8 +480,8 @@ public class MainScreenControll : MonoBehaviour
         StackClear();
             BaseWnd tObject = m_NowWnd;
             m_NowWnd = SetWndControll.Create();
-        bool tutorial = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
-        if (GData.g_bTutorial && tutorial && (GData.PlayerParams.m_uFlag & 32u) == 0)
+        bool tutorialDone = !((GData.PlayerParams.m_uFlag & (uint)_FlagDefine.FLAG_TUTORIAL) == 0);
+        if (GData.g_bTutorial && tutorialDone && (GData.PlayerParams.m_uFlag & 32u) == 0)
         {
             TutorialWnd.CreateTutorialWnd(6);
             TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag _ModifyFlag = new TELRELIN.Network.Protocols.GameClient.GameServer.C2M_ModifyFlag();
