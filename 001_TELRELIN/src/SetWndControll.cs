@@ -205,12 +205,12 @@ public class SetWndControll : BaseWnd
         if (GData.g_bNight)
         {
             CommonAskWnd.CreateCommonYesNoWnd(_GAMEDATA_<uint, _STRINGDATA_>.GetData(1023).pString,
-                (() => { MarkSwitching.CreateSwitching(NightTalk2, true); return true; }),
+                (() => { MarkSwitching.CreateSwitching(OpenNightWnd, true); return true; }),
                 (() => { MainScreenControll.g_Lock = false; return true; }));
         }
     }
 
-    void NightTalk2()
+    void OpenNightWnd()
     {
         NightWnd.CreateNightWnd(7);
     }

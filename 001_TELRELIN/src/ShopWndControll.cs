@@ -207,7 +207,7 @@ public class ShopWndControll : BaseWnd {
 
         if (GData.g_bNight) {
             CommonAskWnd.CreateCommonYesNoWnd(_GAMEDATA_<uint, _STRINGDATA_>.GetData(1023).pString, delegate() {
-                    MarkSwitching.CreateSwitching(NightTalk2, true);
+                    MarkSwitching.CreateSwitching(OpenNightWnd, true);
                     return true;
             }, delegate() {
                 MainScreenControll.g_Lock = false;
@@ -216,7 +216,7 @@ public class ShopWndControll : BaseWnd {
         }
     }
 
-    void NightTalk2() {
+    void OpenNightWnd() {
         NightWnd.CreateNightWnd(5);
     }
 
