@@ -125,7 +125,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             packer.PackArray(attack);
             // Defence logs are packed as protocol records; the cast is needed to use the array
             // overload.
-            packer.PackArray((ProtocolBase[])defend);
+            packer.PackArray(defend);
             // Update is packed last and holds DateTime ticks, as resetData sets and reads it.
             packer.Pack_int64(update);
             // BINARY_PACK_PARSE_END
@@ -205,7 +205,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             str += battle.ToString("x") + ",";
             str += refreshBattle.ToString("x") + ",";
             str += ProtocolBase.ArrayToString(attack) + ",";
-            str += ProtocolBase.ArrayToString((ProtocolBase[])defend) + ",";
+            str += ProtocolBase.ArrayToString(defend) + ",";
             // Ticks are written in hex as well.
             str += update.ToString("x") + ",";
             // TO_STRING_END

@@ -71,11 +71,11 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
             packer.PackProtocolBase(point_record);
             // Array covariance lets DB_HERO_DATA[] pass as ProtocolBase[] without copying the
             // elements.
-            packer.PackArray((ProtocolBase[])UpdateHeros);
+            packer.PackArray(UpdateHeros);
             // The int64 HeroExp sits between the two message arrays. A reader must consume
             // UpdateHeros completely before this value lines up.
             packer.Pack_int64(HeroExp);
-            packer.PackArray((ProtocolBase[])RaidBoss);
+            packer.PackArray(RaidBoss);
         }
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
         {
@@ -518,7 +518,7 @@ namespace TELRELIN.Network.Protocols.GameClient.GameServer
         public override void PackMembers(ref BinaryPacker packer)
         {
             base.PackMembers(ref packer);
-            packer.PackArray((ProtocolBase[])governmentlist);
+            packer.PackArray(governmentlist);
         }
         public override void DefaultUnpack(byte[] UnpackData, bool unpackID)
         {
