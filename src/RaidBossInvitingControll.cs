@@ -104,19 +104,11 @@ public class RaidBossInvitingControll : BaseWnd
             m_Friends.Add(Set);
             m_Objs.Add(Set.gameObject.transform);
 
-            // After the scan, j < Length means this friend already appears as an invite in the
-            // damage records. Such a row is ticked and locked, and every other row starts unticked
-            // and checkable.
-            int j = 0;
-            for(; j < Boss.damage_records.Length; ++j)
-            {
-                if(Boss.damage_records[j].invite == List[i].pFriendID)
-                {
-                    break;
-                }
-            }
-            Set.SetCheckable(j >= Boss.damage_records.Length);
-            Set.m_Check.gameObject.SetActive(j < Boss.damage_records.Length);
+            // A friend who already appears as an invite in the damage records is ticked and
+            // locked, and every other row starts unticked and checkable.
+            bool Joined = IsInvited(Boss, List[i].pFriendID);
+            Set.SetCheckable(!Joined);
+            Set.m_Check.gameObject.SetActive(Joined);
         }
 
         UpdateFriendNumber();
@@ -135,6 +127,20 @@ public class RaidBossInvitingControll : BaseWnd
             }
 		}
 		m_FriendNumber.text = string.Format(_GAMEDATA_<uint, _STRINGDATA_>.GetData(244).pString, Number, GData.PlayerParams.m_Friends.Count);
+    }
+    /// <summary>
+    /// Whether the friend already appears as an invite in the boss's damage records.
+    /// </summary>
+    private static bool IsInvited(DB_RAID_BOSS_DATA Boss, string FriendID)
+    {
+        for (int j = 0; j < Boss.damage_records.Length; ++j)
+        {
+            if (Boss.damage_records[j].invite == FriendID)
+            {
+                return true;
+            }
+        }
+        return false;
     }
     private void Click(M2C_DB_FRIEND_DATA Friend, FriendSet NowFriend)
     {
@@ -182,15 +188,7 @@ public class RaidBossInvitingControll : BaseWnd
             for (int i = 0; i < Datas.Count; ++i)
             {
                 m_Friends[i].SetData(Datas[i]);
-                bool Joined = false;
-                for (int j = 0; HasBoss && j < Boss.damage_records.Length; ++j)
-                {
-                    if (Boss.damage_records[j].invite == Datas[i].pFriendID)
-                    {
-                        Joined = true;
-                        break;
-                    }
-                }
+                bool Joined = HasBoss && IsInvited(Boss, Datas[i].pFriendID);
                 m_Friends[i].SetCheckable(!Joined);
                 m_Friends[i].m_Check.gameObject.SetActive(Joined || Ticked.Contains(Datas[i].pFriendID));
             }
