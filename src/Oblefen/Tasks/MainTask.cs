@@ -496,10 +496,7 @@ namespace Oblefen.Tasks
             // next window on the stack is loaded.
             if (GData.PlayerParams.m_PVP != null && m_MainScreenControll.m_WndStack.Peek() is PVPFightTipControl)
             {
-                if (m_MainScreenControll.m_WndStack.Peek() is PVPFightTipControl)
-                {
-                    m_MainScreenControll.VestigesOnClick();
-                }
+                m_MainScreenControll.VestigesOnClick();
             }
             else if (m_MainScreenControll.m_NowWnd is BattleWnd)
             {
