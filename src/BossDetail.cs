@@ -326,7 +326,7 @@ public class BossDetail : BaseWnd
 		_ATTRIBDATA_ attr = m_MonsterData.CalcLevelAttr (level);
 
 		if (m_DetailHP == null) {
-			m_DetailHP.text = string.Empty;
+			// No HP label to fill.
 		}
 		else if (hp > 0) {
 			m_DetailHP.text = hp.ToString() + "/" + attr.nMaxHP.ToString();
