@@ -53,6 +53,9 @@ public class TeamSelectControl : BaseWnd
     /// <summary> 跑马灯移动速度 </summary>
     public float m_MarqueeSpeed = 0.5f;
 
+    /// <summary> 跑马灯协程 </summary>
+    private Coroutine m_PecRun, m_MatePecRun;
+
     /// <summary> 队伍列表 </summary>
     private List<VesTeamSet> m_Teams = new List<VesTeamSet>();
     /// <summary> 当前地图的ID </summary>
@@ -160,8 +163,6 @@ public class TeamSelectControl : BaseWnd
             m_Teams[Pos].SetPecuiliarity();
         }
         m_TeamNumber.text = (Pos + 1).ToString();
-        // Reset stops every coroutine on this component, so it has to run before MenuOpen starts,
-        // not after it.
         Reset();
         StartCoroutine(MenuOpen());
     }
@@ -251,22 +252,22 @@ public class TeamSelectControl : BaseWnd
     }
 
     /// <summary>
-    /// Stops all running coroutines, including any marquee, then starts a scrolling effect only for
-    /// texts longer than 40.
+    /// Stops the running marquees, then starts a scrolling effect only for texts longer than 40.
     /// </summary>
     private void Reset()
     {
-        StopAllCoroutines();
+        if (m_PecRun != null) StopCoroutine(m_PecRun);
+        if (m_MatePecRun != null) StopCoroutine(m_MatePecRun);
         m_PeculiarityExplain.transform.localPosition = m_PecStartPos;
         if (GData.PlayerParams.GetTextLength(m_PeculiarityExplain.text) > 40)
         {
-            StartCoroutine(TextRunEffect(m_PeculiarityExplain, m_PecStartPos));
+            m_PecRun = StartCoroutine(TextRunEffect(m_PeculiarityExplain, m_PecStartPos));
         }
 
         m_MatePeculiarityExplain.transform.localPosition = m_MatePecStartPos;
         if (GData.PlayerParams.GetTextLength(m_MatePeculiarityExplain.text) > 40)
         {
-            StartCoroutine(TextRunEffect(m_MatePeculiarityExplain, m_MatePecStartPos));
+            m_MatePecRun = StartCoroutine(TextRunEffect(m_MatePeculiarityExplain, m_MatePecStartPos));
         }
     }
 
