@@ -531,7 +531,6 @@ public class VestigesMapControll : BaseWnd
                 LastSet.m_NowPoint.enabled = false;
                 LastSet.m_NowPoint.gameObject.SetActive(false);
 
-                float fStartTime = Time.time;
                 // The pan runs at 1300 units per second. For example, a distance of 2600 takes 2
                 // seconds, and it starts after a 1 second pause.
                 float fTime = Mathf.Abs(LastMap.x - StartMap.x) / 1300;
@@ -541,6 +540,7 @@ public class VestigesMapControll : BaseWnd
                     yield return new WaitForSeconds(1);
                 }
 
+                float fStartTime = Time.time;
                 while (Time.time - fStartTime < fTime)
                 {
                     float fFactor = (Time.time - fStartTime) / fTime;
