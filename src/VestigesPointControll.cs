@@ -127,7 +127,6 @@ public class VestigesPointControll : BaseWnd
 	
 	private void PointClick(uint PointID)
 	{
-		m_PointID = PointID;
 		_POINTDATA_ data = _GAMEDATA_<uint, _POINTDATA_>.GetData(PointID);
 		// g_Lock is global; while another screen transition or request holds it, clicks here are
 		// ignored. Invalid point data also bails out before the lock is taken.
@@ -135,6 +134,7 @@ public class VestigesPointControll : BaseWnd
 		{
 			return;
 		}
+		m_PointID = PointID;
 		// From here on every path must clear g_Lock again, through IsCancel, OnTimeout or the next
 		// window, or all lock-guarded buttons stay dead.
 		MainScreenControll.g_Lock = true;

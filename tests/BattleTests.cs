@@ -249,6 +249,27 @@ public class BattleTests
         }
     }
 
+    // A second stage tapped while the first one's helpers are still asked for is ignored: the helpers
+    // lead to the stage tapped first.
+    [Fact]
+    public void StageTappedWhileHelpersAreAskedForIsIgnored()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            foreach (string name in new[] { "Vestiges", "Quest", "Greenfield", "VestigesChapter(Clone)" }) game.Tap(name);
+            Assert.True(game.Until(() => !MainScreenControll.g_Lock && Program.FindActive("Meadow Gate") != null), game.Screen);
+            lock (game.Server)
+            {
+                UICamera.Touch(game.Find("Windy Hill"));
+                game.Frames(5);
+                UICamera.Touch(game.Find("Meadow Gate"));
+                game.Frames(5);
+            }
+            game.Tap("Mate(Clone)");
+            Assert.True(game.Until(() => game.Label("m_PointName") == "Windy Hill"), game.Screen);
+        }
+    }
+
     [Fact]
     public void StageBeyondTheEnergyLeftOffersARefillAndCancelFreesTheScreen()
     {
