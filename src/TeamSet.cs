@@ -176,10 +176,10 @@ public class TeamSet : MonoBehaviour
     /// </summary>
     private void OnRelease()
     {
+        StopAllCoroutines();
         if (m_ReleaseEventFunc != null)
         {
             m_ReleaseEventFunc();
-            StopAllCoroutines();
             m_IsDetail = false;
         }
     }
