@@ -196,19 +196,17 @@ public class CalculationWnd : BaseWnd
         {
             if(HeroID > 0)
             {
+                // A drop missing from the local data keeps its slot as null, so the slots below stay
+                // aligned with drop_heros and its treasure opens empty.
                 DB_HERO_DATA Hero = new DB_HERO_DATA();
-                if(GData.PlayerParams.m_Heros.TryGetValue(HeroID, out Hero))
-                {
-                    DropHeros.Add(Hero);
-                }
+                GData.PlayerParams.m_Heros.TryGetValue(HeroID, out Hero);
+                DropHeros.Add(Hero);
             }
             else
             {
                 DB_ITEM_DATA Item = new DB_ITEM_DATA();
-                if(GData.PlayerParams.m_Items.TryGetValue(-HeroID, out Item))
-                {
-                    DropItems.Add(Item);
-                }
+                GData.PlayerParams.m_Items.TryGetValue(-HeroID, out Item);
+                DropItems.Add(Item);
             }
         }
 
