@@ -1,3 +1,7 @@
+using System.Reflection;
+using GameServerStandIn;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols.GameClient.GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +20,19 @@ public class LoginTests
             game.Restart();
             game.Click("Touch");
             Assert.True(game.Until(() => game.Label("m_MainName") == "Tester"), game.Screen);
+        }
+    }
+
+    // A login lock from the server shows its own notice, not another message's text.
+    [Fact]
+    public void LoginLockFromTheServerShowsItsNotice()
+    {
+        using (var game = Game.AtMainScreen())
+        {
+            var listener = (Listener)typeof(GameServer).GetField("listener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Server);
+            lock (game.Server)
+                foreach (TcpEndPoint client in listener.GetEndPointList()) client.SendProtocol(new M2C_AccountLock { cLockType = 1, pResult = GData.g_pAccount });
+            Assert.True(game.Until(() => game.Label("m_ContentLabel") == "Logins to this account are locked."), game.Screen);
         }
     }
 

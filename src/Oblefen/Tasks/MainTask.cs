@@ -1428,7 +1428,7 @@ namespace Oblefen.Tasks
             {
                 // A lock type of 1 is a login lock; any other value is a full account ban. Each
                 // shows its own message with a dialog that only closes.
-                CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(716).pString, IsCancel, IsCancel);
+                CommonAskWnd.CreateCommonAskWnd(string.Empty, TELRELIN.GameData._GAMEDATA_<uint, TELRELIN.GameData._STRINGDATA_>.GetData(720).pString, IsCancel, IsCancel);
             }
             else// 全面锁封号
             {
